@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace Utage
+{
+	//イベント
+	[System.Serializable]
+	public class AdvEvent : UnityEvent<AdvEngine>
+	{
+	}
+}
