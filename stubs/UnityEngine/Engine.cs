@@ -108,6 +108,7 @@ namespace UnityEngine
 			SendToStarted("Update");
 			RunCoroutines(false);
 			SendToStarted("LateUpdate");
+			Canvas.ForceUpdateCanvases();
 			RunCoroutines(true);
 			DestroyPending();
 			ProcessLoads();
@@ -210,6 +211,8 @@ namespace UnityEngine
 			}
 			else if (typeof(Transform).IsAssignableFrom(type))
 			{
+				// A UI object's Transform becomes a RectTransform, as in Unity.
+				if (type == typeof(RectTransform) && !(go.transform is RectTransform)) ReplaceTransform(go);
 				return go.transform;
 			}
 			foreach (RequireComponent attr in type.GetCustomAttributes(typeof(RequireComponent), true))
@@ -221,6 +224,17 @@ namespace UnityEngine
 			go.m_Components.Add(c);
 			if (go.activeInHierarchy) Awaken(c);
 			return c;
+		}
+
+		private static void ReplaceTransform(GameObject go)
+		{
+			var old = go.transform;
+			var rt = new RectTransform { m_GameObject = go, m_Parent = old.m_Parent, localPosition = old.localPosition, localScale = old.localScale, localRotation = old.localRotation };
+			rt.m_Children.AddRange(old.m_Children);
+			foreach (var child in rt.m_Children) child.m_Parent = rt;
+			if (old.m_Parent != null) old.m_Parent.m_Children[old.m_Parent.m_Children.IndexOf(old)] = rt;
+			go.m_Components[0] = rt;
+			old.m_Destroyed = true;
 		}
 
 		private static void Awaken(Component c)
@@ -390,13 +404,17 @@ namespace UnityEngine
 			dst.layer = src.layer;
 			dst.m_ActiveSelf = src.m_ActiveSelf;
 			dst.m_IsPlaceholder = src.m_IsPlaceholder;
-			var st = (RectTransform)src.transform;
-			var dt = (RectTransform)dst.transform;
+			var st = src.transform;
+			if (st is RectTransform) dst.AddComponent<RectTransform>();
+			var dt = dst.transform;
 			dt.localPosition = st.localPosition;
 			dt.localScale = st.localScale;
 			dt.localRotation = st.localRotation;
-			dt.sizeDelta = st.sizeDelta;
-			dt.pivot = st.pivot;
+			if (st is RectTransform srt && dt is RectTransform drt)
+			{
+				drt.sizeDelta = srt.sizeDelta;
+				drt.pivot = srt.pivot;
+			}
 			map[src] = dst;
 			map[st] = dt;
 			foreach (var c in src.m_Components.Skip(1).Where(x => !x.m_Destroyed))

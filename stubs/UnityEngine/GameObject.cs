@@ -23,7 +23,7 @@ namespace UnityEngine
 			this.name = name;
 			m_Scene = Engine.SceneForNewObject();
 			m_IsAsset = Engine.CreatingAsset;
-			Engine.AddComponentInternal(this, typeof(RectTransform));
+			Engine.AddComponentInternal(this, typeof(Transform));
 			foreach (var type in components) AddComponent(type);
 		}
 
