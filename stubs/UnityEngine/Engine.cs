@@ -60,6 +60,12 @@ namespace UnityEngine
 		/// <summary>Clears every object and scene, as a fresh start of the player.</summary>
 		public static void Reset()
 		{
+			// What the last run left is gone: references kept to it compare equal to null.
+			foreach (var go in s_Objects)
+			{
+				go.m_Destroyed = true;
+				foreach (var c in go.m_Components) c.m_Destroyed = true;
+			}
 			s_Objects = new List<GameObject>();
 			s_Coroutines = new List<Coroutine>();
 			s_PendingDestroy = new List<KeyValuePair<Object, float>>();
