@@ -27,17 +27,13 @@ public class StartupTests
 		int FramesToTitle(params string[] commands)
 		{
 			using var run = new PlayerRun().Boot().Do(commands);
-			for (int frame = 0; frame < 600; frame++)
-			{
-				if (run.Output.Contains("Title")) return frame;
-				run.Do("wait 0.0167");
-			}
-			return -1;
+			while (!run.Output.Contains("Title") && Time.frameCount < 600) run.Do("wait 0.0167");
+			return Time.frameCount;
 		}
 
 		int plain = FramesToTitle();
 		Assert.Equal(plain, FramesToTitle("wait 1", "key Mouse0"));
-		Assert.True(FramesToTitle("wait 3.3", "key Mouse0") < plain - 30);
+		Assert.True(FramesToTitle("wait 2.9", "key Mouse0") < plain - 40);
 	}
 
 	[Fact]
