@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Data_BattleEffect;
+using static Data_BattleEffect;
 
 public class BattleEffect : MonoBehaviour {
     private ParamManager ParamManager = null;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Common;
-using Common.DEFINE;
+using static Common.DEFINE;
 
 /// <summary>
 /// Pop-up list of the services offered by the NPC being talked to, placed above that NPC and kept

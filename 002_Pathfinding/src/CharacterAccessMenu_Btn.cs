@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Common.DEFINE;
+using static Common.DEFINE;
 using Common;
 
 /// <summary>

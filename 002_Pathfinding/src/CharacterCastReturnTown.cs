@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Common.DEFINE;
+using static Common.DEFINE;
 
 /// <summary>
 /// Bar shown over a character only while it is casting the return to town.

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Common.DEFINE;
+using static Common.DEFINE;
 using Common;
 
 /// <summary>

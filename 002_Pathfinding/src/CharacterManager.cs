@@ -193,7 +193,7 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
 	// 生成した敵キャラのステート作成
     public Common.CharacterState CreateEnemyState(Common.DEFINE.GAME_DIFF diff, int enemy_id, int map_id, int spawner_id,
 		                                         Vector2 pos, Common.DEFINE.MAPCHAR_DIR dir,
-		                                         bool isElite) {
+		                                         bool isElite = false) {
 		Common.CharacterState state = new Common.CharacterState();
 		state.id = enemy_id;
 		state.map_id = map_id;
@@ -1030,7 +1030,7 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
 	}
 	
 	// 表示化
-	public void DisplayCharacters(Common.DEFINE.MAPCHAR_TYPE type, Common.DEFINE.MAPCHAR_SUBTYPE subType, int advTargetIdx = Common.DEFINE.DEFAULT_ID) {
+	public void DisplayCharacters(Common.DEFINE.MAPCHAR_TYPE type, Common.DEFINE.MAPCHAR_SUBTYPE subType = Common.DEFINE.MAPCHAR_SUBTYPE.NONE, int advTargetIdx = Common.DEFINE.DEFAULT_ID) {
 		GameObject parentObject = GameObject.Find(CHARACTER_PARENT_OBJ_NAME);
 
 		if (parentObject != null) {

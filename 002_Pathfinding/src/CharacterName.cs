@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Common;
-using Common.DEFINE;
+using static Common.DEFINE;
 
 /// <summary>
 /// Name plate over a character; portals show the saved portal map's name instead of a character

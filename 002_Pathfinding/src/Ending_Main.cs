@@ -4,7 +4,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using Common.DEFINE;
+using static Common.DEFINE;
 
 /// <summary>
 /// Ending scene. It plays the credits, may announce a newly unlocked difficulty, then returns to

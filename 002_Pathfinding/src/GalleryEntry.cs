@@ -64,7 +64,7 @@ public class GalleryEntry : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
 
         switch (mode)
         {
-            case Common.DEFINE.GALLERY_MODE.REPLAY_VIEW:
+            case Common.DEFINE.GALLERY_MODE.SCENE_REPLAY:
                 {
                     Data_GallerySceneReplay.Param param = ParamManager.GetGallerySceneReplayParam(id);
                     thumbName = param.thumbName;
@@ -147,7 +147,7 @@ public class GalleryEntry : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        if (entryMode != Common.DEFINE.GALLERY_MODE.REPLAY_VIEW)
+        if (entryMode != Common.DEFINE.GALLERY_MODE.SCENE_REPLAY)
         {
             return;
         }

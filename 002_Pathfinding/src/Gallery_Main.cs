@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Common.DEFINE;
+using static Common.DEFINE;
 using Common;
 
 /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Common;
-using Common.DEFINE;
+using static Common.DEFINE;
 using System.Linq;
 using System;
 using System.IO;
@@ -2190,7 +2190,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
 			}
 
 			//上位変換を含めるかどうか
-			if(!IsConversionHighGrade && item.rarity >= ITEM_RARITY.HIGHGRADE) {
+			if(!IsConversionHighGrade && item.rarity >= ITEM_RARITY.LEGEND) {
 				isEquip = false;
 			}
 

@@ -287,7 +287,7 @@ public class ItemManager : SingletonMonoBehaviour<ItemManager>
 	/// <param name="maxDurability"></param>
 	/// <param name="isUnidentified"></param>
 	/// <param name="affixList"></param>
-	public ItemState CreateItem(int item_id, int item_lv, int value, DEFINE.ITEM_RARITY rarity, int stackCount, int minDurability, int maxDurability, bool isUnidentified, List<Common.Affix> affixList, int highGrade_id)
+	public ItemState CreateItem(int item_id, int item_lv, int value, DEFINE.ITEM_RARITY rarity, int stackCount, int minDurability, int maxDurability, bool isUnidentified, List<Common.Affix> affixList, int highGrade_id = -1)
 	{
 		// アイテムデータ取得
 		Data_Item.Param param = ParamManager.GetItemParam(item_id);
@@ -980,7 +980,7 @@ public class ItemManager : SingletonMonoBehaviour<ItemManager>
 	/// <param name="item_id"></param>
 	/// <param name="item_lv"></param>
 	/// <returns></returns>
-	public List<Affix> CreateAffixList(int item_id, int item_lv, DEFINE.ITEM_RARITY rarity, int highGrade_id)
+	public List<Affix> CreateAffixList(int item_id, int item_lv, DEFINE.ITEM_RARITY rarity, int highGrade_id = -1)
 	{
 		List<Affix> affixList = new List<Affix>();
 
@@ -1404,7 +1404,7 @@ public class ItemManager : SingletonMonoBehaviour<ItemManager>
 	/// </summary>
 	/// <param name="item_id"></param>
 	/// <returns></returns>
-	public Sprite GetIconSprite(int item_id, int highGrade_id)
+	public Sprite GetIconSprite(int item_id, int highGrade_id = -1)
 	{
 		// 強化したアイテムだったら、強化のアイテム情報としてのアイコンを取得
 		Sprite sprite = null;
@@ -1781,7 +1781,7 @@ public class ItemManager : SingletonMonoBehaviour<ItemManager>
 	/// </summary>
 	/// <param name="item_id"></param>
 	/// <returns></returns>
-	public string GetItemName(int item_id, int highGrade_id, DEFINE.LANG_SETTING lang = DEFINE.LANG_SETTING.NONE)
+	public string GetItemName(int item_id, int highGrade_id = -1, DEFINE.LANG_SETTING lang = DEFINE.LANG_SETTING.NONE)
 	{
 		// データ取得
 		Data_Item.Param param = ParamManager.GetItemParam(item_id);

@@ -1258,7 +1258,7 @@ public class MapCharacter : MonoBehaviour {
                 if(ProbabilityCalclator.DetectFromPercent(activePro) == true) {
                     activeVal = SkillMng.GetPassiveSkillTotalValue(Common.DEFINE.SKILL_TYPE.KILL_ENEMY_ATK_ATKSPD_UP, Common.DEFINE.SKILL_VALUE_TYPE.PRIMARY);
                     CharMng.AddBuff(ref player, (int)Common.DEFINE.BUFF_TYPE.ATK_UP, activeVal, -1);
-                    CharMng.AddBuff(ref player, (int)Common.DEFINE.BUFF_TYPE.ATKSPD_UP, activeVal, -1);
+                    CharMng.AddBuff(ref player, (int)Common.DEFINE.BUFF_TYPE.ATK_SPD_UP, activeVal, -1);
                     isActiveEffect = true;
                 }
 
@@ -2455,7 +2455,7 @@ public class MapCharacter : MonoBehaviour {
     /// <param name="idx"></param>
     /// <param name="pos"></param>
     /// <param name="isTrackingMode"></param>
-    public void SetCommand(int idx, Vector2 pos, bool isTrackingMode) {
+    public void SetCommand(int idx, Vector2 pos, bool isTrackingMode = false) {
         // 実行可能か調べる
         if (IsEnableSetCommand(idx) == false) {
             var cmd = m_LocalState.cmdList[idx];

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 using System.Collections.Generic;
 using System.Collections;
 
@@ -384,8 +383,8 @@ public class MapItem : MonoBehaviour
     {
         m_IsEndedTween = true;
 
-        // Relies on the rarity enum order: RARE and every value after it count as rare.
-        if (this.m_LocalState.item.rarity >= Common.DEFINE.ITEM_RARITY.RARE)
+        // Relies on the rarity enum order: LEGEND and every value after it count as rare.
+        if (this.m_LocalState.item.rarity >= Common.DEFINE.ITEM_RARITY.LEGEND)
         {
             m_RareDropSE.Play();
         }

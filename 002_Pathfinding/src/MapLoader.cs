@@ -1,14 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
-using EnumDef;
-using Constant;
-using CommonCalclator;
-using UnityEngine.Experimental.U2D;
-using FieldSkill;
 using Pathfinding;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Common.DEFINE;
+using static Common.DEFINE;
 using Common;
 
 /// <summary>

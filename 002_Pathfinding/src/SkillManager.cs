@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Pathfinding;
 using Common;
+using static Common.DEFINE;
 
 // スキル毎の情報を付加するスクリプト 
 public class SkillManager : SingletonMonoBehaviour<SkillManager>

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Common;
-using Common.DEFINE;
+using static Common.DEFINE;
 
 /// <summary>
 /// AdvDirectManagerの動作確認を行うテストRoot

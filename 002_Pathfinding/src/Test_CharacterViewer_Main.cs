@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.Playables;
-using Spine.Unity;
-using Spine;
 
 public class Test_CharacterViewer_Main : MonoBehaviour
 {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Common.DEFINE;
+using static Common.DEFINE;
 using UnityEngine.SceneManagement;
 
 /// <summary>

@@ -574,7 +574,7 @@ public class UIManager : SingletonMonoBehaviour<UIManager>
 	}
 
 	// アイテム解説表示
-	public void OpenItemDescription_Main(ItemState item, bool isEquiped)
+	public void OpenItemDescription_Main(ItemState item, bool isEquiped = false)
 	{
 		// メインのItemDescriptionを開く
 		const string	TOP_OBJ_NAME = ITEM_DESCRIPTION_MAIN_OBJ_NAME;
@@ -602,7 +602,7 @@ public class UIManager : SingletonMonoBehaviour<UIManager>
 	}
 
 	// アイテム解説表示
-	public void OpenItemDescription_Sub(ItemState item, bool isEquiped)
+	public void OpenItemDescription_Sub(ItemState item, bool isEquiped = false)
 	{
 		// サブのItemDescriptionを開く
 		const string	TOP_OBJ_NAME = ITEM_DESCRIPTION_SUB_OBJ_NAME;

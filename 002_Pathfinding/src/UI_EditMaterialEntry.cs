@@ -1,4 +1,4 @@
-using Common.DEFINE;
+using static Common.DEFINE;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

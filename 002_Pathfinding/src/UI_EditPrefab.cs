@@ -1,5 +1,5 @@
 using Common;
-using Common.DEFINE;
+using static Common.DEFINE;
 using System.Collections;
 using UnityEngine;
 

@@ -56,7 +56,7 @@ public class UI_Gallery : MonoBehaviour
                 }
                 break;
 
-            case Common.DEFINE.GALLERY_MODE.REPLAY_VIEW:
+            case Common.DEFINE.GALLERY_MODE.SCENE_REPLAY:
                 {
                     Data_GallerySceneReplay data = ParamManager.GetGallerySceneReplayData();
 

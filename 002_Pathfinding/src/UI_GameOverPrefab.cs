@@ -1,5 +1,5 @@
 using Common;
-using Common.DEFINE;
+using static Common.DEFINE;
 using UnityEngine;
 
 public class UI_GameOverPrefab : MonoBehaviour

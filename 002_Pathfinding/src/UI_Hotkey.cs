@@ -1,5 +1,5 @@
 using Common;
-using Common.DEFINE;
+using static Common.DEFINE;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -102,7 +102,7 @@ public class UI_Hotkey : MonoBehaviour
     void Update()
     {
         // ゲームシーンに居ない場合
-        if (GameManager.GetGameStep() == GameStep.None)
+        if (GameManager.GetGameStep() == GAME_STEP.GAME_INIT)
             return;
 
         // キーのアップデート

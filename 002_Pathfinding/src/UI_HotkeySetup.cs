@@ -1,5 +1,5 @@
 using Common;
-using Common.DEFINE;
+using static Common.DEFINE;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -62,7 +62,7 @@ public class UI_HotkeySetup : MonoBehaviour
 
         // エントリー追加
 
-        if (cmdIndex != CMD_INDEX.CHANGE_WEAPON)
+        if (cmdIndex != CMD_INDEX.CLICK_R)
         {
             m_HotkeyEntry_Delete.gameObject.SetActive(true);
             // Id -1 with type NONE makes this entry clear the slot; the weapon-change slot never
@@ -78,7 +78,7 @@ public class UI_HotkeySetup : MonoBehaviour
         {
             // 空白エントリーを追加
 
-            if (cmdIndex == CMD_INDEX.CHANGE_WEAPON)
+            if (cmdIndex == CMD_INDEX.CLICK_R)
             {
                 // Id 0 is the blank entry for the weapon-change slot, matching the value OnClick
                 // puts back when that slot is vacated.
@@ -92,7 +92,7 @@ public class UI_HotkeySetup : MonoBehaviour
             foreach (SkillState state in GameManager.SkillStateList)
             {
                 // 右クリックへの設定しか表示しない
-                if (cmdIndex == CMD_INDEX.CHANGE_WEAPON)
+                if (cmdIndex == CMD_INDEX.CLICK_R)
                 {
                     SKILL_TYPE skillType = SkillManager.GetSkillType(state.skill_id);
                     // For the weapon-change slot only basic attack and shot skill types are

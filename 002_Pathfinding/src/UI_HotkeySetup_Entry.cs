@@ -1,5 +1,5 @@
 using Common;
-using Common.DEFINE;
+using static Common.DEFINE;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -114,7 +114,7 @@ public class UI_HotkeySetup_Entry : MonoBehaviour, IPointerEnterHandler, IPointe
                         Command cmd;
                         // The weapon-change slot is never left truly empty; it falls back to skill
                         // id 0 like the blank entry Open adds.
-                        if (i != (int)CMD_INDEX.CHANGE_WEAPON)
+                        if (i != (int)CMD_INDEX.CLICK_R)
                         {
                             cmd.id = -1;
                             cmd.Type = CMD_TYPE.NONE;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Video;
 
 /// <summary>
 /// Shows the player's detailed attributes next to the compared item's values, redrawing a row only

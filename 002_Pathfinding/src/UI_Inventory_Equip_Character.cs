@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using SpriteGlow;
 
 /// <summary>
 /// Plays the equipment-screen animation for the current player id, loading the clip asynchronously

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Common;
-using Common.DEFINE;
+using static Common.DEFINE;
 
 /// <summary>
 /// Item detail panel driven by UIManager.IsOpenItemDescription; the CanvasGroup on this object is

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Common.DEFINE;
+using static Common.DEFINE;
 
 /// <summary>
 /// One tab button; several tabs share the same filter value in UIManager, and each lights up when

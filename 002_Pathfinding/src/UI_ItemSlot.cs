@@ -65,7 +65,7 @@ public class UI_ItemSlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                                 // not else-ifs, so one click can trigger more than one of them
                                 // when their conditions overlap. The itemState copy stays the
                                 // original item throughout.
-                                if (category == Common.DEFINE.ITEM_CATEGORY.CONSUMPTION && ItemManager.IsUsableItem(itemState) == true)
+                                if (category == Common.DEFINE.ITEM_CATEGORY.CONSUMABLE && ItemManager.IsUsableItem(itemState) == true)
                                 {
                                     ItemManager.ExecUseItem(itemState);
                                     GameManager.RemoveItemToInventory(itemState);
@@ -319,11 +319,11 @@ public class UI_ItemSlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                     {
                         if (category == Common.DEFINE.ITEM_CATEGORY.EQUIP)
                         {
-                            // UNIQUE and above is an ordered comparison on the rarity enum, so any
-                            // rarity declared after UNIQUE also asks for confirmation before
+                            // LEGEND and above is an ordered comparison on the rarity enum, so any
+                            // rarity declared after LEGEND also asks for confirmation before
                             // conversion. Storage slots have no notice type here, so the
                             // NoticeType left over from before is kept.
-                            if (itemState.rarity >= Common.DEFINE.ITEM_RARITY.UNIQUE)
+                            if (itemState.rarity >= Common.DEFINE.ITEM_RARITY.LEGEND)
                             {
                                 UIManager.IsOpenConversionNotice    = true;
                                 UIManager.NoticeItem                = itemState;
@@ -651,7 +651,7 @@ public class UI_ItemSlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
             {
                 case Common.DEFINE.UI_INVENTORY_MODE.NORMAL:
                 {
-                    if (category == Common.DEFINE.ITEM_CATEGORY.CONSUMPTION && ItemManager.IsUsableItem(m_ItemState) == true)                                                   { return true; }
+                    if (category == Common.DEFINE.ITEM_CATEGORY.CONSUMABLE && ItemManager.IsUsableItem(m_ItemState) == true)                                                   { return true; }
                     if (m_ItemState.isUnidentified == true && GameManager.GetItemTypeToInventoryCount(Common.DEFINE.ITEM_TYPE.EQUIP_IDENT) > 0)                               { return true; }
                     if (category == Common.DEFINE.ITEM_CATEGORY.EQUIP && ItemManager.IsEquipableItem(m_ItemState) == true)                                                      { return true; }
                     // Valuables, collectables, identify items and minion materials always look
@@ -732,7 +732,7 @@ public class UI_ItemSlot : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                 {
                     case Common.DEFINE.UI_INVENTORY_MODE.NORMAL:
                     {
-                        // Unlike the click handler, this does not check for CONSUMPTION category.
+                        // Unlike the click handler, this does not check for CONSUMABLE category.
                         // It relies on IsUsableItem alone.
                         if (ItemManager.IsUsableItem(m_ItemState) == true)
                         {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Common.DEFINE;
+using static Common.DEFINE;
 
 /// <summary>
 /// Level label that rewrites its text only when the level changes.

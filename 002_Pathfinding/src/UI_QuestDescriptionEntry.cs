@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Common.DEFINE;
+using Common;
+using static Common.DEFINE;
 
 /// <summary>
 /// One objective line inside a quest log entry: text and checkbox track a single index of the

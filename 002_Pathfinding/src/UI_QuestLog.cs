@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Common.DEFINE;
+using Common;
+using static Common.DEFINE;
 
 /// <summary>
 /// Quest log panel: rebuilds its entries whenever the accepted quest list changes, unless shown in

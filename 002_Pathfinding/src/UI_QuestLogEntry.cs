@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Common.DEFINE;
+using Common;
+using static Common.DEFINE;
 
 /// <summary>
 /// One quest in the log: shows its name, builds one description entry per valid objective, and

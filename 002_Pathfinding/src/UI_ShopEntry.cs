@@ -14,7 +14,7 @@ public class UI_ShopEntry : MonoBehaviour
     private GameManager GameManager;
     private AudioManager AudioManager; 
     bool m_IsEndInit = false;
-    Common.ItemState m_ItemState = null;
+    Common.ItemState m_ItemState;
     int m_PlayerMoney = 0;
     int m_PriceValue = 0;
 

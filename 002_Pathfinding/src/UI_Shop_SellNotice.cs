@@ -1,6 +1,7 @@
 using UnityEngine;
 
-using Common.DEFINE;
+using Common;
+using static Common.DEFINE;
 
 /// <summary>
 /// Confirmation shown before selling a rare item from the inventory or from equipment.

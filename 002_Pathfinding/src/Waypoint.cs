@@ -129,7 +129,7 @@ public class Waypoint : MonoBehaviour
         if (col.tag != "Collider_CharHit") return;
         // The tagged collider sits on a child; the MapCharacter is looked up on its parent.
         MapCharacter chara = col.transform.parent.gameObject.GetComponent<MapCharacter>();
-        if (chara == null || chara.CharType != DEFINE.CHARACTER_TYPE.PLAYER) return;
+        if (chara == null || chara.CharType != DEFINE.MAPCHAR_TYPE.PLAYER) return;
 
         //フラグ条件が満たされていない場合はロックを解除しない
         if (GameManager.CompareFlagState(m_ScenarioFlags) == false) return;

@@ -470,6 +470,11 @@ namespace Common
             COLLECT_ITEM,                       // 指定数のアイテムを集める
         }
 
+        public enum SCENARIO_FLAG
+        {
+            REWARD_A_GET = 1020,
+        }
+
         public enum SKILL_CATEGORY
         {
             NONE = -1,                          // 未設定
@@ -774,6 +779,9 @@ namespace Common
 
         public const int NEWGAME_MONEY = 100;       // 新規開始時の所持金
 
+        public const int DEFAULT_ID = -1;                   // ID未設定
+        public const int DEFAULT_INVALID_VALUE = -1;        // 無効値(未指定)
+
         #region アドベンチャー専用定義
 
         /// <summary>
@@ -886,6 +894,10 @@ namespace Common
         public const int PLAYER_ID_MELEE02 = 4;                 // プレイヤーの近接攻撃番号
         public const int PLAYER_ID_CASTER02 = 5;                // プレイヤーの魔導攻撃番号
         public const int PLAYER_ID_MAX = 6;                     // プレイヤーの最大数
+
+        public const int PLAYER_SUMMON_MELEE_ID = 1000;         // プレイヤー召喚物(戦友再起)のキャラクターID
+        public const int PLAYER_SUMMON_CASTER_ID = 1001;        // プレイヤー召喚物(赫々たる大火力)のキャラクターID
+        public const int PLAYER_SUMMON_DECOY_ID = 1002;         // プレイヤー召喚物(君は蜃気楼)のキャラクターID
 
         public const float PLAYER_BASEPARAM_APT_A = 2.0f;       // 基礎パラメーター適正値　高
         public const float PLAYER_BASEPARAM_APT_B = 1.0f;       // 基礎パラメーター適正値　中
