@@ -27,6 +27,17 @@ public sealed class PlayerRun : IDisposable
 		return this;
 	}
 
+	/// <summary>A value the code keeps in a field of its own (any access).</summary>
+	public static T Field<T>(object target, string name)
+	{
+		for (var type = target.GetType(); type != null; type = type.BaseType)
+		{
+			var field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+			if (field != null) return (T)field.GetValue(target);
+		}
+		throw new ArgumentException(name);
+	}
+
 	public void Dispose()
 	{
 		if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);

@@ -38,6 +38,11 @@ namespace UnityEngine
 		public static TextWriter Out = Console.Out;
 		/// <summary>The scene table: each scene's name and what builds its root objects.</summary>
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
+		/// <summary>
+		/// What scene and prefab content holds under a reference ("Type.field"), where the code
+		/// relies on more than GetComponent can give: the builder fills the placeholder object.
+		/// </summary>
+		public static readonly Dictionary<string, Action<GameObject>> Content = new Dictionary<string, Action<GameObject>>();
 		/// <summary>Folder of the data assets (&lt;ScriptableObject type&gt;.json).</summary>
 		public static string DataFolder;
 		public static bool HasQuit { get; private set; }
@@ -131,7 +136,7 @@ namespace UnityEngine
 
 		public static IEnumerable<GameObject> LiveObjects()
 		{
-			return s_Objects.Where(o => !o.m_Destroyed).ToArray();
+			return s_Objects.Where(o => !o.m_Destroyed && !o.m_IsAsset).ToArray();
 		}
 
 		public static IEnumerable<Object> FindObjectsOfType(Type type)
@@ -442,7 +447,7 @@ namespace UnityEngine
 		/// <summary>Points the copy's references into the copied tree, and gives it its own lists.</summary>
 		private static void Remap(Component c, Dictionary<Object, Object> map)
 		{
-			for (var t = c.GetType(); t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
+			for (var t = c.GetType(); t != typeof(Component); t = t.BaseType)
 			{
 				foreach (var f in t.GetFields(AnyInstance))
 				{
@@ -451,7 +456,7 @@ namespace UnityEngine
 					{
 						f.SetValue(c, mapped);
 					}
-					else if (value is Array array && !f.IsInitOnly)
+					else if (value is Array array)
 					{
 						var copy = (Array)array.Clone();
 						for (int i = 0; i < copy.Length; i++)
@@ -460,7 +465,7 @@ namespace UnityEngine
 						}
 						f.SetValue(c, copy);
 					}
-					else if (value is IList list && value.GetType().IsGenericType && !f.IsInitOnly)
+					else if (value is IList list && value.GetType().IsGenericType)
 					{
 						var copy = (IList)Activator.CreateInstance(value.GetType());
 						foreach (var e in list) copy.Add(e is Object eo && map.TryGetValue(eo, out var m) ? m : e);
@@ -483,27 +488,59 @@ namespace UnityEngine
 			{
 				foreach (var f in t.GetFields(AnyInstance))
 				{
-					if (f.IsInitOnly || f.IsLiteral || !typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+					if (f.IsInitOnly || f.IsLiteral) continue;
 					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 					if (f.GetCustomAttribute<NonSerializedAttribute>() != null) continue;
-					if ((Object)f.GetValue(c) != null) continue;
-					var value = MakePlaceholder(f.FieldType, f.Name, c.gameObject, depth);
+					object current = f.GetValue(c);
+					// Unity's serialization leaves no string, list or array null.
+					if (current == null && f.FieldType == typeof(string)) f.SetValue(c, "");
+					else if (current == null && f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (current == null && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
+					if (!typeof(Object).IsAssignableFrom(f.FieldType) || (Object)current != null) continue;
+					var value = MakePlaceholder(f.FieldType, t.Name + "." + f.Name, f.Name, c.gameObject, depth);
 					if (value != null) f.SetValue(c, value);
 				}
 			}
 		}
 
-		private static Object MakePlaceholder(Type type, string name, GameObject parent, int depth)
+		private static Object MakePlaceholder(Type type, string key, string name, GameObject parent, int depth)
 		{
 			if (typeof(ScriptableObject).IsAssignableFrom(type)) return LoadDataAsset(type);
 			if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)) return null;
+			// A reference to one of the game's scripts points at the one the scene already holds.
+			if (type.Assembly != typeof(Engine).Assembly && typeof(Component).IsAssignableFrom(type))
+			{
+				var existing = FindObjectsOfType(type).FirstOrDefault();
+				if (existing != null) return existing;
+			}
+			// A reference named as a prefab holds an asset, copied by Instantiate; others hold scene objects.
+			bool isPrefab = name.Contains("Prefab") || name.EndsWith("Pref");
+			CreatingAsset = isPrefab;
 			var go = new GameObject(name);
+			CreatingAsset = false;
 			go.m_IsPlaceholder = true;
-			go.transform.SetParent(parent.transform, false);
+			if (!isPrefab) go.transform.SetParent(parent.transform, false);
+			if (Content.TryGetValue(key, out var build)) build(go);
+			foreach (var added in go.GetComponentsInChildren<Component>(true)) FillSerialized(added, depth + 1);
 			if (type == typeof(GameObject)) return go;
 			if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
+			var c = go.m_Components.FirstOrDefault(x => type.IsInstanceOfType(x));
+			if (c == null)
+			{
+				c = go.AddComponent(type);
+				FillSerialized(c, depth + 1);
+			}
+			return c;
+		}
+
+		/// <summary>A component asked of a placeholder: it stands for prefab content, so it is added and filled.</summary>
+		internal static Component AddPlaceholderComponent(GameObject go, Type type)
+		{
+			bool outer = s_Deferred == null;
+			if (outer) BeginDeferred();
 			var c = go.AddComponent(type);
-			FillSerialized(c, depth + 1);
+			FillSerialized(c, 1);
+			if (outer) EndDeferred();
 			return c;
 		}
 

@@ -101,7 +101,7 @@ namespace UnityEngine
 			}
 			if (m_IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !m_Destroyed)
 			{
-				return AddComponent(type);
+				return Engine.AddPlaceholderComponent(this, type);
 			}
 			return null;
 		}
