@@ -484,6 +484,7 @@ namespace UnityEngine
 		internal static void FillSerialized(Component c, int depth)
 		{
 			if (depth > MaxPlaceholderDepth) return;
+			var filled = new List<Object>();
 			for (var t = c.GetType(); t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
 			{
 				foreach (var f in t.GetFields(AnyInstance))
@@ -497,20 +498,22 @@ namespace UnityEngine
 					else if (current == null && f.FieldType.IsArray && f.FieldType.GetArrayRank() == 1) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 					else if (current == null && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
 					if (!typeof(Object).IsAssignableFrom(f.FieldType) || (Object)current != null) continue;
-					var value = MakePlaceholder(f.FieldType, t.Name + "." + f.Name, f.Name, c.gameObject, depth);
+					var value = MakePlaceholder(f.FieldType, t.Name + "." + f.Name, f.Name, c.gameObject, depth, filled);
 					if (value != null) f.SetValue(c, value);
+					filled.Add(value);
 				}
 			}
 		}
 
-		private static Object MakePlaceholder(Type type, string key, string name, GameObject parent, int depth)
+		private static Object MakePlaceholder(Type type, string key, string name, GameObject parent, int depth, List<Object> filled)
 		{
 			if (typeof(ScriptableObject).IsAssignableFrom(type)) return LoadDataAsset(type);
 			if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)) return null;
-			// A reference to one of the game's scripts points at the one the scene already holds.
+			// A reference to one of the game's scripts points at the one the scene already holds
+			// (two references of one script to the same type stand for two objects).
 			if (type.Assembly != typeof(Engine).Assembly && typeof(Component).IsAssignableFrom(type))
 			{
-				var existing = FindObjectsOfType(type).FirstOrDefault();
+				var existing = FindObjectsOfType(type).FirstOrDefault(o => !filled.Contains(o));
 				if (existing != null) return existing;
 			}
 			// A reference named as a prefab holds an asset, copied by Instantiate; others hold scene objects.

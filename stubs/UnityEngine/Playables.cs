@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Playables: a playable is a clock (time and speed) that the frame loop runs.
+// Stand-in for UnityEngine.Playables: a playable is a clock (time and speed) that its owner advances.
 namespace UnityEngine.Playables
 {
 	public interface IPlayable
