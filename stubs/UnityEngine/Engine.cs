@@ -97,7 +97,7 @@ namespace UnityEngine
 					Call(() => method.Invoke(null, null));
 				}
 			}
-			var op = SceneManager.LoadSceneAsync(firstScene);
+			SceneManager.LoadSceneAsync(firstScene);
 			if (Scenes.ContainsKey(firstScene)) ActivateScene(s_Loads[0]);
 		}
 
@@ -200,7 +200,7 @@ namespace UnityEngine
 			}
 		}
 
-		public static void SendToAll(string message)
+		private static void SendToAll(string message)
 		{
 			foreach (var c in Behaviours())
 			{
@@ -211,8 +211,6 @@ namespace UnityEngine
 
 		#region objects and components
 		internal static int SceneForNewObject() { return s_Deferred != null && s_BuildingScene != 0 ? s_BuildingScene : s_ActiveScene; }
-
-		internal static void Register(GameObject go) { s_Objects.Add(go); }
 
 		internal static Component AddComponentInternal(GameObject go, Type type)
 		{
