@@ -1,6 +1,7 @@
 // The host's scene table: the root objects each scene of the build holds, and the content under
 // the references where the code needs more than GetComponent gives. Scene files are not written;
 // the engine fills the objects' other serialized references with placeholders.
+using System;
 using System.Reflection;
 using Common;
 using UnityEngine;
@@ -28,7 +29,76 @@ namespace Player
 				new GameObject("Title_Main", typeof(Title_Main)).tag = "SceneScript_Main";
 			};
 
+			// The map scene: its script, the loader, the pathfinder, the player and the roots the code finds by name.
+			Engine.Scenes["Game_Map"] = () =>
+			{
+				// The loader starts before the script that runs its first step.
+				new GameObject("MapLoader", typeof(MapLoader));
+				var main = new GameObject("Game_Map_Main", typeof(Game_Map_Main));
+				main.tag = "SceneScript_Main";
+				new GameObject("AstarPath", typeof(AstarPath));
+				var characters = new GameObject("Characters");
+				var player = Child(characters, "Player");
+				player.AddComponent<MapCharacter>();
+				player.AddComponent<Pathfinding.AIDestinationSetter>();
+				player.AddComponent<Pathfinding.AILerp>();
+				player.AddComponent<Seeker>();
+				player.AddComponent<FoW.FogOfWarUnit>();
+				foreach (string name in new[] { "EnemySpawners", "NPCSpawners", "MapItems", "BattleEffects", "SkillObjects", "MapChangers", "MoveTargets" })
+				{
+					new GameObject(name);
+				}
+				var mapCamera = new GameObject("Camera_GameMap", typeof(Camera), typeof(MapCamera));
+				mapCamera.tag = "MainCamera";
+				var minimapCamera = new GameObject("Camera_MiniMap", typeof(Camera), typeof(FoW.FogOfWar));
+				var gameMapMain = main.GetComponent<Game_Map_Main>();
+				SetField(gameMapMain, "PlayerObj", player);
+				SetField(gameMapMain, "MapCamera", mapCamera.GetComponent<Camera>());
+				SetField(gameMapMain, "MinimapCamera", minimapCamera.GetComponent<Camera>());
+			};
+			// The UI scene over the map: its script, camera and canvas, the HUD, and the item and operation descriptions.
+			Engine.Scenes["Game_UI"] = () =>
+			{
+				new GameObject("Game_UI_Main", typeof(Game_UI_Main));
+				new GameObject("Camera_UI", typeof(Camera));
+				var canvas = new GameObject("Canvas_UI", typeof(Canvas));
+				new GameObject("ItemDescription_Main", typeof(UI_ItemDescription), typeof(CanvasGroup));
+				new GameObject("ItemDescription_Sub", typeof(UI_ItemDescription), typeof(CanvasGroup));
+				new GameObject("UI_OperationDescription", typeof(RectTransform), typeof(UI_OperationDescription));
+				foreach (Type hud in new[] { typeof(UI_Top), typeof(UI_Money), typeof(UI_PlayerLvText), typeof(UI_Menu_SkillPoint), typeof(UI_Minimap),
+					typeof(UI_QuestLog), typeof(UI_Announce), typeof(UI_AchieveNotification), typeof(UI_BuffState), typeof(UI_EnemyParam),
+					typeof(UI_BrokenEquip), typeof(UI_CharPict), typeof(UI_Menu_DashMode), typeof(UI_Menu_Inventory), typeof(UI_Menu_SkillTree),
+					typeof(UI_Menu_MapView), typeof(UI_Menu_ReturnTown), typeof(UI_Menu_PauseMenu), typeof(UI_Menu_Achieve) })
+				{
+					var part = Child(canvas, hud.Name);
+					part.AddComponent(hud);
+					if (hud == typeof(UI_Top) || hud == typeof(UI_Menu_SkillPoint) || hud == typeof(UI_CharPict)) part.AddComponent<CanvasGroup>();
+				}
+				for (int type = 0; type < 3; type++)
+				{
+					SetField(Child(canvas, "UI_PlayerGauge_" + type).AddComponent<UI_PlayerGauge>(), "m_Type", type);
+				}
+				// The bar's 11 slots: the two clicks and the hot keys 00-08.
+				for (var index = DEFINE.CMD_INDEX.CLICK_L; index <= DEFINE.CMD_INDEX.SLOT_08; index++)
+				{
+					SetField(Child(canvas, "UI_Hotkey_" + index).AddComponent<UI_Hotkey>(), "m_Index", index);
+				}
+			};
+			// The story scene: its script and the ADV engine.
+			Engine.Scenes["Game_Adv"] = () =>
+			{
+				new GameObject("Game_Adv_Main", typeof(Game_Adv_Main));
+				new GameObject("AdvEngine", typeof(Utage.AdvEngine));
+			};
+
 			Engine.Content.Clear();
+			// References the scenes leave empty: the scripts set them while they run.
+			foreach (string key in new[] { "UIManager.m_ViewParamEnemy", "Game_Map_Main.m_CursorHitCharObj", "Game_Map_Main.m_CursorHitItemObj",
+				"MapCamera.m_TrackingTarget", "MapCharacter.Player", "MapCharacter.TrackingItemObj", "MapCharacter.TrackingNPCObj",
+				"MapCharacter.m_AccessingNPCObj", "MapCharacter.m_ParentCharObj", "SkillObject.m_CreateChar", "SkillObject.m_CreateCharObj" })
+			{
+				Engine.Content[key] = null;
+			}
 			Engine.Content["Title_Main.m_DataMenuParent"] = go => go.AddComponent<UI_DataMenuParent>();
 			// The difficulty menu lists one entry per difficulty.
 			Engine.Content["Title_Main.m_DiffMenuParent"] = go =>
@@ -38,6 +108,12 @@ namespace Player
 				{
 					SetField(Child(go, "DiffMenuEntry_" + diff).AddComponent<DiffMenuEntry>(), "diff", diff);
 				}
+			};
+			// The hot key setup panel shows the detail of the entry pointed at.
+			Engine.Content["Game_UI_Main.m_HotkeySetup"] = go =>
+			{
+				go.AddComponent<UI_HotkeySetup>();
+				Child(go, "UI_HotkeySetup_Detail").AddComponent<UI_HotkeySetup_Detail>();
 			};
 			// The config screen: its language list (JP, EN, ZH_CN) and one row per key binding.
 			Engine.Content["UI_Config.m_ConfigPrefab"] = go =>
@@ -69,7 +145,8 @@ namespace Player
 		// A value the scene sets in the inspector.
 		private static void SetField(object target, string name, object value)
 		{
-			target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+			FieldInfo field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			field.SetValue(target, field.FieldType.IsEnum ? Enum.ToObject(field.FieldType, value) : value);
 		}
 	}
 }

@@ -98,7 +98,7 @@ public class TitleTests
 			"call DiffMenuParent.OnClick_Entry 1", "text");
 		Assert.Contains("dialogTxt: Start the game on Normal?", run.Output);
 		run.Do("call DiffMenuParent.OnClick_Dialog_OK", "wait 3");
-		Assert.Contains("[scene] Game_Map is not in the build", run.Output);
+		Assert.Contains("[scene] loaded Game_Map", run.Output);
 		Assert.Equal(DEFINE.GAME_DIFF.NORMAL, GameManager.Instance.GameDiff);
 		Assert.Equal(3, GameManager.Instance.SaveDataIndex);
 		Assert.Equal(0, GameManager.Instance.CurrentMapID);
@@ -138,7 +138,7 @@ public class TitleTests
 		run.Do("call UI_DataMenuEntry#2.OnClick_Select", "wait 3");
 		Assert.Equal(1234, GameManager.Instance.Money);
 		Assert.Equal(110, GameManager.Instance.CurrentMapID);
-		Assert.Contains("[scene] Game_Map is not in the build", run.Output);
+		Assert.Contains("[scene] loaded Game_Map", run.Output);
 		Assert.DoesNotContain("[error]", run.Output);
 	}
 

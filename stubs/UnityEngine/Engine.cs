@@ -83,6 +83,7 @@ namespace UnityEngine
 			s_QuitRequested = s_QuitCancelled = HasQuit = false;
 			Time.frameCount = 0;
 			Input.Clear();
+			EventSystems.EventSystem.s_PointerOver = null;
 			Screen.fullScreen = true;
 			Random.InitState(0);
 		}
@@ -133,6 +134,23 @@ namespace UnityEngine
 		}
 
 		public static void PressKey(KeyCode key) { Input.Press(key); }
+
+		/// <summary>The player's window is closed: the game is asked to quit and runs until it has (at most a minute).</summary>
+		public static void CloseWindow()
+		{
+			RequestQuit();
+			for (int i = 0; i < 3600 && !HasQuit; i++) Step();
+		}
+
+		/// <summary>Puts the pointer over the world point as the main camera shows it.</summary>
+		public static void PointAt(Vector2 world)
+		{
+			EventSystems.EventSystem.s_PointerOver = null;
+			Input.mousePosition = Camera.main == null ? (Vector3)world : Camera.main.WorldToScreenPoint(world);
+		}
+
+		/// <summary>Puts the pointer over a UI element, as the event system sees it.</summary>
+		public static void PointAt(GameObject ui) { EventSystems.EventSystem.s_PointerOver = ui; }
 
 		public static IEnumerable<GameObject> LiveObjects()
 		{
@@ -505,6 +523,8 @@ namespace UnityEngine
 
 		private static Object MakePlaceholder(Type type, string key, string name, GameObject parent, int depth, List<Object> filled)
 		{
+			// A key given no builder is a reference the scene leaves empty (the script sets it while it runs).
+			if (Content.TryGetValue(key, out var build) && build == null) return null;
 			if (typeof(ScriptableObject).IsAssignableFrom(type)) return LoadDataAsset(type);
 			if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)) return null;
 			// A reference to one of the game's scripts points at the one the scene already holds
@@ -521,7 +541,8 @@ namespace UnityEngine
 			CreatingAsset = false;
 			go.m_IsPlaceholder = true;
 			if (!isPrefab) go.transform.SetParent(parent.transform, false);
-			if (Content.TryGetValue(key, out var build)) build(go);
+			build?.Invoke(go);
+			foreach (var part in go.GetComponentsInChildren<Transform>(true)) part.gameObject.m_IsPlaceholder = true;
 			foreach (var added in go.GetComponentsInChildren<Component>(true)) FillSerialized(added, depth + 1);
 			if (type == typeof(GameObject)) return go;
 			if (typeof(Transform).IsAssignableFrom(type)) return go.transform;

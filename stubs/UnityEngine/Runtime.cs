@@ -53,9 +53,11 @@ namespace UnityEngine
 			s_Pending.Clear();
 			s_Down.Clear();
 			s_Up.Clear();
+			mousePosition = Vector3.zero;
 		}
 
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		/// <summary>Where the host put the pointer, in screen pixels.</summary>
+		public static Vector3 mousePosition { get; internal set; }
 		public static bool anyKeyDown { get { return s_Down.Count > 0; } }
 		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
 		public static bool GetKey(KeyCode key) { return s_Down.Contains(key); }

@@ -91,9 +91,12 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		public bool IsPointerOverGameObject() { return false; }
+		/// <summary>The UI element the host pointed at; moving the pointer over the map clears it.</summary>
+		internal static GameObject s_PointerOver;
 
-		public bool IsPointerOverGameObject(int pointerId) { return false; }
+		public bool IsPointerOverGameObject() { return s_PointerOver != null && s_PointerOver.activeInHierarchy; }
+
+		public bool IsPointerOverGameObject(int pointerId) { return IsPointerOverGameObject(); }
 
 		protected override void OnEnable()
 		{

@@ -1,5 +1,7 @@
-// Stand-in for the Fog of War asset's FogOfWar: the fog over the map, one byte a cell (255 is
-// unexplored, 0 is clear), one cell a world unit. Nothing is drawn.
+// Stand-in for the Fog of War asset's FogOfWar and FogOfWarUnit: the fog over the map, one byte a
+// cell (255 is unexplored, 0 is clear), one cell a world unit, cleared each frame around the units
+// (the player prefab carries one). Nothing is drawn.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace FoW
@@ -40,6 +42,25 @@ namespace FoW
 			}
 		}
 
+		void Update()
+		{
+			int side = Mathf.Max(1, Mathf.CeilToInt(mapSize));
+			Vector2 origin = mapOffset - new Vector2(mapSize, mapSize) * 0.5f;
+			FogOfWarUnit.registeredUnits.RemoveAll(unit => unit == null);
+			foreach (FogOfWarUnit unit in FogOfWarUnit.registeredUnits)
+			{
+				Vector2 pos = (Vector2)unit.transform.position - origin;
+				for (int y = Mathf.FloorToInt(pos.y - unit.circleRadius); y <= pos.y + unit.circleRadius; y++)
+				{
+					for (int x = Mathf.FloorToInt(pos.x - unit.circleRadius); x <= pos.x + unit.circleRadius; x++)
+					{
+						if (x < 0 || y < 0 || x >= side || y >= side) continue;
+						if (Vector2.Distance(new Vector2(x + 0.5f, y + 0.5f), pos) <= unit.circleRadius) fogValues[y * side + x] = 0;
+					}
+				}
+			}
+		}
+
 		/// <summary>
 		/// Rebuilds the fog for the map size, all of it unexplored.
 		/// </summary>
@@ -52,5 +73,17 @@ namespace FoW
 				m_FogValues[i] = FOGGED;
 			}
 		}
+	}
+
+	/// <summary>A thing that sees: the fog clears within its radius.</summary>
+	public class FogOfWarUnit : MonoBehaviour
+	{
+		public static readonly List<FogOfWarUnit> registeredUnits = new List<FogOfWarUnit>();
+
+		public float circleRadius = 5;
+
+		void OnEnable() { registeredUnits.Add(this); }
+
+		void OnDisable() { registeredUnits.Remove(this); }
 	}
 }

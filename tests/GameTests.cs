@@ -1,0 +1,168 @@
+using System.IO;
+using System.Linq;
+using Common;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GameTests
+{
+	// New game on a slot, Easy, as typed on Title; the map is ready after the wait.
+	public static PlayerRun NewGame(int slot = 0)
+	{
+		return new PlayerRun().Boot().Do("wait 8", "call Title_Main.OnClick_NewGame", "wait 1", "call UI_DataMenuEntry#" + slot + ".OnClick_Select",
+			"call UI_DataMenuPrefab.OnClick_Dialog_OK", "call DiffMenuParent.OnClick_Entry 0", "call DiffMenuParent.OnClick_Dialog_OK", "wait 10");
+	}
+
+	private static GameManager Game { get { return GameManager.Instance; } }
+
+	private static Vector2 PlayerPos { get { var state = Game.GetPlayerState(); return new Vector2(state.pos_x, state.pos_y); } }
+
+	private static JObject SaveFile(PlayerRun run, string name = "SaveFile.es3")
+	{
+		string path = Path.Combine(run.DataPath, name);
+		return File.Exists(path) ? JObject.Parse(File.ReadAllText(path)) : new JObject();
+	}
+
+	[Fact]
+	public void NewGameLoadsTheMapWithItsUiAndStoryScenesAndShowsTheHud()
+	{
+		using var run = NewGame().Do("text");
+		Assert.Contains("[scene] loaded Game_Map\n[scene] loaded Game_UI\n[scene] loaded Game_Adv", run.Output.Replace("\r", ""));
+		Assert.Contains("[audio] play BGM0100", run.Output);
+		Assert.Equal(DEFINE.GAME_STEP.GAME_MAIN, Game.GetGameStep());
+		Assert.Equal(0, Game.CurrentMapID);
+		Assert.Equal(new Vector2(15.5f, 20f), PlayerPos);
+		Assert.Contains("UI_PlayerGauge_0/Text: 108 / 108", run.Output);
+		Assert.Contains("UI_Minimap/m_MapNameTxt: Starting Point", run.Output);
+		Assert.Contains("UI_PlayerLvText/m_Text: 1", run.Output);
+		Assert.DoesNotContain("[error]", run.Output);
+	}
+
+	[Fact]
+	public void AClickOnTheMapWalksThePlayerThereAndClearsTheFogButAClickOnTheUiDoesNot()
+	{
+		using var run = NewGame().Do("call UI_Menu_Inventory.OnPointerEnter", "key Mouse0", "wait 2");
+		Assert.Equal(new Vector2(15.5f, 20f), PlayerPos);
+		run.Do("mouse 20 22", "key Mouse0", "wait 3");
+		Assert.Equal(new Vector2(20f, 22f), PlayerPos);
+		Assert.True(Game.PlayingState.moveDistance > 4f);
+		var fog = Object.FindObjectOfType<FoW.FogOfWar>();
+		// The fog is 40 cells a side around the map's centre (20, 15): world (20, 22) is cell (20, 27).
+		Assert.Equal(0, fog.fogValues[27 * 40 + 20]);
+		Assert.Equal(255, fog.fogValues[40 * 40 - 1]);
+		Assert.DoesNotContain("[error]", run.Output);
+	}
+
+	[Fact]
+	public void SpaceAndTheDashButtonToggleDashMode()
+	{
+		using var run = NewGame();
+		bool dash = Game.IsDashMode;
+		run.Do("key Space", "wait 0.2");
+		Assert.Equal(!dash, Game.IsDashMode);
+		run.Do("call UI_Menu_DashMode.ClickButton", "wait 0.2");
+		Assert.Equal(dash, Game.IsDashMode);
+		Assert.Equal(2, run.Output.Split("[audio] play SE0020").Length - 1);
+	}
+
+	[Fact]
+	public void ReturnToTownCastsThenLoadsTheTownAndSavesAPortalButTheTownRefusesIt()
+	{
+		using var run = NewGame().Do("key T", "wait 4");
+		Assert.Equal(0, Game.CurrentMapID);
+		run.Do("call GameManager.SetScenarioFlag 26 true", "mouse 20 22", "key Mouse0", "wait 3", "key T", "wait 8");
+		Assert.Contains("[audio] play SE0130", run.Output);
+		Assert.Equal(110, Game.CurrentMapID);
+		Assert.Equal(new Vector2(22f, 18f), PlayerPos);
+		Assert.Equal(0, Game.SavedPortalMapID);
+		Assert.Equal(new Vector2(20f, 22f), Game.SavedPortalMapPos);
+		run.Do("key T", "wait 4");
+		Assert.Contains("[audio] play cmnv_riru_038", run.Output);
+		Assert.Equal(110, Game.CurrentMapID);
+		Assert.Equal(new Vector2(22f, 18f), PlayerPos);
+		Assert.DoesNotContain("[error]", run.Output);
+	}
+
+	[Fact]
+	public void AMapChangeKeepsTheFogAndLoadsTheNewMapWithItsBgm()
+	{
+		using var run = NewGame().Do("call Game_Map_Main.ExecMapChange 110", "wait 5");
+		Assert.Equal(110, Game.CurrentMapID);
+		Assert.Contains("[audio] play BGM0110", run.Output);
+		Assert.Contains(Game.MapFogStateList, fog => fog.map_id == 0);
+		Assert.Equal(DEFINE.GAME_STEP.GAME_MAIN, Game.GetGameStep());
+		Assert.DoesNotContain("[error]", run.Output);
+	}
+
+	[Fact]
+	public void TheAutosaveAndThePauseMenuSaveTheSlot()
+	{
+		using var run = NewGame(2).Do("wait 61");
+		Assert.NotNull(SaveFile(run)["SaveData02"]);
+		File.Delete(Path.Combine(run.DataPath, "SaveFile.es3"));
+		run.Do("key O", "wait 1", "call UI_PauseMenu.OnClick_ReturnTitle", "call UI_PauseMenu.OnClick_Dialog_OK", "wait 5");
+		Assert.NotNull(SaveFile(run)["SaveData02"]);
+		Assert.Equal("Title", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void QuittingFromThePauseMenuOrClosingTheWindowSavesFirst()
+	{
+		using var run = NewGame(3).Do("key O", "wait 1", "call UI_PauseMenu.OnClick_QuitGame", "call UI_PauseMenu.OnClick_Dialog_OK", "wait 5");
+		Assert.Contains("[quit]", run.Output);
+		Assert.NotNull(SaveFile(run)["SaveData03"]);
+		using var closed = NewGame(4).Do("quit");
+		Assert.Contains("[quit]", closed.Output);
+		Assert.NotNull(SaveFile(closed)["SaveData04"]);
+	}
+
+	[Fact]
+	public void OnAMapThatForbidsSavingThePauseDialogSaysSoAndNothingIsSaved()
+	{
+		using var run = NewGame().Do("call Game_Map_Main.ExecMapChange 200", "wait 5", "key O", "wait 1", "call UI_PauseMenu.OnClick_ReturnTitle", "wait 0.5", "text");
+		Assert.Contains("m_DialogMsg: Return to the title screen?", run.Output);
+		run.Do("call UI_PauseMenu.OnClick_Dialog_OK", "wait 5");
+		Assert.Contains("[scene] loaded Title", run.Output.Split("BGM0200")[1]);
+		Assert.Null(SaveFile(run)["SaveData00"]);
+	}
+
+	[Fact]
+	public void ALoadedSaveStartsAtTheSavedMapAndPositionWithTheSavedMoney()
+	{
+		using var run = NewGame(1).Do("mouse 20 22", "key Mouse0", "wait 3", "call Game_Map_Main.ExecMapChange 110", "wait 5", "mouse 18 16", "key Mouse0", "wait 3");
+		Vector2 saved = PlayerPos;
+		Assert.NotEqual(new Vector2(20f, 22f), saved);
+		Game.Money = 250;
+		run.Do("key O", "wait 1", "call UI_PauseMenu.OnClick_ReturnTitle", "call UI_PauseMenu.OnClick_Dialog_OK", "wait 5",
+			"call Title_Main.OnClick_LoadGame", "wait 1", "text");
+		Assert.Contains("m_MapNameTxt: Town", run.Output);
+		run.Do("call UI_DataMenuEntry#1.OnClick_Select", "wait 10");
+		Assert.Equal(110, Game.CurrentMapID);
+		Assert.Equal(saved, PlayerPos);
+		Assert.Equal(250, Game.Money);
+		Assert.Equal(DEFINE.GAME_STEP.GAME_MAIN, Game.GetGameStep());
+		Assert.DoesNotContain("[error]", run.Output);
+	}
+
+	[Fact]
+	public void ASaveWithATrialCutOffFlagQuitsWhenItsMapLoads()
+	{
+		using var run = NewGame(1).Do("call GameManager.SetScenarioFlag 54 true", "key O", "wait 1", "call UI_PauseMenu.OnClick_ReturnTitle",
+			"call UI_PauseMenu.OnClick_Dialog_OK", "wait 5");
+		Assert.DoesNotContain("[quit]", run.Output);
+		run.Do("call Title_Main.OnClick_LoadGame", "wait 1", "call UI_DataMenuEntry#1.OnClick_Select", "wait 10");
+		Assert.Contains("[quit]", run.Output);
+	}
+
+	[Fact]
+	public void AStoryLabelPlaysInGameAdvUnlocksItsGalleryEntryAndReturnsToTheGame()
+	{
+		using var run = NewGame().Do("call AdvDirectManager.SetEVLabel HEV0000", "wait 1");
+		Assert.Contains("[adv] HEV0000", run.Output);
+		Assert.True(GalleryManager.Instance.IsUnlockReplay(0));
+		Assert.NotNull(SaveFile(run, "GalleryData").Properties().FirstOrDefault());
+		Assert.Equal(DEFINE.GAME_STEP.GAME_MAIN, Game.GetGameStep());
+		Assert.Equal("NONE", AdvDirectManager.Instance.GetEVLabel());
+	}
+}
