@@ -135,6 +135,21 @@ namespace UnityEngine
 
 		public static void PressKey(KeyCode key) { Input.Press(key); }
 
+		/// <summary>Holds a key down while the given seconds of game time run.</summary>
+		public static void HoldKey(KeyCode key, float seconds)
+		{
+			int frames = (int)Math.Round(seconds / Time.deltaTime);
+			Input.Hold(key, frames);
+			for (int i = 0; i < frames && !HasQuit; i++) Step();
+		}
+
+		/// <summary>Turns the mouse wheel for one frame.</summary>
+		public static void ScrollWheel(float amount)
+		{
+			Input.Scroll(amount);
+			Step();
+		}
+
 		/// <summary>The player's window is closed: the game is asked to quit and runs until it has (at most a minute).</summary>
 		public static void CloseWindow()
 		{
@@ -552,6 +567,19 @@ namespace UnityEngine
 				c = go.AddComponent(type);
 				FillSerialized(c, depth + 1);
 			}
+			return c;
+		}
+
+		/// <summary>A new scene object with the component, its references filled as a scene object's are.</summary>
+		public static Component AddSceneObject(Type type, Transform parent, Vector3 position)
+		{
+			BeginDeferred();
+			var go = new GameObject(type.Name);
+			go.transform.SetParent(parent, false);
+			go.transform.position = position;
+			var c = go.AddComponent(type);
+			FillSerialized(c, 1);
+			EndDeferred();
 			return c;
 		}
 

@@ -32,27 +32,55 @@ namespace UnityEngine
 		Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6,
 	}
 
-	/// <summary>Input fed by the host: a pressed key is down for one frame.</summary>
+	/// <summary>Input fed by the host: a pressed key is down for one frame, a held key for its frames.</summary>
 	public static class Input
 	{
+		// The project's input-manager buttons and the keys they name (the game binds the same to cInput).
+		private static readonly Dictionary<string, KeyCode> s_Buttons = new Dictionary<string, KeyCode>
+		{
+			{ "LeftClick", KeyCode.Mouse0 }, { "RightClick", KeyCode.Mouse1 }, { "ChangeMode_Dash", KeyCode.Space },
+		};
+
 		private static HashSet<KeyCode> s_Pending = new HashSet<KeyCode>();
+		private static Dictionary<KeyCode, int> s_Held = new Dictionary<KeyCode, int>();
+		private static HashSet<KeyCode> s_Current = new HashSet<KeyCode>();
 		private static HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
 		private static HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
+		private static float s_PendingWheel;
+		private static float s_Wheel;
 
 		internal static void Press(KeyCode key) { s_Pending.Add(key); }
 
+		internal static void Hold(KeyCode key, int frames) { s_Held[key] = frames; }
+
+		internal static void Scroll(float amount) { s_PendingWheel += amount; }
+
 		internal static void BeginFrame()
 		{
-			s_Up = s_Down;
-			s_Down = s_Pending;
+			var previous = s_Current;
+			s_Current = s_Pending;
+			foreach (var key in new List<KeyCode>(s_Held.Keys))
+			{
+				if (s_Held[key]-- > 0) s_Current.Add(key);
+				else s_Held.Remove(key);
+			}
+			s_Down = new HashSet<KeyCode>(s_Current);
+			s_Down.ExceptWith(previous);
+			s_Up = previous;
+			s_Up.ExceptWith(s_Current);
 			s_Pending = new HashSet<KeyCode>();
+			s_Wheel = s_PendingWheel;
+			s_PendingWheel = 0f;
 		}
 
 		internal static void Clear()
 		{
 			s_Pending.Clear();
+			s_Held.Clear();
+			s_Current.Clear();
 			s_Down.Clear();
 			s_Up.Clear();
+			s_PendingWheel = s_Wheel = 0f;
 			mousePosition = Vector3.zero;
 		}
 
@@ -60,15 +88,15 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get; internal set; }
 		public static bool anyKeyDown { get { return s_Down.Count > 0; } }
 		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-		public static bool GetKey(KeyCode key) { return s_Down.Contains(key); }
+		public static bool GetKey(KeyCode key) { return s_Current.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-		// No virtual buttons or axes are set up in this player.
-		public static bool GetButton(string buttonName) { return false; }
-		public static bool GetButtonDown(string buttonName) { return false; }
-		public static float GetAxis(string axisName) { return 0f; }
-		public static void ResetInputAxes() { s_Down.Clear(); }
+		public static bool GetButton(string buttonName) { return s_Buttons.TryGetValue(buttonName, out var key) && GetKey(key); }
+		public static bool GetButtonDown(string buttonName) { return s_Buttons.TryGetValue(buttonName, out var key) && GetKeyDown(key); }
+		// Only the wheel is an axis here.
+		public static float GetAxis(string axisName) { return axisName == "Mouse ScrollWheel" ? s_Wheel : 0f; }
+		public static void ResetInputAxes() { s_Down.Clear(); s_Current.Clear(); s_Wheel = 0f; }
 	}
 
 	public static class Application
