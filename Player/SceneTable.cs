@@ -109,6 +109,19 @@ namespace Player
 					SetField(Child(go, "DiffMenuEntry_" + diff).AddComponent<DiffMenuEntry>(), "diff", diff);
 				}
 			};
+			// A character's hit and mouse colliders, and a map item's mouse collider, carry the tags the clicks and skills look for.
+			Engine.Content["MapCharacter.HitCollider"] = go => go.tag = "Collider_CharHit";
+			Engine.Content["MapCharacter.MouseCollider"] = go => go.tag = "Collider_CharMouse";
+			Engine.Content["MapItem.m_MouseCollider"] = go => go.tag = "Collider_ItemMouse";
+			// A skill object hits through its own trigger collider.
+			Engine.Content["SkillManager.PrefabSkillObject"] = go =>
+			{
+				var collider = go.AddComponent<BoxCollider2D>();
+				collider.isTrigger = true;
+				SetField(go.AddComponent<SkillObject>(), "Collider", collider);
+			};
+			// An announcement line shows its text.
+			Engine.Content["UI_Announce.baseEntry"] = go => Child(go, "Text").AddComponent<Text>();
 			// The hot key setup panel shows the detail of the entry pointed at.
 			Engine.Content["Game_UI_Main.m_HotkeySetup"] = go =>
 			{

@@ -474,7 +474,7 @@ public class MapCharacter : MonoBehaviour {
             // ストーリー映像の場合のみ、アニメーション更新しとく
             if (GameMng.GetGameStep() == Common.DEFINE.GAME_STEP.ADV_START &&
                 CharType == Common.DEFINE.MAPCHAR_TYPE.PLAYER &&
-                CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NONE) {
+                CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NORMAL) {
                 Update_Anim();
             }
 
@@ -573,7 +573,7 @@ public class MapCharacter : MonoBehaviour {
     /// </summary>
     private void Update_AIThinking() {
         if(m_LocalState.charType == Common.DEFINE.MAPCHAR_TYPE.PLAYER &&
-            m_LocalState.charSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NONE) {
+            m_LocalState.charSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NORMAL) {
             return;
         }
 
@@ -1049,7 +1049,7 @@ public class MapCharacter : MonoBehaviour {
             // HP回復のディレイが0以下なら
             if (m_AutoRecoveryTime_HP <= 0) {
                 if (CharType == Common.DEFINE.MAPCHAR_TYPE.PLAYER &&
-                    CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NONE &&
+                    CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NORMAL &&
                     CharMng.GetBuffValue(m_LocalState, Common.DEFINE.BUFF_TYPE.POISON) <= 0) {
                     // The player regains 4% of max HP every 6.5 s, and at least 1 HP. Example: 180
                     // max HP gives 7.2, which CalcNowHP truncates to 7. Poison stops this
@@ -1069,7 +1069,7 @@ public class MapCharacter : MonoBehaviour {
             // MP回復のディレイが0以下なら
             if (m_AutoRecoveryTime_MP <= 0) {
                 if (CharType == Common.DEFINE.MAPCHAR_TYPE.PLAYER &&
-                    CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NONE) {
+                    CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NORMAL) {
                     // MP regeneration is 4% of max MP plus the passive bonus, with a minimum of 1.
                     // It is not blocked by poison.
                     autoRecovery = (float)CharMng.GetCharParam_MaxMP(m_LocalState) * 0.04f;
@@ -1294,7 +1294,7 @@ public class MapCharacter : MonoBehaviour {
 
             // プレイヤーキャラクターの場合
             if (CharType == Common.DEFINE.MAPCHAR_TYPE.PLAYER &&
-                CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NONE) {
+                CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NORMAL) {
 
                 string voice = "NONE";
                 int randValue = UnityEngine.Random.Range(0, 2);
@@ -2058,7 +2058,7 @@ public class MapCharacter : MonoBehaviour {
 
         bool isDir = true;
         // The player's death animation has no direction suffix.
-        if (CharType == Common.DEFINE.MAPCHAR_TYPE.PLAYER && CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NONE &&
+        if (CharType == Common.DEFINE.MAPCHAR_TYPE.PLAYER && CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NORMAL &&
             m_Action == Common.DEFINE.MAPCHAR_ACTION.DEAD) {
             isDir = false;
         }
@@ -2733,7 +2733,7 @@ public class MapCharacter : MonoBehaviour {
         float activePro;
         // The revive passive is checked only on the frame HP crosses from above 0 to 0 or less.
         if(CharType == Common.DEFINE.MAPCHAR_TYPE.PLAYER &&
-            CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NONE && 
+            CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NORMAL && 
             oldHP > 0 &&
             m_LocalState.nowHP <= 0) {
 
@@ -2841,7 +2841,7 @@ public class MapCharacter : MonoBehaviour {
             HPGaugeCanvas.GetComponent<CharacterHPGauge>().Hidden();
         }
         if(CharType == Common.DEFINE.MAPCHAR_TYPE.NPC &&
-            CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NONE) {
+            CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NORMAL) {
             GetComponentInChildren<CharacterName>().Hidden(false);
         }
 
@@ -2868,7 +2868,7 @@ public class MapCharacter : MonoBehaviour {
             HPGaugeCanvas.GetComponent<CharacterHPGauge>().Display();
         }
         if (CharType == Common.DEFINE.MAPCHAR_TYPE.NPC &&
-            CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NONE) {
+            CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NORMAL) {
             GetComponentInChildren<CharacterName>().Display();
         }
 
@@ -2947,7 +2947,7 @@ public class MapCharacter : MonoBehaviour {
     private bool IsAccessPlayerInMe() {
         // プレイヤー自身の場合
         if (CharType == Common.DEFINE.MAPCHAR_TYPE.PLAYER &&
-            CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NONE) {
+            CharSubType == Common.DEFINE.MAPCHAR_SUBTYPE.NORMAL) {
             return false;
         }
 

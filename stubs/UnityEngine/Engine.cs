@@ -54,6 +54,7 @@ namespace UnityEngine
 		private static List<LoadRequest> s_Loads = new List<LoadRequest>();
 		private static Dictionary<string, Object> s_Assets = new Dictionary<string, Object>();
 		private static Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+		private static Assembly[] s_GameAssemblies = new Assembly[0];
 		private static List<Component> s_Deferred;
 		private static int s_ActiveScene;
 		private static int s_BuildingScene;
@@ -83,6 +84,7 @@ namespace UnityEngine
 			s_QuitRequested = s_QuitCancelled = HasQuit = false;
 			Time.frameCount = 0;
 			Input.Clear();
+			Physics2D.Reset();
 			EventSystems.EventSystem.s_PointerOver = null;
 			Screen.fullScreen = true;
 			Random.InitState(0);
@@ -91,6 +93,7 @@ namespace UnityEngine
 		/// <summary>Calls the [RuntimeInitializeOnLoadMethod] methods, then loads the first scene.</summary>
 		public static void Start(string firstScene, params Assembly[] gameAssemblies)
 		{
+			s_GameAssemblies = gameAssemblies;
 			foreach (var method in gameAssemblies.SelectMany(a => a.GetTypes()).SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)))
 			{
 				if (method.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>() != null)
@@ -117,6 +120,7 @@ namespace UnityEngine
 				}
 			}
 			SendToStarted("FixedUpdate");
+			Physics2D.Simulate();
 			SendToStarted("Update");
 			RunCoroutines(false);
 			SendToStarted("LateUpdate");
@@ -194,26 +198,26 @@ namespace UnityEngine
 		}
 
 		#region messages
-		private static MethodInfo FindMessage(Type type, string message)
+		private static MethodInfo FindMessage(Type type, string message, int argCount)
 		{
-			string key = type.FullName + ":" + message;
+			string key = type.FullName + ":" + message + ":" + argCount;
 			if (s_Methods.TryGetValue(key, out var found)) return found;
 			for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 			{
-				found = t.GetMethods(AnyInstance).FirstOrDefault(m => m.Name == message && m.GetParameters().Length == 0);
+				found = t.GetMethods(AnyInstance).FirstOrDefault(m => m.Name == message && m.GetParameters().Length == argCount);
 				if (found != null) break;
 			}
 			return s_Methods[key] = found;
 		}
 
-		/// <summary>Calls a message method by name, with any access, as Unity does.</summary>
-		internal static void Send(Component c, string message)
+		/// <summary>Calls a message method by name, with any access, as Unity does (with its argument, if one is given).</summary>
+		internal static void Send(Component c, string message, object arg = null)
 		{
-			var method = FindMessage(c.GetType(), message);
+			var method = FindMessage(c.GetType(), message, arg == null ? 0 : 1);
 			if (method == null) return;
 			try
 			{
-				var result = method.Invoke(c, null);
+				var result = method.Invoke(c, arg == null ? null : new[] { arg });
 				// A message written as an IEnumerator runs as a coroutine, as in Unity.
 				if (result is IEnumerator routine && c is MonoBehaviour mb) StartCoroutine(mb, routine);
 			}
@@ -568,6 +572,13 @@ namespace UnityEngine
 				FillSerialized(c, depth + 1);
 			}
 			return c;
+		}
+
+		/// <summary>The one concrete component type of the game that implements the type, if there is exactly one.</summary>
+		internal static Type OnlyImplementation(Type type)
+		{
+			var found = s_GameAssemblies.SelectMany(a => a.GetTypes()).Where(t => !t.IsAbstract && typeof(Component).IsAssignableFrom(t) && type.IsAssignableFrom(t)).ToArray();
+			return found.Length == 1 ? found[0] : null;
 		}
 
 		/// <summary>A new scene object with the component, its references filled as a scene object's are.</summary>

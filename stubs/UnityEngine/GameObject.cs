@@ -99,6 +99,8 @@ namespace UnityEngine
 			{
 				if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
 			}
+			// An interface or abstract type asked of a placeholder stands for the one script that implements it.
+			if (m_IsPlaceholder && (type.IsInterface || type.IsAbstract)) type = Engine.OnlyImplementation(type) ?? type;
 			if (m_IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !m_Destroyed)
 			{
 				return Engine.AddPlaceholderComponent(this, type);

@@ -1,4 +1,7 @@
-// Stand-in for Unity's 2D physics (colliders, rigidbodies, casts, layers) and the Ray and Plane geometry. Bodies keep plain values and nothing moves; casts hit nothing.
+// Stand-in for Unity's 2D physics (colliders, rigidbodies, casts, layers, trigger messages) and the
+// Ray and Plane geometry. Plain but real: colliders have world shapes (the object's position, rotation
+// and scale, the collider's offset and size), casts and point tests find them, and each fixed step
+// sends the trigger messages for overlapping colliders. Bodies keep plain values: no forces or contacts.
 using System;
 using System.Collections.Generic;
 
@@ -95,6 +98,25 @@ namespace UnityEngine
 		/// <summary>The world box the shape covers (a point at the object for the bare collider).</summary>
 		public virtual Bounds bounds { get { return new Bounds(transform.TransformPoint(offset), Vector3.zero); } }
 
+		/// <summary>The shape's outlines in local space, before the offset.</summary>
+		internal virtual List<Vector2[]> LocalPaths() { return new List<Vector2[]>(); }
+
+		/// <summary>The shape's outlines in world space.</summary>
+		internal List<Vector2[]> WorldPaths()
+		{
+			var paths = new List<Vector2[]>();
+			foreach (var path in LocalPaths())
+			{
+				var world = new Vector2[path.Length];
+				for (int i = 0; i < path.Length; i++) world[i] = transform.TransformPoint(path[i] + offset);
+				paths.Add(world);
+			}
+			return paths;
+		}
+
+		/// <summary>Whether the world point lies inside the shape (even-odd over its outlines).</summary>
+		public bool OverlapPoint(Vector2 point) { return Physics2D.Inside(WorldPaths(), point); }
+
 		protected Bounds WorldBounds(Vector2 min, Vector2 max)
 		{
 			Vector3 a = transform.TransformPoint(min + offset), b = transform.TransformPoint(max + offset);
@@ -109,6 +131,12 @@ namespace UnityEngine
 		public Vector2 size { get; set; } = Vector2.one;
 
 		public override Bounds bounds { get { return WorldBounds(size * -0.5f, size * 0.5f); } }
+
+		internal override List<Vector2[]> LocalPaths()
+		{
+			Vector2 h = size * 0.5f;
+			return new List<Vector2[]> { new[] { new Vector2(-h.x, -h.y), new Vector2(h.x, -h.y), new Vector2(h.x, h.y), new Vector2(-h.x, h.y) } };
+		}
 	}
 
 	public class PolygonCollider2D : Collider2D
@@ -154,6 +182,8 @@ namespace UnityEngine
 			foreach (var p in m_Paths) count += p.Length;
 			return count;
 		}
+
+		internal override List<Vector2[]> LocalPaths() { return m_Paths; }
 
 		public override Bounds bounds
 		{
@@ -225,29 +255,159 @@ namespace UnityEngine
 		public static implicit operator bool(RaycastHit2D hit) { return hit.m_Collider != null; }
 	}
 
-	/// <summary>No physics world is simulated: every cast hits nothing.</summary>
+	/// <summary>Casts and point tests over the enabled colliders of active objects, and the trigger messages.</summary>
 	public static class Physics2D
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
 		public const int AllLayers = ~0;
 
+		private const float Far = 100000f;
+
+		// The trigger pairs that overlapped at the last step.
+		private static HashSet<(Collider2D, Collider2D)> s_Touching = new HashSet<(Collider2D, Collider2D)>();
+
+		private static List<Collider2D> Colliders(int layerMask)
+		{
+			var list = new List<Collider2D>();
+			foreach (Collider2D c in Engine.FindObjectsOfType(typeof(Collider2D)))
+			{
+				if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0) list.Add(c);
+			}
+			return list;
+		}
+
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
-			return new RaycastHit2D();
+			var hits = RaycastAll(origin, direction, distance, layerMask);
+			return hits.Length > 0 ? hits[0] : new RaycastHit2D();
 		}
 
+		/// <summary>The colliders the ray meets, nearest first; a zero direction is a point test.</summary>
 		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
-			return new RaycastHit2D[0];
+			var hits = new List<RaycastHit2D>();
+			Vector2 end = origin + direction.normalized * Math.Min(distance, Far);
+			foreach (var c in Colliders(layerMask))
+			{
+				var paths = c.WorldPaths();
+				float t = direction == Vector2.zero ? (Inside(paths, origin) ? 0f : -1f) : Enter(paths, origin, end);
+				if (t >= 0f) hits.Add(new RaycastHit2D(c, Vector2.Lerp(origin, end, t), -direction.normalized, (end - origin).magnitude * t));
+			}
+			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+			return hits.ToArray();
 		}
 
+		/// <summary>The colliders a box meets on its way (the box kept upright).</summary>
 		public static RaycastHit2D[] BoxCastAll(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
-			return new RaycastHit2D[0];
+			var hits = new List<RaycastHit2D>();
+			Vector2 end = origin + direction.normalized * Math.Min(distance, Far);
+			foreach (var c in Colliders(layerMask))
+			{
+				// The collider's box grown by half the cast box, met by the box's centre.
+				Bounds b = c.bounds;
+				Vector2 min = (Vector2)b.min - size * 0.5f, max = (Vector2)b.max + size * 0.5f;
+				var grown = new List<Vector2[]> { new[] { min, new Vector2(max.x, min.y), max, new Vector2(min.x, max.y) } };
+				float t = Inside(grown, origin) ? 0f : Enter(grown, origin, end);
+				if (t >= 0f) hits.Add(new RaycastHit2D(c, Vector2.Lerp(origin, end, t), -direction.normalized, (end - origin).magnitude * t));
+			}
+			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+			return hits.ToArray();
 		}
 
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) { return null; }
+		public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
+		{
+			var all = OverlapPointAll(point, layerMask);
+			return all.Length > 0 ? all[0] : null;
+		}
 
-		public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers) { return new Collider2D[0]; }
+		public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers)
+		{
+			return Colliders(layerMask).FindAll(c => c.OverlapPoint(point)).ToArray();
+		}
+
+		/// <summary>One fixed step: trigger messages to both objects of each overlapping pair where one is a trigger.</summary>
+		internal static void Simulate()
+		{
+			var colliders = Colliders(AllLayers);
+			var shapes = colliders.ConvertAll(c => c.WorldPaths());
+			var touching = new HashSet<(Collider2D, Collider2D)>();
+			for (int i = 0; i < colliders.Count; i++)
+			{
+				for (int j = i + 1; j < colliders.Count; j++)
+				{
+					Collider2D a = colliders[i], b = colliders[j];
+					if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && Overlap(shapes[i], shapes[j])) touching.Add((a, b));
+				}
+			}
+			foreach (var pair in touching) SendPair(pair, s_Touching.Contains(pair) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
+			foreach (var pair in s_Touching) if (!touching.Contains(pair) && pair.Item1 != null && pair.Item2 != null) SendPair(pair, "OnTriggerExit2D");
+			s_Touching = touching;
+		}
+
+		internal static void Reset() { s_Touching.Clear(); }
+
+		private static void SendPair((Collider2D a, Collider2D b) pair, string message)
+		{
+			foreach (var c in pair.a.gameObject.GetComponents<MonoBehaviour>()) if (pair.a != null && pair.b != null) Engine.Send(c, message, pair.b);
+			foreach (var c in pair.b.gameObject.GetComponents<MonoBehaviour>()) if (pair.a != null && pair.b != null) Engine.Send(c, message, pair.a);
+		}
+
+		internal static bool Inside(List<Vector2[]> paths, Vector2 p)
+		{
+			bool inside = false;
+			foreach (var path in paths)
+			{
+				for (int i = 0, j = path.Length - 1; i < path.Length; j = i++)
+				{
+					if ((path[i].y > p.y) != (path[j].y > p.y) && p.x < (path[j].x - path[i].x) * (p.y - path[i].y) / (path[j].y - path[i].y) + path[i].x) inside = !inside;
+				}
+			}
+			return inside;
+		}
+
+		// Where the segment first enters the shape, as a fraction of its length; -1 if it does not.
+		private static float Enter(List<Vector2[]> paths, Vector2 from, Vector2 to)
+		{
+			if (Inside(paths, from)) return 0f;
+			float best = -1f;
+			foreach (var path in paths)
+			{
+				for (int i = 0, j = path.Length - 1; i < path.Length; j = i++)
+				{
+					float t = Cross(from, to, path[j], path[i]);
+					if (t >= 0f && (best < 0f || t < best)) best = t;
+				}
+			}
+			return best;
+		}
+
+		// The fraction along p-q where it crosses the edge a-b; -1 if it does not.
+		private static float Cross(Vector2 p, Vector2 q, Vector2 a, Vector2 b)
+		{
+			Vector2 r = q - p, e = b - a;
+			float d = r.x * e.y - r.y * e.x;
+			if (Math.Abs(d) < 1e-9f) return -1f;
+			Vector2 ap = a - p;
+			float t = (ap.x * e.y - ap.y * e.x) / d, u = (ap.x * r.y - ap.y * r.x) / d;
+			return t >= 0f && t <= 1f && u >= 0f && u <= 1f ? t : -1f;
+		}
+
+		private static bool Overlap(List<Vector2[]> a, List<Vector2[]> b)
+		{
+			foreach (var path in a) foreach (var p in path) if (Inside(b, p)) return true;
+			foreach (var path in b) foreach (var p in path) if (Inside(a, p)) return true;
+			foreach (var pa in a)
+			{
+				for (int i = 0, j = pa.Length - 1; i < pa.Length; j = i++)
+				{
+					foreach (var pb in b)
+					{
+						for (int k = 0, l = pb.Length - 1; k < pb.Length; l = k++) if (Cross(pa[j], pa[i], pb[l], pb[k]) >= 0f) return true;
+					}
+				}
+			}
+			return false;
+		}
 	}
 }
