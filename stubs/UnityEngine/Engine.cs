@@ -135,11 +135,11 @@ namespace UnityEngine
 
 		public static void PressKey(KeyCode key) { Input.Press(key); }
 
-		/// <summary>Holds a key down while the given seconds of game time run.</summary>
-		public static void HoldKey(KeyCode key, float seconds)
+		/// <summary>Holds keys down together while the given seconds of game time run.</summary>
+		public static void HoldKey(KeyCode[] keys, float seconds)
 		{
 			int frames = (int)Math.Round(seconds / Time.deltaTime);
-			Input.Hold(key, frames);
+			foreach (var key in keys) Input.Hold(key, frames);
 			for (int i = 0; i < frames && !HasQuit; i++) Step();
 		}
 
