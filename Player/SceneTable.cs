@@ -90,6 +90,19 @@ namespace Player
 				new GameObject("Game_Adv_Main", typeof(Game_Adv_Main));
 				new GameObject("AdvEngine", typeof(Utage.AdvEngine));
 			};
+			// The gallery: its script, the picture and scene replay lists, a mode button for each and the replay description.
+			Engine.Scenes["Gallery"] = () =>
+			{
+				var main = new GameObject("Gallery_Main", typeof(Gallery_Main)).GetComponent<Gallery_Main>();
+				foreach (DEFINE.GALLERY_MODE mode in new[] { DEFINE.GALLERY_MODE.CG_VIEW, DEFINE.GALLERY_MODE.SCENE_REPLAY })
+				{
+					var list = new GameObject("UI_Gallery_" + mode, typeof(CanvasGroup), typeof(UI_Gallery)).GetComponent<UI_Gallery>();
+					SetField(list, "mode", mode);
+					SetField(main, mode == DEFINE.GALLERY_MODE.CG_VIEW ? "UI_CGView" : "UI_SceneReplay", list);
+					SetField(new GameObject("GalleryModeChange_" + mode, typeof(GalleryModeChange)).GetComponent<GalleryModeChange>(), "changeMode", mode);
+				}
+				new GameObject("GalleryDescription", typeof(GalleryDescription));
+			};
 
 			Engine.Content.Clear();
 			// References the scenes leave empty: the scripts set them while they run.

@@ -176,14 +176,12 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void EndlessModeOnlyPlaysASoundGalleryLeavesAndQuitEndsTheRun()
+	public void EndlessModeOnlyPlaysASoundAndQuitEndsTheRun()
 	{
 		using var run = ToTitle();
 		int before = run.Output.Length;
 		run.Do("call Title_Main.OnClick_EndlessMode", "wait 1");
 		Assert.Equal("[audio] play SE0000", run.Output.Substring(before).Trim());
-		run.Do("call Title_Main.OnClick_Gallery", "wait 2");
-		Assert.Contains("[scene] Gallery is not in the build", run.Output);
 		Assert.False(Player.Host.Execute("call Title_Main.OnClick_Quit") && Player.Host.Execute("wait 3"));
 		Assert.Contains("[quit]", run.Output);
 		Assert.True(BgmVolume() < 1f);

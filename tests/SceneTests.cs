@@ -1,0 +1,71 @@
+using System.IO;
+using System.Linq;
+using Common;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SceneTests
+{
+	private static T[] All<T>() { return Engine.FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
+
+	private static T Field<T>(object target, string name) { return PlayerRun.Field<T>(target, name); }
+
+	// Title with what the game had unlocked, then the gallery.
+	private static PlayerRun ToGallery(params string[] unlocks)
+	{
+		return new PlayerRun().Boot().Do("wait 8").Do(unlocks).Do("call Title_Main.OnClick_Gallery", "wait 3");
+	}
+
+	// Whether each entry of a list can be clicked, in the table's order.
+	private static bool[] Unlocked(DEFINE.GALLERY_MODE mode)
+	{
+		return All<GalleryEntry>().Where(e => Field<DEFINE.GALLERY_MODE>(e, "entryMode") == mode).Select(e => Field<Button>(e, "button").interactable).ToArray();
+	}
+
+	[Fact]
+	public void TheGalleryFromTitleListsBothTablesReplaysAnUnlockedSceneAndReturnsToTitle()
+	{
+		// The entries alternate between the lists: even ones are pictures, odd ones scene replays.
+		using var run = ToGallery("call GalleryManager.UnlockReplay 0");
+		Assert.Contains("[scene] loaded Gallery\n[scene] loaded Game_Adv", run.Output.Replace("\r", ""));
+		Assert.Equal("BGM2000", Field<string>(AudioManager.Instance, "m_BGMName"));
+		Assert.Equal(new[] { false, false, false, false, false }, Unlocked(DEFINE.GALLERY_MODE.CG_VIEW));
+		Assert.Equal(new[] { true, false, false, false, false }, Unlocked(DEFINE.GALLERY_MODE.SCENE_REPLAY));
+		run.Do("call GalleryEntry#1.OnPointerEnter", "text", "call GalleryEntry#1.OnClick", "call Game_Adv_Main.PlayBGM BGM0300 0", "wait 2");
+		Assert.Contains("GalleryDescription/descriptionText: Scene 0", run.Output);
+		Assert.Contains("[adv] HEV0000\n[audio] stop BGM0300\n[audio] play BGM2000", run.Output.Replace("\r", ""));
+		var main = Object.FindObjectOfType<Gallery_Main>();
+		run.Do("call GalleryModeChange#0.OnClick_ModeChange", "wait 0.1");
+		Assert.Equal(DEFINE.GALLERY_MODE.CG_VIEW, main.Mode);
+		Assert.Equal(1f, Field<UI_Gallery>(main, "UI_CGView").GetComponent<CanvasGroup>().alpha);
+		Assert.Equal(0f, Field<UI_Gallery>(main, "UI_SceneReplay").GetComponent<CanvasGroup>().alpha);
+		run.Do("call Gallery_Main.OnClickReturn", "wait 2");
+		Assert.Contains("[scene] loaded Title", run.Output.Split("HEV0000")[1]);
+		Assert.DoesNotContain("[error]", run.Output);
+	}
+
+	[Fact]
+	public void ALockedEntryIsDarkAndCannotBeClickedEvenWhenSavedUnlockedOutsideTheTrial()
+	{
+		using var run = ToGallery("call GalleryManager.UnlockCGView 2", "call GalleryManager.UnlockCGView 21");
+		Assert.Equal(new[] { false, true, false, false, false }, Unlocked(DEFINE.GALLERY_MODE.CG_VIEW));
+		var locked = All<GalleryEntry>().Where(e => Field<DEFINE.GALLERY_MODE>(e, "entryMode") == DEFINE.GALLERY_MODE.CG_VIEW).ElementAt(3);
+		Assert.Equal((Color)new Color32(0, 0, 0, 160), locked.GetComponent<Image>().color);
+	}
+
+	[Fact]
+	public void ASaveWithAClearedDifficultyUnlocksTheClearBonusOnEntryAndSavesIt()
+	{
+		using var run = new PlayerRun().Boot().Do("wait 8");
+		GameManager.Instance.ClearedGameDiff[1] = true;
+		new GameObject("Camera_MiniMap");
+		run.Do("call GameManager.ExecSave 3", "wait 0.5", "call Title_Main.OnClick_Gallery", "wait 3");
+		// Pictures 0, 2, 20, 21, 24 and replays 0, 4, 36, 37, 40: the trial keeps 21 and 37 locked.
+		Assert.Equal(new[] { false, false, true, false, true }, Unlocked(DEFINE.GALLERY_MODE.CG_VIEW));
+		Assert.Equal(new[] { false, false, true, false, true }, Unlocked(DEFINE.GALLERY_MODE.SCENE_REPLAY));
+		var saved = JObject.Parse(File.ReadAllText(Path.Combine(run.DataPath, "GalleryData")))["Gallery"]["replayList"];
+		Assert.True((bool)saved.Single(r => (int)r["id"] == 37)["isUnlocked"]);
+	}
+}
