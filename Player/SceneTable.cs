@@ -19,9 +19,7 @@ namespace Player
 			// The managers are one persistent set, made in the first scene.
 			Engine.Scenes["Startup"] = () =>
 			{
-				new GameObject("Managers", typeof(ParamManager), typeof(ConfigManager), typeof(AudioManager), typeof(GameManager),
-					typeof(UIManager), typeof(FadeManager), typeof(MapManager), typeof(CharacterManager), typeof(SkillManager),
-					typeof(ItemManager), typeof(AdvDirectManager), typeof(BattleEffectManager), typeof(AnimationManager), typeof(GalleryManager));
+				Managers();
 				new GameObject("Startup_Main", typeof(Startup_Main));
 			};
 			Engine.Scenes["Title"] = () =>
@@ -103,6 +101,18 @@ namespace Player
 				}
 				new GameObject("GalleryDescription", typeof(GalleryDescription));
 			};
+			// The ending: its script and the new difficulty's announcement, hidden until it fades in; the managers when
+			// it is started by name.
+			Engine.Scenes["Ending"] = () =>
+			{
+				Managers();
+				var main = new GameObject("Ending_Main", typeof(Ending_Main)).GetComponent<Ending_Main>();
+				var announce = Child(main.gameObject, "UnlockNewDiffParent");
+				announce.AddComponent<CanvasGroup>().alpha = 0f;
+				SetField(main, "UnlockNewDiffParent", announce);
+				SetField(main, "UnlockDiffTitle", Child(announce, "UnlockDiffTitle").AddComponent<Text>());
+				SetField(main, "UnlockDiffDescription", Child(announce, "UnlockDiffDescription").AddComponent<Text>());
+			};
 
 			Engine.Content.Clear();
 			// References the scenes leave empty: the scripts set them while they run.
@@ -147,6 +157,16 @@ namespace Player
 			"HotKey00", "HotKey01", "HotKey02", "HotKey03", "HotKey04", "HotKey05", "HotKey06", "HotKey07", "ChangeMode_Dash",
 			"OpenSkillTree", "OpenInventory", "OpenMapView", "ChangeQuestLog", "ReturnTown", "OpenPauseMenu", "OpenAchieveMenu",
 		};
+
+		// The managers, one persistent set. A scene started by name holds them too; reached later, its copy would
+		// destroy itself in Awake, so it is left out.
+		private static void Managers()
+		{
+			if (UnityEngine.Object.FindObjectOfType<GameManager>() != null) return;
+			new GameObject("Managers", typeof(ParamManager), typeof(ConfigManager), typeof(AudioManager), typeof(GameManager),
+				typeof(UIManager), typeof(FadeManager), typeof(MapManager), typeof(CharacterManager), typeof(SkillManager),
+				typeof(ItemManager), typeof(AdvDirectManager), typeof(BattleEffectManager), typeof(AnimationManager), typeof(GalleryManager));
+		}
 
 		private static GameObject Child(GameObject parent, string name)
 		{

@@ -24,6 +24,9 @@ public class SceneTests
 		return All<GalleryEntry>().Where(e => Field<DEFINE.GALLERY_MODE>(e, "entryMode") == mode).Select(e => Field<Button>(e, "button").interactable).ToArray();
 	}
 
+	// Skips the staff roll, then the hold after it.
+	private static readonly string[] SkipStaffRoll = { "key Mouse0", "wait 0.1", "key Mouse0" };
+
 	[Fact]
 	public void TheGalleryFromTitleListsBothTablesReplaysAnUnlockedSceneAndReturnsToTitle()
 	{
@@ -67,5 +70,30 @@ public class SceneTests
 		Assert.Equal(new[] { false, false, true, false, true }, Unlocked(DEFINE.GALLERY_MODE.SCENE_REPLAY));
 		var saved = JObject.Parse(File.ReadAllText(Path.Combine(run.DataPath, "GalleryData")))["Gallery"]["replayList"];
 		Assert.True((bool)saved.Single(r => (int)r["id"] == 37)["isUnlocked"]);
+	}
+
+	[Fact]
+	public void TheStoryEndingRollsTheStaffAnnouncesNightmareAndTheClearedSaveOffersIt()
+	{
+		using var run = GameTests.NewGame().Do("call Game_Adv_Main.SetScenarioFlag 120 true", "call Game_Adv_Main.ChangeToEnding", "wait 6");
+		Assert.Contains("[scene] loaded Ending", run.Output);
+		Assert.Contains("[audio] play BGM1900", run.Output);
+		Assert.True(Field<GameObject>(Object.FindObjectOfType<Ending_Main>(), "staffRollParent").transform.localPosition.y > 0f);
+		run.Do("key Mouse0", "wait 10", "text");
+		Assert.Contains("UnlockNewDiffParent/UnlockDiffTitle: New difficulty unlocked: Nightmare", run.Output);
+		run.Do("wait 8", "call Title_Main.OnClick_LoadGame", "wait 1", "call UI_DataMenuEntry#0.OnClick_Select", "call UI_DataMenuPrefab.OnClick_Dialog_OK", "wait 1");
+		Assert.True(Field<Button>(All<DiffMenuEntry>()[2], "button").interactable);
+		Assert.DoesNotContain("[error]", run.Output);
+	}
+
+	[Fact]
+	public void ANightmareClearAnnouncesHellInTheLanguageAndAHellClearAnnouncesNothing()
+	{
+		using var run = new PlayerRun().Boot("Ending").Do("set GameManager.GameDiff NIGHTMARE", "set ConfigManager.Language JP", "wait 3").Do(SkipStaffRoll).Do("wait 2", "text");
+		Assert.Contains("UnlockDiffTitle: 新しい難易度「ヘル」が解放されました", run.Output);
+		Assert.DoesNotContain("[scene] loaded Title", run.Output);
+		using var hell = new PlayerRun().Boot("Ending").Do("set GameManager.GameDiff HELL", "wait 3").Do(SkipStaffRoll).Do("wait 3");
+		Assert.Contains("[scene] loaded Title", hell.Output);
+		Assert.DoesNotContain("UnlockDiffTitle", hell.Output);
 	}
 }
