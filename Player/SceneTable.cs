@@ -2,6 +2,7 @@
 // the references where the code needs more than GetComponent gives. Scene files are not written;
 // the engine fills the objects' other serialized references with placeholders.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using Common;
 using UnityEngine;
@@ -35,12 +36,7 @@ namespace Player
 				var main = new GameObject("Game_Map_Main", typeof(Game_Map_Main));
 				main.tag = "SceneScript_Main";
 				new GameObject("AstarPath", typeof(AstarPath));
-				var characters = new GameObject("Characters");
-				var player = Child(characters, "Player");
-				player.AddComponent<MapCharacter>();
-				player.AddComponent<Pathfinding.AIDestinationSetter>();
-				player.AddComponent<Pathfinding.AILerp>();
-				player.AddComponent<Seeker>();
+				var player = MakePlayer();
 				player.AddComponent<FoW.FogOfWarUnit>();
 				foreach (string name in new[] { "EnemySpawners", "NPCSpawners", "MapItems", "BattleEffects", "SkillObjects", "MapChangers", "MoveTargets" })
 				{
@@ -114,6 +110,43 @@ namespace Player
 				SetField(main, "UnlockDiffDescription", Child(announce, "UnlockDiffDescription").AddComponent<Text>());
 			};
 
+			// The test scenes, started by name: each holds the managers its scripts look up.
+			// The story tester: its labels, the player, and the move targets and map camera the code finds by name.
+			Engine.Scenes["Test_Adv"] = () =>
+			{
+				Managers();
+				var main = new GameObject("Test_Adv_Main", typeof(Test_Adv_Main)).GetComponent<Test_Adv_Main>();
+				SetField(main, "m_Player", MakePlayer().GetComponent<MapCharacter>());
+				SetField(main, "m_LabelList", new List<string> { "HEV0000", "HEV0010", "HEV0100", "HEV0120" });
+				new GameObject("MoveTargets");
+				new GameObject("Camera_GameMap", typeof(Camera));
+			};
+			// The effect tester: its effects go under BattleEffects, where the manager puts them.
+			Engine.Scenes["Test_BattleEffect"] = () =>
+			{
+				Managers();
+				var main = new GameObject("Test_BattleEffect_Main", typeof(Test_BattleEffect_Main)).GetComponent<Test_BattleEffect_Main>();
+				SetField(main, "RootObj", new GameObject("BattleEffects"));
+				MainCamera();
+			};
+			Engine.Scenes["Test_CharacterViewer"] = () =>
+			{
+				SetField(new GameObject("Test_CharacterViewer_Main", typeof(Test_CharacterViewer_Main)).GetComponent<Test_CharacterViewer_Main>(), "m_MainCamera", MainCamera());
+			};
+			Engine.Scenes["Test_MapViewer"] = () =>
+			{
+				Managers();
+				SetField(new GameObject("Test_MapViewer_Main", typeof(Test_MapViewer_Main)).GetComponent<Test_MapViewer_Main>(), "mainCamera", MainCamera());
+			};
+			// The map tester: its player and map camera, and no map loader.
+			Engine.Scenes["Game_MapTest"] = () =>
+			{
+				Managers();
+				var main = new GameObject("Game_MapTest_Main", typeof(Game_MapTest_Main)).GetComponent<Game_MapTest_Main>();
+				main.m_Player = MakePlayer();
+				main.m_MapCamera = MainCamera();
+			};
+
 			Engine.Content.Clear();
 			// References the scenes leave empty: the scripts set them while they run.
 			foreach (string key in new[] { "UIManager.m_ViewParamEnemy", "Game_Map_Main.m_CursorHitCharObj", "Game_Map_Main.m_CursorHitItemObj",
@@ -166,6 +199,24 @@ namespace Player
 			new GameObject("Managers", typeof(ParamManager), typeof(ConfigManager), typeof(AudioManager), typeof(GameManager),
 				typeof(UIManager), typeof(FadeManager), typeof(MapManager), typeof(CharacterManager), typeof(SkillManager),
 				typeof(ItemManager), typeof(AdvDirectManager), typeof(BattleEffectManager), typeof(AnimationManager), typeof(GalleryManager));
+		}
+
+		// The player under Characters: its script and its pathfinding agent.
+		private static GameObject MakePlayer()
+		{
+			var player = Child(new GameObject("Characters"), "Player");
+			player.AddComponent<MapCharacter>();
+			player.AddComponent<Pathfinding.AIDestinationSetter>();
+			player.AddComponent<Pathfinding.AILerp>();
+			player.AddComponent<Seeker>();
+			return player;
+		}
+
+		private static Camera MainCamera()
+		{
+			var camera = new GameObject("Main Camera", typeof(Camera));
+			camera.tag = "MainCamera";
+			return camera.GetComponent<Camera>();
 		}
 
 		private static GameObject Child(GameObject parent, string name)

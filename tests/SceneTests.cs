@@ -96,4 +96,66 @@ public class SceneTests
 		Assert.Contains("[scene] loaded Title", hell.Output);
 		Assert.DoesNotContain("UnlockDiffTitle", hell.Output);
 	}
+
+	[Fact]
+	public void TestAdvMovesThroughItsLabelsAndPlaysOneWhereMapOnlyCommandsDoNothing()
+	{
+		using var run = new PlayerRun().Boot("Test_Adv").Do("wait 2", "key UpArrow", "wait 0.1", "key LeftArrow", "wait 0.1", "text", "key Return", "wait 2",
+			"call Game_Adv_Main.ChangeToEnding", "wait 3");
+		Assert.Contains("[scene] loaded Game_Adv", run.Output);
+		Assert.Contains("m_DebugText: CurrentIndex: 2", run.Output);
+		Assert.Contains("[adv] HEV0100", run.Output);
+		Assert.DoesNotContain("Ending", run.Output);
+		Assert.Equal(DEFINE.GAME_STEP.GAME_MAIN, GameManager.Instance.GetGameStep());
+		Assert.DoesNotContain("[error]", run.Output);
+	}
+
+	[Fact]
+	public void TestBattleEffectPlaysThePickedRowAtTheCursorAndDeleteRemovesIt()
+	{
+		using var run = new PlayerRun().Boot("Test_BattleEffect").Do("wait 0.5", "key LeftArrow", "mouse 1 2", "key Return", "wait 0.2", "text");
+		Assert.Contains("Effect_Name: Spark", run.Output);
+		var effect = All<BattleEffect>().Single();
+		Assert.Equal("Spark", effect.name);
+		Assert.True(Vector2.Distance(new Vector2(1f, 2f), effect.transform.position) < 0.01f);
+		run.Do("key Delete", "wait 0.1");
+		Assert.Empty(All<BattleEffect>());
+		Assert.DoesNotContain("[error]", run.Output);
+	}
+
+	[Fact]
+	public void TestCharacterViewerZoomsWithTheWheelAndPansWithWasd()
+	{
+		using var run = new PlayerRun().Boot("Test_CharacterViewer").Do("wait 0.1", "scroll 1", "hold W 0.5", "hold A 0.5");
+		Assert.Equal(5.1f, Camera.main.orthographicSize, 3);
+		Assert.True(Vector2.Distance(new Vector2(-3f, 3f), Camera.main.transform.position) < 0.01f);
+		Assert.DoesNotContain("[error]", run.Output);
+	}
+
+	[Fact]
+	public void TestMapViewerLoadsTheMapsInTurnAndMovesTheCamera()
+	{
+		// Up from the first row goes round to the last.
+		using var run = new PlayerRun().Boot("Test_MapViewer").Do("wait 0.5", "key UpArrow", "wait 0.5", "scroll -1");
+		var viewer = Object.FindObjectOfType<Test_MapViewer_Main>();
+		Assert.Equal("Map0200", Field<GameObject>(viewer, "mapParent").transform.Cast<Transform>().Single().name);
+		Assert.Equal(0f, Field<Light>(viewer, "camLight").intensity);
+		Assert.Equal(4.9f, Camera.main.orthographicSize, 3);
+		run.Do("hold LeftShift+D 0.1", "wait 1", "key Return");
+		float x = Camera.main.transform.position.x;
+		run.Do("wait 1");
+		Assert.True(x > 0.9f);
+		Assert.Equal(x, Camera.main.transform.position.x);
+		Assert.DoesNotContain("[error]", run.Output);
+	}
+
+	[Fact]
+	public void GameMapTestWaitsForAMapLoadThatNothingInTheSceneEnds()
+	{
+		using var run = new PlayerRun().Boot("Game_MapTest").Do("wait 3", "mouse 3 3", "hold Mouse0 1");
+		Assert.True(GameManager.Instance.IsNowMapLoading());
+		Assert.Equal(DEFINE.GAME_STEP.GAME_INIT, GameManager.Instance.GetGameStep());
+		Assert.Equal(Vector3.zero, Object.FindObjectOfType<Game_MapTest_Main>().m_Player.transform.position);
+		Assert.DoesNotContain("[error]", run.Output);
+	}
 }
