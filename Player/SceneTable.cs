@@ -2,6 +2,7 @@
 // the references where the code needs more than GetComponent gives. Scene files are not written;
 // the engine fills the objects' other serialized references with placeholders.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using Common;
 using UnityEngine;
@@ -19,9 +20,7 @@ namespace Player
 			// The managers are one persistent set, made in the first scene.
 			Engine.Scenes["Startup"] = () =>
 			{
-				new GameObject("Managers", typeof(ParamManager), typeof(ConfigManager), typeof(AudioManager), typeof(GameManager),
-					typeof(UIManager), typeof(FadeManager), typeof(MapManager), typeof(CharacterManager), typeof(SkillManager),
-					typeof(ItemManager), typeof(AdvDirectManager), typeof(BattleEffectManager), typeof(AnimationManager), typeof(GalleryManager));
+				Managers();
 				new GameObject("Startup_Main", typeof(Startup_Main));
 			};
 			Engine.Scenes["Title"] = () =>
@@ -37,12 +36,7 @@ namespace Player
 				var main = new GameObject("Game_Map_Main", typeof(Game_Map_Main));
 				main.tag = "SceneScript_Main";
 				new GameObject("AstarPath", typeof(AstarPath));
-				var characters = new GameObject("Characters");
-				var player = Child(characters, "Player");
-				player.AddComponent<MapCharacter>();
-				player.AddComponent<Pathfinding.AIDestinationSetter>();
-				player.AddComponent<Pathfinding.AILerp>();
-				player.AddComponent<Seeker>();
+				var player = MakePlayer();
 				player.AddComponent<FoW.FogOfWarUnit>();
 				foreach (string name in new[] { "EnemySpawners", "NPCSpawners", "MapItems", "BattleEffects", "SkillObjects", "MapChangers", "MoveTargets" })
 				{
@@ -89,6 +83,68 @@ namespace Player
 			{
 				new GameObject("Game_Adv_Main", typeof(Game_Adv_Main));
 				new GameObject("AdvEngine", typeof(Utage.AdvEngine));
+			};
+			// The gallery: its script, the picture and scene replay lists, a mode button for each and the replay description.
+			Engine.Scenes["Gallery"] = () =>
+			{
+				var main = new GameObject("Gallery_Main", typeof(Gallery_Main)).GetComponent<Gallery_Main>();
+				foreach (DEFINE.GALLERY_MODE mode in new[] { DEFINE.GALLERY_MODE.CG_VIEW, DEFINE.GALLERY_MODE.SCENE_REPLAY })
+				{
+					var list = new GameObject("UI_Gallery_" + mode, typeof(CanvasGroup), typeof(UI_Gallery)).GetComponent<UI_Gallery>();
+					SetField(list, "mode", mode);
+					SetField(main, mode == DEFINE.GALLERY_MODE.CG_VIEW ? "UI_CGView" : "UI_SceneReplay", list);
+					SetField(new GameObject("GalleryModeChange_" + mode, typeof(GalleryModeChange)).GetComponent<GalleryModeChange>(), "changeMode", mode);
+				}
+				new GameObject("GalleryDescription", typeof(GalleryDescription));
+			};
+			// The ending: its script and the new difficulty's announcement, hidden until it fades in; the managers when
+			// it is started by name.
+			Engine.Scenes["Ending"] = () =>
+			{
+				Managers();
+				var main = new GameObject("Ending_Main", typeof(Ending_Main)).GetComponent<Ending_Main>();
+				var announce = Child(main.gameObject, "UnlockNewDiffParent");
+				announce.AddComponent<CanvasGroup>().alpha = 0f;
+				SetField(main, "UnlockNewDiffParent", announce);
+				SetField(main, "UnlockDiffTitle", Child(announce, "UnlockDiffTitle").AddComponent<Text>());
+				SetField(main, "UnlockDiffDescription", Child(announce, "UnlockDiffDescription").AddComponent<Text>());
+			};
+
+			// The test scenes, started by name: each holds the managers its scripts look up.
+			// The story tester: its labels, the player, and the move targets and map camera the code finds by name.
+			Engine.Scenes["Test_Adv"] = () =>
+			{
+				Managers();
+				var main = new GameObject("Test_Adv_Main", typeof(Test_Adv_Main)).GetComponent<Test_Adv_Main>();
+				SetField(main, "m_Player", MakePlayer().GetComponent<MapCharacter>());
+				SetField(main, "m_LabelList", new List<string> { "HEV0000", "HEV0010", "HEV0100", "HEV0120" });
+				new GameObject("MoveTargets");
+				new GameObject("Camera_GameMap", typeof(Camera));
+			};
+			// The effect tester: its effects go under BattleEffects, where the manager puts them.
+			Engine.Scenes["Test_BattleEffect"] = () =>
+			{
+				Managers();
+				var main = new GameObject("Test_BattleEffect_Main", typeof(Test_BattleEffect_Main)).GetComponent<Test_BattleEffect_Main>();
+				SetField(main, "RootObj", new GameObject("BattleEffects"));
+				MainCamera();
+			};
+			Engine.Scenes["Test_CharacterViewer"] = () =>
+			{
+				SetField(new GameObject("Test_CharacterViewer_Main", typeof(Test_CharacterViewer_Main)).GetComponent<Test_CharacterViewer_Main>(), "m_MainCamera", MainCamera());
+			};
+			Engine.Scenes["Test_MapViewer"] = () =>
+			{
+				Managers();
+				SetField(new GameObject("Test_MapViewer_Main", typeof(Test_MapViewer_Main)).GetComponent<Test_MapViewer_Main>(), "mainCamera", MainCamera());
+			};
+			// The map tester: its player and map camera, and no map loader.
+			Engine.Scenes["Game_MapTest"] = () =>
+			{
+				Managers();
+				var main = new GameObject("Game_MapTest_Main", typeof(Game_MapTest_Main)).GetComponent<Game_MapTest_Main>();
+				main.m_Player = MakePlayer();
+				main.m_MapCamera = MainCamera();
 			};
 
 			Engine.Content.Clear();
@@ -147,6 +203,34 @@ namespace Player
 			"HotKey00", "HotKey01", "HotKey02", "HotKey03", "HotKey04", "HotKey05", "HotKey06", "HotKey07", "ChangeMode_Dash",
 			"OpenSkillTree", "OpenInventory", "OpenMapView", "ChangeQuestLog", "ReturnTown", "OpenPauseMenu", "OpenAchieveMenu",
 		};
+
+		// The managers, one persistent set. A scene started by name holds them too; reached later, its copy would
+		// destroy itself in Awake, so it is left out.
+		private static void Managers()
+		{
+			if (UnityEngine.Object.FindObjectOfType<GameManager>() != null) return;
+			new GameObject("Managers", typeof(ParamManager), typeof(ConfigManager), typeof(AudioManager), typeof(GameManager),
+				typeof(UIManager), typeof(FadeManager), typeof(MapManager), typeof(CharacterManager), typeof(SkillManager),
+				typeof(ItemManager), typeof(AdvDirectManager), typeof(BattleEffectManager), typeof(AnimationManager), typeof(GalleryManager));
+		}
+
+		// The player under Characters: its script and its pathfinding agent.
+		private static GameObject MakePlayer()
+		{
+			var player = Child(new GameObject("Characters"), "Player");
+			player.AddComponent<MapCharacter>();
+			player.AddComponent<Pathfinding.AIDestinationSetter>();
+			player.AddComponent<Pathfinding.AILerp>();
+			player.AddComponent<Seeker>();
+			return player;
+		}
+
+		private static Camera MainCamera()
+		{
+			var camera = new GameObject("Main Camera", typeof(Camera));
+			camera.tag = "MainCamera";
+			return camera.GetComponent<Camera>();
+		}
 
 		private static GameObject Child(GameObject parent, string name)
 		{
