@@ -42,6 +42,7 @@ namespace Player
 				{
 					new GameObject(name);
 				}
+				new GameObject("PlayerMinion", typeof(PlayerMinion));
 				var mapCamera = new GameObject("Camera_GameMap", typeof(Camera), typeof(MapCamera));
 				mapCamera.tag = "MainCamera";
 				var minimapCamera = new GameObject("Camera_MiniMap", typeof(Camera), typeof(FoW.FogOfWar));
@@ -72,6 +73,15 @@ namespace Player
 				{
 					SetField(Child(canvas, "UI_PlayerGauge_" + type).AddComponent<UI_PlayerGauge>(), "m_Type", type);
 				}
+				// The broken equipment warning has a sign for each equipment part.
+				var brokenEquip = canvas.transform.Find("UI_BrokenEquip").GetComponent<UI_BrokenEquip>();
+				var signs = new List<UI_BrokenEquip.EquipState>();
+				for (var part = DEFINE.ITEM_EQUIP_PARTS.WEAPON; part < DEFINE.ITEM_EQUIP_PARTS.MAX; part++)
+				{
+					var sign = Child(brokenEquip.gameObject, "Broken_" + part);
+					signs.Add(new UI_BrokenEquip.EquipState { part = part, obj = sign, icon = sign.AddComponent<Image>() });
+				}
+				SetField(brokenEquip, "equipStateList", signs);
 				// The bar's 11 slots: the two clicks and the hot keys 00-08.
 				for (var index = DEFINE.CMD_INDEX.CLICK_L; index <= DEFINE.CMD_INDEX.SLOT_08; index++)
 				{
@@ -176,6 +186,8 @@ namespace Player
 				collider.isTrigger = true;
 				SetField(go.AddComponent<SkillObject>(), "Collider", collider);
 			};
+			// The game over panel's buttons.
+			Engine.Content["UI_GameOver.m_UIPrefab"] = go => go.AddComponent<UI_GameOverPrefab>();
 			// An announcement line shows its text.
 			Engine.Content["UI_Announce.baseEntry"] = go => Child(go, "Text").AddComponent<Text>();
 			// The hot key setup panel shows the detail of the entry pointed at.

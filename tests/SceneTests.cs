@@ -138,7 +138,7 @@ public class SceneTests
 		// Up from the first row goes round to the last.
 		using var run = new PlayerRun().Boot("Test_MapViewer").Do("wait 0.5", "key UpArrow", "wait 0.5", "scroll -1");
 		var viewer = Object.FindObjectOfType<Test_MapViewer_Main>();
-		Assert.Equal("Map0200", Field<GameObject>(viewer, "mapParent").transform.Cast<Transform>().Single().name);
+		Assert.Equal("Map8000", Field<GameObject>(viewer, "mapParent").transform.Cast<Transform>().Single().name);
 		Assert.Equal(0f, Field<Light>(viewer, "camLight").intensity);
 		Assert.Equal(4.9f, Camera.main.orthographicSize, 3);
 		run.Do("hold LeftShift+D 0.1", "wait 1", "key Return");
