@@ -160,12 +160,24 @@ namespace UnityEngine
 		/// <summary>Puts the pointer over the world point as the main camera shows it.</summary>
 		public static void PointAt(Vector2 world)
 		{
-			EventSystems.EventSystem.s_PointerOver = null;
+			MovePointer(null);
 			Input.mousePosition = Camera.main == null ? (Vector3)world : Camera.main.WorldToScreenPoint(world);
 		}
 
 		/// <summary>Puts the pointer over a UI element, as the event system sees it.</summary>
-		public static void PointAt(GameObject ui) { EventSystems.EventSystem.s_PointerOver = ui; }
+		public static void PointAt(GameObject ui) { MovePointer(ui); }
+
+		// The element the pointer leaves is told so, as the event system does.
+		private static void MovePointer(GameObject ui)
+		{
+			var left = EventSystems.EventSystem.s_PointerOver;
+			EventSystems.EventSystem.s_PointerOver = ui;
+			if (left == null || left == ui) return;
+			foreach (var handler in left.GetComponents<EventSystems.IPointerExitHandler>())
+			{
+				Call(() => handler.OnPointerExit(new EventSystems.PointerEventData(EventSystems.EventSystem.current) { position = Input.mousePosition, pointerEnter = left }));
+			}
+		}
 
 		public static IEnumerable<GameObject> LiveObjects()
 		{
