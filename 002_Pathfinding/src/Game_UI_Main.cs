@@ -132,7 +132,7 @@ public class Game_UI_Main : MonoBehaviour
     /// </summary>
     private void Update_Achieve()
     {
-		foreach (Common.AchieveState state in GameManager.AchieveStateList) {
+		foreach (Common.AchieveState state in GameManager.AchieveStateList.ToArray()) {
 			if (state.isUnlocked) continue;
 			
 			// param.value is a threshold for counters, a scenario flag id for the ON_FLAG types,
@@ -293,7 +293,7 @@ public class Game_UI_Main : MonoBehaviour
 
 		// Runs after the unlock pass so achievements unlocked this tick are announced in the same
 		// tick.
-		foreach (Common.AchieveState state in GameManager.AchieveStateList) {
+		foreach (Common.AchieveState state in GameManager.AchieveStateList.ToArray()) {
 			if (!state.isUnlocked) continue;
 			if (state.isNotified) continue;
 			GameManager.SetNotifiedAchieve(state.id);

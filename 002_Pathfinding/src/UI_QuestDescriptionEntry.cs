@@ -58,6 +58,8 @@ public class UI_QuestDescriptionEntry : MonoBehaviour {
 
 
 		QuestState state = this.GameManager.GetQuestState(m_QuestID);
+		// A cleared quest leaves the log (quest_id -1, no values) before the log destroys this entry.
+		if (state.quest_id == -1) return;
 
 		bool isUpdateFlag = false;
 		// 状態変数
