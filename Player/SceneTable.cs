@@ -44,6 +44,11 @@ namespace Player
 				player.AddComponent<Pathfinding.AILerp>();
 				player.AddComponent<Seeker>();
 				player.AddComponent<FoW.FogOfWarUnit>();
+				// The player's symbol, seen by the minimap camera.
+				var symbol = Child(player, "Minimap_CharacterSymbol");
+				symbol.AddComponent<Image>();
+				symbol.AddComponent<UI_MiniMap_Player>();
+				SetField(symbol.AddComponent<Minimap_CharacterSymbol>(), "m_Character", player.GetComponent<MapCharacter>());
 				foreach (string name in new[] { "EnemySpawners", "NPCSpawners", "MapItems", "BattleEffects", "SkillObjects", "MapChangers", "MoveTargets" })
 				{
 					new GameObject(name);
@@ -64,8 +69,9 @@ namespace Player
 				var canvas = new GameObject("Canvas_UI", typeof(Canvas));
 				new GameObject("ItemDescription_Main", typeof(UI_ItemDescription), typeof(CanvasGroup));
 				new GameObject("ItemDescription_Sub", typeof(UI_ItemDescription), typeof(CanvasGroup));
-				new GameObject("UI_OperationDescription", typeof(RectTransform), typeof(UI_OperationDescription));
-				foreach (Type hud in new[] { typeof(UI_Top), typeof(UI_Money), typeof(UI_PlayerLvText), typeof(UI_Menu_SkillPoint), typeof(UI_Minimap),
+				var operation = new GameObject("UI_OperationDescription", typeof(RectTransform), typeof(CanvasGroup), typeof(UI_OperationDescription));
+				SetField(operation.GetComponent<UI_OperationDescription>(), "canvasGroup", operation.GetComponent<CanvasGroup>());
+				foreach (Type hud in new[] { typeof(UI_Top), typeof(UI_PlayerLvText), typeof(UI_Menu_SkillPoint), typeof(UI_Minimap),
 					typeof(UI_QuestLog), typeof(UI_Announce), typeof(UI_AchieveNotification), typeof(UI_BuffState), typeof(UI_EnemyParam),
 					typeof(UI_BrokenEquip), typeof(UI_CharPict), typeof(UI_Menu_DashMode), typeof(UI_Menu_Inventory), typeof(UI_Menu_SkillTree),
 					typeof(UI_Menu_MapView), typeof(UI_Menu_ReturnTown), typeof(UI_Menu_PauseMenu), typeof(UI_Menu_Achieve) })
@@ -74,6 +80,11 @@ namespace Player
 					part.AddComponent(hud);
 					if (hud == typeof(UI_Top) || hud == typeof(UI_Menu_SkillPoint) || hud == typeof(UI_CharPict)) part.AddComponent<CanvasGroup>();
 				}
+				// The quest log's entries are in its scroll view, which the compact mode hides.
+				var questLog = canvas.GetComponentInChildren<UI_QuestLog>();
+				var scrollView = Child(questLog.gameObject, "m_ScrollViewObj");
+				SetField(questLog, "m_ScrollViewObj", scrollView);
+				SetField(questLog, "m_EntryParent", Child(scrollView, "m_EntryParent"));
 				for (int type = 0; type < 3; type++)
 				{
 					SetField(Child(canvas, "UI_PlayerGauge_" + type).AddComponent<UI_PlayerGauge>(), "m_Type", type);
@@ -81,7 +92,10 @@ namespace Player
 				// The bar's 11 slots: the two clicks and the hot keys 00-08.
 				for (var index = DEFINE.CMD_INDEX.CLICK_L; index <= DEFINE.CMD_INDEX.SLOT_08; index++)
 				{
-					SetField(Child(canvas, "UI_Hotkey_" + index).AddComponent<UI_Hotkey>(), "m_Index", index);
+					var hotkey = Child(canvas, "UI_Hotkey_" + index).AddComponent<UI_Hotkey>();
+					SetField(hotkey, "m_Index", index);
+					// The keys 1-4 (hot keys 04-07) hold items, the others skills.
+					if (index >= DEFINE.CMD_INDEX.SLOT_04 && index <= DEFINE.CMD_INDEX.SLOT_07) SetField(hotkey, "m_Type", DEFINE.CMD_TYPE.ITEM);
 				}
 			};
 			// The story scene: its script and the ADV engine.
@@ -114,6 +128,57 @@ namespace Player
 			{
 				go.AddComponent<UI_HotkeySetup>();
 				Child(go, "UI_HotkeySetup_Detail").AddComponent<UI_HotkeySetup_Detail>();
+			};
+			// The inventory panel: the seven equipment slots, the item count, the character's parameters and the sort button.
+			Engine.Content["Game_UI_Main.m_UIInventory"] = go =>
+			{
+				var inventory = go.AddComponent<UI_Inventory>();
+				var equipSlots = new UI_ItemSlot[7];
+				for (int part = 0; part < equipSlots.Length; part++)
+				{
+					equipSlots[part] = Child(go, "UI_EquipSlot").AddComponent<UI_ItemSlot>();
+				}
+				SetField(inventory, "m_EquipSlots", equipSlots);
+				Child(go, "UI_ItemCount").AddComponent<UI_ItemCount>();
+				Child(go, "UI_Inventory_CharacterParam_Top").AddComponent<UI_Inventory_CharacterParam_Top>();
+				Child(go, "UI_Inventory_CharacterParam_Detail").AddComponent<UI_Inventory_CharacterParam_Detail>();
+				Child(go, "UI_ItemSortTab").AddComponent<UI_ItemSortTab>();
+			};
+			// The inventory's money line (it follows the money while a panel is open).
+			Engine.Content["UI_Inventory.m_MoneyCount"] = go => go.AddComponent<UI_Money>();
+			// The filter tabs: all items, consumables, equipment, collectables and valuables.
+			Engine.Content["UI_Inventory.m_FilterTab"] = go =>
+			{
+				foreach (DEFINE.ITEM_CATEGORY filter in new[] { DEFINE.ITEM_CATEGORY.NONE, DEFINE.ITEM_CATEGORY.CONSUMABLE, DEFINE.ITEM_CATEGORY.EQUIP,
+					DEFINE.ITEM_CATEGORY.COLLECTABLE, DEFINE.ITEM_CATEGORY.VALUABLE })
+				{
+					SetField(Child(go, "UI_ItemFilterTab_" + filter).AddComponent<UI_ItemFilterTab>(), "m_Filter", filter);
+				}
+			};
+			// The skill tree shows the player's skill points under the label of UI text 10.
+			Engine.Content["Game_UI_Main.m_UISkillTree"] = go =>
+			{
+				go.AddComponent<UI_SkillTree>();
+				SetField(Child(go, "UI_SkillTree_Point").AddComponent<UI_SkillTree_Point>(), "m_UITextID", 10);
+			};
+			// The map view shows the current map's name.
+			Engine.Content["UI_MapView.m_MapViewPrefab"] = go => Child(go, "UI_MapView_MapName").AddComponent<UI_MapView_MapName>();
+			// The achievement screen: its list of achievements and the play statistics.
+			Engine.Content["UI_AchieveView.achieveViewPrefab"] = go => go.AddComponent<UI_AchieveViewPrefab>();
+			// The tutorial viewer lists one entry per tutorial.
+			Engine.Content["Game_UI_Main.uiTutorial"] = go =>
+			{
+				go.AddComponent<UI_Tutorial>();
+				foreach (Data_Tutorial.Param tutorial in ((Data_Tutorial)Engine.LoadDataAsset(typeof(Data_Tutorial))).sheets[0].list)
+				{
+					SetField(Child(go, "UI_TutorialEntry_" + tutorial.id).AddComponent<UI_TutorialEntry>(), "id", tutorial.id);
+				}
+			};
+			// An announcement line: its marker and its text.
+			Engine.Content["UI_Announce.baseEntry"] = go =>
+			{
+				go.AddComponent<AnnounceMsgEntry>();
+				Child(go, "Text").AddComponent<Text>();
 			};
 			// The config screen: its language list (JP, EN, ZH_CN) and one row per key binding.
 			Engine.Content["UI_Config.m_ConfigPrefab"] = go =>
