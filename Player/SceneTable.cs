@@ -47,7 +47,6 @@ namespace Player
 				// The player's symbol, seen by the minimap camera.
 				var symbol = Child(player, "Minimap_CharacterSymbol");
 				symbol.AddComponent<Image>();
-				symbol.AddComponent<UI_MiniMap_Player>();
 				SetField(symbol.AddComponent<Minimap_CharacterSymbol>(), "m_Character", player.GetComponent<MapCharacter>());
 				foreach (string name in new[] { "EnemySpawners", "NPCSpawners", "MapItems", "BattleEffects", "SkillObjects", "MapChangers", "MoveTargets" })
 				{
