@@ -55,7 +55,7 @@ namespace Player
 			{
 				new GameObject("Game_UI_Main", typeof(Game_UI_Main));
 				new GameObject("Camera_UI", typeof(Camera));
-				var canvas = new GameObject("Canvas_UI", typeof(Canvas));
+				var canvas = new GameObject("Canvas_UI", typeof(RectTransform), typeof(Canvas));
 				new GameObject("ItemDescription_Main", typeof(UI_ItemDescription), typeof(CanvasGroup));
 				new GameObject("ItemDescription_Sub", typeof(UI_ItemDescription), typeof(CanvasGroup));
 				new GameObject("UI_OperationDescription", typeof(RectTransform), typeof(UI_OperationDescription));
@@ -175,6 +175,48 @@ namespace Player
 				var collider = go.AddComponent<BoxCollider2D>();
 				collider.isTrigger = true;
 				SetField(go.AddComponent<SkillObject>(), "Collider", collider);
+			};
+			// An NPC carries its name plate.
+			Engine.Content["Prefabs/NPC_Base"] = go => SetField(Child(go, "CharacterName").AddComponent<CharacterName>(), "MapCharacter", go.AddComponent<MapCharacter>());
+			// The inventory's equipment slots, one per part.
+			Engine.Content["Game_UI_Main.m_UIInventory"] = go =>
+			{
+				var slots = new UI_ItemSlot[(int)DEFINE.ITEM_EQUIP_PARTS.MAX];
+				for (int i = 0; i < slots.Length; i++) slots[i] = Child(go, "EquipSlot_" + (DEFINE.ITEM_EQUIP_PARTS)i).AddComponent<UI_ItemSlot>();
+				SetField(go.AddComponent<UI_Inventory>(), "m_EquipSlots", slots);
+			};
+			// The shop: its wares, a row selling each item category and the notice before a rare sale.
+			Engine.Content["UI_Inventory.m_ShopPrefab"] = go =>
+			{
+				go.AddComponent<UI_ShopPrefab>();
+				foreach (DEFINE.ITEM_CATEGORY category in new[] { DEFINE.ITEM_CATEGORY.CONSUMABLE, DEFINE.ITEM_CATEGORY.EQUIP, DEFINE.ITEM_CATEGORY.COLLECTABLE })
+				{
+					SetField(Child(go, "UI_ShopAllSellCategory_" + category).AddComponent<UI_ShopAllSellCategory>(), "m_Category", category);
+				}
+				Child(go, "UI_Shop_SellNotice").AddComponent<UI_Shop_SellNotice>();
+			};
+			Engine.Content["UI_Inventory.m_RepairPrefab"] = go => go.AddComponent<UI_Inventory_AllRepair>();
+			// The affix editor: a tab for each edit type, the conversion of all equipment and the notice before a conversion.
+			Engine.Content["UI_Inventory.m_EditPrefab"] = go =>
+			{
+				go.AddComponent<UI_EditPrefab>();
+				foreach (DEFINE.UI_AFFIX_EDIT_TYPE type in new[] { DEFINE.UI_AFFIX_EDIT_TYPE.AFFIX, DEFINE.UI_AFFIX_EDIT_TYPE.MATERIAL })
+				{
+					SetField(Child(go, "UI_EditFilterTab_" + type).AddComponent<UI_EditFilterTab>(), "m_Type", type);
+				}
+				Child(go, "UI_Edit_AllConversion").AddComponent<UI_Edit_AllConversion>();
+				Child(go, "UI_Edit_ConversionNotice").AddComponent<UI_Edit_ConversionNotice>();
+			};
+			// A material row has an icon for each rarity, made and spent.
+			Engine.Content["UI_EditPrefab.m_MaterialEntryPrefab"] = go =>
+			{
+				var entry = go.AddComponent<UI_EditMaterialEntry>();
+				foreach (string field in new[] { "m_Icon", "m_CostIcon" })
+				{
+					var icons = new Image[(int)DEFINE.ITEM_RARITY.MAX];
+					for (int i = 0; i < icons.Length; i++) icons[i] = Child(go, field + "_" + (DEFINE.ITEM_RARITY)i).AddComponent<Image>();
+					SetField(entry, field, icons);
+				}
 			};
 			// An announcement line shows its text.
 			Engine.Content["UI_Announce.baseEntry"] = go => Child(go, "Text").AddComponent<Text>();

@@ -39,8 +39,9 @@ namespace UnityEngine
 		/// <summary>The scene table: each scene's name and what builds its root objects.</summary>
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 		/// <summary>
-		/// What scene and prefab content holds under a reference ("Type.field"), where the code
-		/// relies on more than GetComponent can give: the builder fills the placeholder object.
+		/// What scene and prefab content holds under a reference ("Type.field") or in a Resources prefab
+		/// ("Prefabs/Name"), where the code relies on more than GetComponent can give: the builder fills
+		/// the placeholder object.
 		/// </summary>
 		public static readonly Dictionary<string, Action<GameObject>> Content = new Dictionary<string, Action<GameObject>>();
 		/// <summary>Folder of the data assets (&lt;ScriptableObject type&gt;.json).</summary>
@@ -640,7 +641,8 @@ namespace UnityEngine
 				CreatingAsset = true;
 				var go = new GameObject(name);
 				CreatingAsset = false;
-				go.m_IsPlaceholder = true;
+				if (Content.TryGetValue(path, out var build)) build?.Invoke(go);
+				foreach (var part in go.GetComponentsInChildren<Transform>(true)) part.gameObject.m_IsPlaceholder = true;
 				asset = type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
 			}
 			else

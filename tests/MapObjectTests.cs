@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Common;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MapObjectTests
+{
+	private static GameManager Game { get { return GameManager.Instance; } }
+
+	private static UIManager UI { get { return UIManager.Instance; } }
+
+	private static int[] Inventory { get { return Game.GetInventoryList(DEFINE.ITEM_CATEGORY.NONE).Select(i => i.item_id).ToArray(); } }
+
+	// An NPC's menu as a map prefab holds it: its text, type and story label.
+	private static string Menu(int text, DEFINE.NPC_MENU_TYPE type, string label = "NONE", int quest = -1)
+	{
+		return "uiText_id=" + text + ",type=" + type + ",adv_label=" + label + ",quest_id=" + quest;
+	}
+
+	// The merchant (Data_Character 500) placed at (18, 20) with the menus given.
+	private static string[] Merchant(params string[] menus)
+	{
+		return new[] { "add NPCSpawner 18 20", "set NPCSpawner.m_SpawnNPC_id 500", "set NPCSpawner.m_MenuList " + string.Join(";", menus), "wait 1" };
+	}
+
+	// One NPC menu run without an NPC.
+	private static string[] Open(DEFINE.NPC_MENU_TYPE type)
+	{
+		return new[] { "call UIManager.ExecNPCMenu type=" + type + ",adv_label=NONE false", "wait 1" };
+	}
+
+	// A click on an item slot: inventory slots follow the 7 equipment slots; a slot past the list's end goes.
+	private static string[] Click(int slot, string key = "Mouse0")
+	{
+		return new[] { "call UI_ItemSlot#" + slot + ".OnPointerEnter", "key " + key, "wait 0.2" };
+	}
+
+	private static T[] All<T>() { return Engine.FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
+
+	private static void Clean(PlayerRun run)
+	{
+		Assert.DoesNotContain("[error]", run.Output);
+		Assert.DoesNotContain("[host]", run.Output);
+	}
+
+	private static int Count(PlayerRun run, string line) { return run.Output.Split(line).Length - 1; }
+
+	[Fact]
+	public void ClickingAnNpcWalksToItAndOpensItsMenuWhoseStoryLabelPlaysBeforeTheShop()
+	{
+		using var run = GameTests.NewGame().Do(Merchant(Menu(201, DEFINE.NPC_MENU_TYPE.SHOP, "CEV0500"), Menu(203, DEFINE.NPC_MENU_TYPE.REST)))
+			.Do("mouse 18 20", "wait 0.2", "key Mouse0", "wait 2", "text");
+		Assert.Contains("Characters/NPC_500/CharacterName/CharNameTxt: Merchant", run.Output);
+		Assert.Contains("Menu_0/m_DispName: Shop", run.Output);
+		Assert.Contains("Menu_1/m_DispName: Rest", run.Output);
+		var player = GameObject.Find("Player").transform.position;
+		Assert.InRange(Vector2.Distance(player, new Vector2(18f, 20f)), 0.5f, 1f);
+		run.Do("call CharacterAccessMenu.OnClickMenu 0", "wait 1");
+		Assert.Contains("[adv] CEV0500\n[audio] play SE0010\n[audio] play cmnv_soph_0104", run.Output.Replace("\r", ""));
+		Assert.Equal(DEFINE.UI_INVENTORY_MODE.SHOP, UI.InventoryMode);
+		Assert.Equal(DEFINE.GAME_STEP.UI_MAIN, Game.GetGameStep());
+		Clean(run);
+	}
+
+	[Fact]
+	public void TheShopSellsItsOpenWaresAndBuysFromTheInventoryAndEquipmentAskingFirstForAMinionCore()
+	{
+		// The Elixir waits for flag 30 on Easy: Bread alone is on sale.
+		using var run = GameTests.NewGame().Do("call Game_Adv_Main.AddItemToInventory 140").Do(Open(DEFINE.NPC_MENU_TYPE.SHOP)).Do("text");
+		Assert.Equal(new[] { "Bread" }, All<UI_ShopEntry>().Select(e => PlayerRun.Field<UnityEngine.UI.Text>(e, "m_ItemName").text));
+		Assert.Contains("m_Price: 50", run.Output);
+		run.Do("call UI_ShopEntry.OnClick", "wait 0.2");
+		Assert.Equal(50, Game.Money);
+		Assert.Equal(120, Inventory.Last());
+		Assert.Contains("[audio] play SE0060", run.Output);
+		run.Do(Click(16)).Do(Click(0));
+		Assert.Equal(60, Game.Money);
+		Assert.DoesNotContain(120, Inventory);
+		Assert.Equal(-1, Game.GetEquipState(DEFINE.ITEM_EQUIP_PARTS.WEAPON).item_id);
+		// The minion core (slot 15) asks first: cancelled it stays, confirmed it sells.
+		run.Do(Click(15)).Do("call UI_Shop_SellNotice.OnClick_Cancel");
+		Assert.Contains(140, Inventory);
+		run.Do(Click(15)).Do("call UI_Shop_SellNotice.OnClick_OK", "wait 0.2");
+		Assert.DoesNotContain(140, Inventory);
+		Assert.Equal(160, Game.Money);
+		Assert.Equal(2, Count(run, "[audio] play SE0080"));
+		Clean(run);
+	}
+
+	[Fact]
+	public void StorageOpensWithItsSoundAndTakesAndGivesBackItems()
+	{
+		using var run = GameTests.NewGame().Do(Open(DEFINE.NPC_MENU_TYPE.STORAGE)).Do(Click(7)).Do("call UI_ItemSlot#7.OnPointerExit");
+		Assert.Contains("[audio] play SE0090", run.Output);
+		Assert.Equal(7, Inventory.Length);
+		Assert.Equal(100, Game.GetStorageList(DEFINE.ITEM_CATEGORY.NONE).Single().item_id);
+		// The storage slot comes after the inventory's seven.
+		run.Do(Click(14));
+		Assert.Equal(8, Inventory.Length);
+		Assert.Empty(Game.GetStorageList(DEFINE.ITEM_CATEGORY.NONE));
+		Clean(run);
+	}
+}
