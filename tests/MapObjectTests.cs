@@ -103,4 +103,123 @@ public class MapObjectTests
 		Assert.Empty(Game.GetStorageList(DEFINE.ITEM_CATEGORY.NONE));
 		Clean(run);
 	}
+
+	// Wears the equipped part down by the amount.
+	private static void Wear(DEFINE.ITEM_EQUIP_PARTS part, int amount)
+	{
+		ItemState item = Game.GetEquipState(part);
+		item.nowDurability -= amount;
+		Game.AddItemToEquip(item, part);
+	}
+
+	[Fact]
+	public void RepairMendsAnItemOrAllForMoneyAndIdentifyingAllCostsMoneyOrTellsItIsShort()
+	{
+		using var run = GameTests.NewGame().Do(Open(DEFINE.NPC_MENU_TYPE.ITEM_REPAIR));
+		Assert.Contains("[adv] CEV1004", run.Output);
+		Wear(DEFINE.ITEM_EQUIP_PARTS.WEAPON, 10);
+		Wear(DEFINE.ITEM_EQUIP_PARTS.ARMOR, 20);
+		run.Do(Open(DEFINE.NPC_MENU_TYPE.ITEM_REPAIR)).Do(Click(0));
+		Assert.Equal(50, Game.GetEquipState(DEFINE.ITEM_EQUIP_PARTS.WEAPON).nowDurability);
+		Assert.Equal(90, Game.Money);
+		run.Do("call UI_Inventory_AllRepair.OnClick", "wait 0.5");
+		Assert.Equal(50, Game.GetEquipState(DEFINE.ITEM_EQUIP_PARTS.ARMOR).nowDurability);
+		Assert.Equal(70, Game.Money);
+		Assert.Equal(2, Count(run, "[audio] play SE0050"));
+		// Nothing is left to mend: the panel closes itself.
+		Assert.Equal(DEFINE.UI_MODE.NONE, UI.UIMode);
+		run.Do("call Game_Adv_Main.AddFirstMagicItemToInventory", "call Game_Adv_Main.AddFirstMagicItemToInventory").Do(Open(DEFINE.NPC_MENU_TYPE.ITEM_IDENT));
+		Assert.Contains("[adv] CEV1002", run.Output);
+		Assert.Equal(70 - 2 * 18, Game.Money);
+		Assert.DoesNotContain(Game.GetInventoryList(DEFINE.ITEM_CATEGORY.NONE), i => i.isUnidentified);
+		run.Do("call Game_Adv_Main.AddFirstMagicItemToInventory", "wait 0.5");
+		Game.Money = 10;
+		run.Do(Open(DEFINE.NPC_MENU_TYPE.ITEM_IDENT));
+		Assert.Contains("[adv] CEV1003", run.Output);
+		Assert.Equal(10, Game.Money);
+		Assert.True(Game.GetInventoryList(DEFINE.ITEM_CATEGORY.NONE).Last().isUnidentified);
+		Clean(run);
+	}
+
+	[Fact]
+	public void TheAffixEditorRerollsAnAffixForMaterialMadeByConvertingItemsAndTurnsFiveMaterialsIntoOne()
+	{
+		// Three magic weapons, identified; the editor lists equipment alone (slots 7 to 9).
+		using var run = GameTests.NewGame().Do(Enumerable.Repeat("call Game_Adv_Main.AddFirstMagicItemToInventory", 3).ToArray())
+			.Do(Open(DEFINE.NPC_MENU_TYPE.ITEM_IDENT)).Do(Open(DEFINE.NPC_MENU_TYPE.EDIT_AFFIX)).Do(Click(9, "Mouse1"));
+		Assert.Contains("[audio] play cmnv_mimi_0108", run.Output);
+		Assert.Equal(1, Game.GetEditAffixMaterial(DEFINE.ITEM_RARITY.MAGIC));
+		Assert.Equal(10, Inventory.Length);
+		run.Do(Click(7)).Do("wait 0.5");
+		ItemState item = UI.EditItemState;
+		Assert.Equal(DEFINE.ITEM_RARITY.MAGIC, item.rarity);
+		Assert.Equal(item.affixList.Count, All<UI_EditAffixEntry>().Length);
+		run.Do("call UI_EditAffixEntry#0.OnClick", "wait 0.5");
+		Assert.Equal(1, UI.EditItemState.editCount);
+		Assert.Equal(1, Game.GetInventoryList(DEFINE.ITEM_CATEGORY.EQUIP).First().editCount);
+		Assert.Equal(0, Game.GetEditAffixMaterial(DEFINE.ITEM_RARITY.MAGIC));
+		Assert.Contains("[audio] play SE0070", run.Output);
+		// The other weapon is converted after its notice; the edited one stays.
+		run.Do("call UI_Edit_AllConversion.OnClickButton", "wait 0.2", "call UI_Edit_ConversionNotice.OnClick_OK", "wait 0.2");
+		Assert.Equal(1, Game.GetEditAffixMaterial(DEFINE.ITEM_RARITY.MAGIC));
+		Assert.Single(Game.GetInventoryList(DEFINE.ITEM_CATEGORY.EQUIP));
+		// The material tab: five common materials make one magic.
+		run.Do("call UI_EditFilterTab#1.OnClick", "call GameManager.AddEditAffixMaterial COMMON 5", "wait 0.5", "call UI_EditMaterialEntry#0.OnClick");
+		Assert.Equal(DEFINE.UI_AFFIX_EDIT_TYPE.MATERIAL, UI.EditAffixType);
+		Assert.Equal(3, All<UI_EditMaterialEntry>().Length);
+		Assert.Equal(0, Game.GetEditAffixMaterial(DEFINE.ITEM_RARITY.COMMON));
+		Assert.Equal(2, Game.GetEditAffixMaterial(DEFINE.ITEM_RARITY.MAGIC));
+		Assert.Equal(3, Count(run, "[audio] play SE0071"));
+		Clean(run);
+	}
+
+	[Fact]
+	public void AMinionIsMadeFromAMinionCoreWithItsStoryAndRefusedWithoutOne()
+	{
+		using var run = GameTests.NewGame().Do(Open(DEFINE.NPC_MENU_TYPE.MAKE_MINION));
+		Assert.Contains("[adv] CEV1001", run.Output);
+		run.Do("call Game_Adv_Main.AddItemToInventory 140").Do(Open(DEFINE.NPC_MENU_TYPE.MAKE_MINION));
+		Assert.Contains("[adv] CEV0000a", run.Output);
+		Assert.DoesNotContain(140, Inventory);
+		Assert.Equal(1600, Inventory.Last());
+		Clean(run);
+	}
+
+	[Fact]
+	public void RestHealsSavesAndPlaysTheMapBgmAgainAndCancelDoesNothing()
+	{
+		using var run = GameTests.NewGame(5);
+		MapCharacter player = CharacterManager.Instance.GetPlayerMapCharacter();
+		player.SetNowHP(20);
+		run.Do(Open(DEFINE.NPC_MENU_TYPE.REST)).Do("call UI_Rest.Click_Cancel", "wait 0.5");
+		Assert.Equal(DEFINE.UI_MODE.NONE, UI.UIMode);
+		Assert.InRange(player.LocalState.nowHP, 20, 30);
+		run.Do(Open(DEFINE.NPC_MENU_TYPE.REST)).Do("call UI_Rest.Click_OK", "wait 9");
+		Assert.Equal(108, player.LocalState.nowHP);
+		Assert.Contains("[audio] play SE0120", run.Output);
+		Assert.EndsWith("[audio] stop BGM0100\n[audio] play BGM0100\n", run.Output.Replace("\r", ""));
+		Assert.NotNull(JObject.Parse(File.ReadAllText(Path.Combine(run.DataPath, "SaveFile.es3")))["SaveData05"]);
+		Assert.Equal(DEFINE.GAME_STEP.GAME_MAIN, Game.GetGameStep());
+		Clean(run);
+	}
+
+	[Fact]
+	public void TheCostumeListShowsTheUnlockedCostumesAndAChoiceChangesRoleAndBarTakingOffTheEquipment()
+	{
+		using var run = GameTests.NewGame().Do(Open(DEFINE.NPC_MENU_TYPE.COSTUME_CHANGE)).Do("text");
+		Assert.Contains("m_CostumeName: Costume 1", run.Output);
+		Assert.Contains("m_ClassName: Class: Caster", run.Output);
+		Assert.Equal(2, All<UI_CostumeChangeEntry>().Length);
+		var meleeBar = Game.GetPlayerState_CmdList().Select(c => c.id).ToArray();
+		run.Do("set UI_CostumeChangePrefab.m_Toggle.isOn true", "call UI_CostumeChangePrefab.OnClickToggle", "wait 0.1", "call UI_CostumeChangeEntry#1.OnClick", "wait 1");
+		Assert.Equal(2, Game.GetPlayerState().id);
+		Assert.Equal(DEFINE.PLAYER_ROLE.CASTER, Game.GetPlayerRole());
+		Assert.NotEqual(meleeBar, Game.GetPlayerState_CmdList().Select(c => c.id).ToArray());
+		Assert.Contains(1000, Inventory);
+		Assert.Contains(1100, Inventory);
+		Assert.Equal(-1, Game.GetEquipState(DEFINE.PLAYER_ROLE.MELEE, DEFINE.ITEM_EQUIP_PARTS.WEAPON).item_id);
+		Assert.Contains("[audio] play SE0100", run.Output);
+		Assert.Equal(DEFINE.UI_MODE.NONE, UI.UIMode);
+		Clean(run);
+	}
 }
