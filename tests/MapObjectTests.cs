@@ -222,4 +222,35 @@ public class MapObjectTests
 		Assert.Equal(DEFINE.UI_MODE.NONE, UI.UIMode);
 		Clean(run);
 	}
+
+	// Walks to the merchant and speaks to it.
+	private static readonly string[] SpeakToMerchant = { "mouse 18 20", "wait 0.2", "key Mouse0", "wait 3" };
+
+	[Fact]
+	public void AQuestFromAnNpcCountsItsTargetsAndReportingClearsItWithItsRewardsStoryAndNextQuest()
+	{
+		// A single menu runs at once: the quest is taken.
+		using var run = GameTests.NewGame().Do(Merchant(Menu(281, DEFINE.NPC_MENU_TYPE.QUEST_ORDER, quest: 100))).Do(SpeakToMerchant).Do("text");
+		Assert.Contains("m_QuestName: Herbs for the merchant", run.Output);
+		Assert.Contains("m_Description: Gather <Herb> 0/2", run.Output);
+		run.Do("call Game_Adv_Main.AddItemToInventory 130", "call Game_Adv_Main.AddItemToInventory 130", "wait 0.5", "text");
+		Assert.Contains("m_Description: Gather <Herb> 2/2", run.Output);
+		// A click ends the first talk; speaking again reports.
+		run.Do("key Mouse0").Do(SpeakToMerchant);
+		Assert.Contains("[adv] CEV0900", run.Output);
+		Assert.Equal(150, Game.Money);
+		Assert.Equal(20, Game.GetPlayerNowExp());
+		Assert.DoesNotContain(130, Inventory);
+		Assert.Equal(120, Inventory.Last());
+		Assert.True(Game.IsClearedQuest(100));
+		Assert.True(Game.GetScenarioFlagState(40));
+		Assert.Equal(new[] { 101 }, Game.QuestStateList.Select(q => q.quest_id));
+		// The next quest has no one to report to: it clears itself once its enemy falls and its flag is set.
+		run.Do("call GameManager.QuestUpdate_KillEnemy 100", "wait 0.5");
+		Assert.Single(Game.QuestStateList);
+		run.Do("call GameManager.SetScenarioFlag 41 true", "wait 0.5");
+		Assert.Empty(Game.QuestStateList);
+		Assert.Equal(180, Game.Money);
+		Clean(run);
+	}
 }

@@ -58,6 +58,10 @@ public class UI_QuestDescriptionEntry : MonoBehaviour {
 
 
 		QuestState state = this.GameManager.GetQuestState(m_QuestID);
+		// A quest cleared this frame is out of the log (quest_id -1, no values) until the log destroys this entry.
+		if (state.quest_id == -1) {
+			return;
+		}
 
 		bool isUpdateFlag = false;
 		// 状態変数
