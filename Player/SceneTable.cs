@@ -176,6 +176,49 @@ namespace Player
 				collider.isTrigger = true;
 				SetField(go.AddComponent<SkillObject>(), "Collider", collider);
 			};
+			// A map's exits, story triggers and waypoints hold their own trigger; a waypoint's guide appears once it is unlocked.
+			Engine.Content["MapChanger"] = go => Trigger(go);
+			Engine.Content["AdvStarter_Col"] = go =>
+			{
+				Trigger(go);
+				go.AddComponent<Rigidbody2D>();
+			};
+			Engine.Content["Waypoint"] = go => SetField(go.GetComponent<Waypoint>(), "m_Collider", Trigger(go));
+			Engine.Content["Waypoint.m_NPCSpawner"] = go =>
+			{
+				var spawner = go.AddComponent<NPCSpawner>();
+				spawner.enabled = false;
+				SetField(spawner, "m_SpawnNPC_id", 501);
+				SetField(spawner, "m_MenuList", new List<NPC_Menu> { new NPC_Menu { uiText_id = 204, type = DEFINE.NPC_MENU_TYPE.WAYPOINT, adv_label = "NONE", scenarioFlags = new ScenarioFlagState[0] } });
+			};
+			// The waypoint list: a filter tab for each act.
+			Engine.Content["UI_Waypoint.m_WaypointPrefab"] = go =>
+			{
+				var list = go.AddComponent<UI_WaypointPrefab>();
+				foreach (DEFINE.MAP_ACT_CATEGORY act in new[] { DEFINE.MAP_ACT_CATEGORY.ACT1, DEFINE.MAP_ACT_CATEGORY.ACT2, DEFINE.MAP_ACT_CATEGORY.ACT3, DEFINE.MAP_ACT_CATEGORY.ACT4 })
+				{
+					var tab = Child(go, "UI_WaypointFilterTab_" + act).AddComponent<UI_WaypointFilterTab>();
+					SetField(tab, "m_WaypointPrefab", list);
+					SetField(tab, "m_Category", act);
+				}
+			};
+			// The shortcut list: the town and the forest, each reached at its exit 1.
+			Engine.Content["ShortcutMove_Top.ShortcutMoveUI"] = go =>
+			{
+				foreach (int map in new[] { 110, 200 })
+				{
+					var entry = Child(go, "ShortcutMove_Entry_" + map).AddComponent<ShortcutMove_Entry>();
+					SetField(entry, "mapID", map);
+					SetField(entry, "mapChangerID", 1);
+				}
+			};
+			// Flagged map tiles, and an obstacle's collider and the picture its script removes.
+			Engine.Content["MapTile_Object"] = go => Child(go, "Map").AddComponent<Nostalgia.Map>();
+			Engine.Content["MapObstacle"] = go =>
+			{
+				go.AddComponent<SpriteRenderer>();
+				go.AddComponent<BoxCollider2D>();
+			};
 			// An NPC carries its name plate.
 			Engine.Content["Prefabs/NPC_Base"] = go => SetField(Child(go, "CharacterName").AddComponent<CharacterName>(), "MapCharacter", go.AddComponent<MapCharacter>());
 			// The inventory's equipment slots, one per part.
@@ -265,6 +308,13 @@ namespace Player
 			player.AddComponent<Pathfinding.AILerp>();
 			player.AddComponent<Seeker>();
 			return player;
+		}
+
+		private static BoxCollider2D Trigger(GameObject go)
+		{
+			var collider = go.AddComponent<BoxCollider2D>();
+			collider.isTrigger = true;
+			return collider;
 		}
 
 		private static Camera MainCamera()

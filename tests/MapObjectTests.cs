@@ -253,4 +253,85 @@ public class MapObjectTests
 		Assert.Equal(180, Game.Money);
 		Clean(run);
 	}
+
+	private static Vector2 PlayerPos { get { var state = Game.GetPlayerState(); return new Vector2(state.pos_x, state.pos_y); } }
+
+	[Fact]
+	public void TouchingAWaypointUnlocksItAndTheListWarpsToAnUnlockedOneOfTheChosenAct()
+	{
+		using var run = GameTests.NewGame().Do("add Waypoint 18 20", "wait 0.5", "mouse 18 20", "wait 0.2", "key Mouse0", "wait 1");
+		Assert.Contains(Game.SavedWaypointList, w => w.map_id == 0 && w.pos_x == 20.5f && w.pos_y == 23f);
+		Assert.NotNull(GameObject.Find("Eft_WaypointOpen"));
+		Assert.NotNull(Object.FindObjectOfType<Waypoint>().transform.Find("Eft_Waypoint"));
+		// Its guide appears once it is unlocked.
+		Assert.NotNull(GameObject.Find("NPC_501"));
+		run.Do("call GameManager.SaveWaypointMap 300 x=20,y=15").Do(Open(DEFINE.NPC_MENU_TYPE.WAYPOINT)).Do("text");
+		Assert.Contains("m_EntryPrefab(Clone)/m_MapName: Starting Point", run.Output);
+		Assert.Contains("m_EntryPrefab(Clone)/m_MapName: Town", run.Output);
+		run.Do("call UI_WaypointFilterTab#1.OnClick", "wait 0.5");
+		Assert.Equal("Ruins", All<UI_WaypointEntry>().Single().GetComponentInChildren<UnityEngine.UI.Text>().text);
+		run.Do("call UI_WaypointEntry.OnClick", "wait 1");
+		Assert.Equal(0, Game.CurrentMapID);
+		run.Do("wait 4");
+		Assert.Equal(300, Game.CurrentMapID);
+		Assert.Equal(new Vector2(20f, 15f), PlayerPos);
+		Clean(run);
+	}
+
+	[Fact]
+	public void TheShortcutListOpensWithFlag8AndMovesToItsMapAtTheMatchingExitAndTheMapPortalWarpsBack()
+	{
+		using var run = GameTests.NewGame().Do("add MapChanger 5 25", "set MapChanger.m_ID 1", "set MapChanger.m_OnStartPlayerDir R", "wait 0.5");
+		Assert.Equal(0f, PlayerRun.Field<ShortcutMove_Top>(Object.FindObjectOfType<Game_UI_Main>(), "shortCutMoveTop").GetComponent<CanvasGroup>().alpha);
+		run.Do("call GameManager.SetScenarioFlag 8 true", "wait 0.5", "call ShortcutMove_Top.OnClickTopButton", "wait 0.5");
+		Assert.Equal(1f, Object.FindObjectOfType<ShortcutMove_Entry>().transform.parent.GetComponent<CanvasGroup>().alpha);
+		run.Do("call ShortcutMove_Entry#1.OnClick", "wait 4");
+		Assert.Equal(200, Game.CurrentMapID);
+		Assert.Equal(new Vector2(6.5f, 25f), PlayerPos);
+		// Return to town saves a portal here; the portal menu warps back to it.
+		run.Do("call GameManager.SetScenarioFlag 26 true", "key T", "wait 8", "call UIManager.ExecNPCMenu type=MAP_PORTAL,adv_label=NONE false", "wait 0.5");
+		Assert.Equal(110, Game.CurrentMapID);
+		Assert.NotNull(GameObject.Find("Eft_Warp"));
+		run.Do("wait 4");
+		Assert.Equal(200, Game.CurrentMapID);
+		Assert.Equal(new Vector2(6.5f, 25f), PlayerPos);
+		Clean(run);
+	}
+
+	[Fact]
+	public void AnExitWaitsForItsFlagThenTakesThePlayerToTheMatchingExitOfItsMap()
+	{
+		using var run = GameTests.NewGame().Do("add MapChanger 20 20", "set MapChanger#0.m_NextMapID 110", "set MapChanger#0.m_NextMapChangerID 2",
+			"set MapChanger#0.m_ScenarioFlags idx=50,state=true", "add MapChanger 5 25", "set MapChanger#1.m_ID 2", "set MapChanger#1.m_OnStartPlayerDir D",
+			"wait 0.5", "mouse 20 20", "wait 0.2", "key Mouse0", "wait 3");
+		Assert.Equal(0, Game.CurrentMapID);
+		Assert.Equal(new Vector2(20f, 20f), PlayerPos);
+		run.Do("call GameManager.SetScenarioFlag 50 true", "wait 0.5");
+		// An open exit shows its effect.
+		Assert.NotNull(Object.FindObjectOfType<MapChanger>().transform.Find("Eft_MapExit"));
+		run.Do("wait 3");
+		Assert.Equal(110, Game.CurrentMapID);
+		Assert.Equal(new Vector2(5f, 23.5f), PlayerPos);
+		Clean(run);
+	}
+
+	[Fact]
+	public void StoryTriggersPlayOnEntryOrWhenTheirFlagsMatchFlaggedTilesFollowTheirFlagsAndAnObstacleDropsItsPicture()
+	{
+		using var run = GameTests.NewGame().Do("add AdvStarter_Col 18 20", "set AdvStarter_Col.scenarioLabel CEV0600", "add AdvStarter_Auto 0 0",
+			"set AdvStarter_Auto.m_ScenarioLabel CEV0700", "set AdvStarter_Auto.m_ScenarioFlags idx=60,state=true", "add MapTile_Object 0 0",
+			"set MapTile_Object.scenarioFlags idx=61,state=true", "add MapObstacle 10 10", "wait 0.5");
+		var tile = Object.FindObjectOfType<MapTile_Object>().GetComponentInChildren<Nostalgia.Map>();
+		Assert.False(tile.enabled);
+		Assert.Null(Object.FindObjectOfType<MapObstacle>().GetComponent<SpriteRenderer>());
+		Assert.NotNull(Object.FindObjectOfType<MapObstacle>().GetComponent<BoxCollider2D>());
+		run.Do("mouse 18 20", "wait 0.2", "key Mouse0", "wait 2");
+		Assert.Equal(1, Count(run, "[adv] CEV0600"));
+		// The automatic trigger plays while its flag is set: its scene clears the flag.
+		run.Do("call GameManager.SetScenarioFlag 61 true", "call GameManager.SetScenarioFlag 60 true", "wait 0.0167", "call Game_Adv_Main.SetScenarioFlag 60 false", "wait 1");
+		Assert.Equal(1, Count(run, "[adv] CEV0700"));
+		Assert.True(tile.enabled);
+		Assert.Equal(DEFINE.GAME_STEP.GAME_MAIN, Game.GetGameStep());
+		Clean(run);
+	}
 }

@@ -39,9 +39,9 @@ namespace UnityEngine
 		/// <summary>The scene table: each scene's name and what builds its root objects.</summary>
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
 		/// <summary>
-		/// What scene and prefab content holds under a reference ("Type.field") or in a Resources prefab
-		/// ("Prefabs/Name"), where the code relies on more than GetComponent can give: the builder fills
-		/// the placeholder object.
+		/// What scene and prefab content holds under a reference ("Type.field"), in a Resources prefab
+		/// ("Prefabs/Name") or with a map object's script ("Type"), where the code relies on more than
+		/// GetComponent can give: the builder fills the object.
 		/// </summary>
 		public static readonly Dictionary<string, Action<GameObject>> Content = new Dictionary<string, Action<GameObject>>();
 		/// <summary>Folder of the data assets (&lt;ScriptableObject type&gt;.json).</summary>
@@ -590,6 +590,8 @@ namespace UnityEngine
 			go.transform.SetParent(parent, false);
 			go.transform.position = position;
 			var c = go.AddComponent(type);
+			// What a map prefab's object of this kind holds besides its script ("Type").
+			if (Content.TryGetValue(type.Name, out var build)) build?.Invoke(go);
 			FillSerialized(c, 1);
 			EndDeferred();
 			return c;
