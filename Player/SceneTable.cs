@@ -3,6 +3,7 @@
 // the engine fills the objects' other serialized references with placeholders.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Common;
 using UnityEngine;
@@ -218,6 +219,13 @@ namespace Player
 			{
 				go.AddComponent<SpriteRenderer>();
 				go.AddComponent<BoxCollider2D>();
+			};
+			// The debug item maker: its fields and a rarity toggle for common (on), magic and epic.
+			Engine.Content["UI_DebugItemCreate.m_PrefabObj"] = go =>
+			{
+				var rarity = new[] { "COMMON", "MAGIC", "EPIC" }.Select(r => Child(go, "Rarity_" + r).AddComponent<Toggle>()).ToArray();
+				for (int i = 0; i < rarity.Length; i++) rarity[i].isOn = i == 0;
+				SetField(go.AddComponent<UI_DebugItemCreatePrefab>(), "Rarity", rarity);
 			};
 			// An NPC carries its name plate.
 			Engine.Content["Prefabs/NPC_Base"] = go => SetField(Child(go, "CharacterName").AddComponent<CharacterName>(), "MapCharacter", go.AddComponent<MapCharacter>());

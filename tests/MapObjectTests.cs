@@ -334,4 +334,69 @@ public class MapObjectTests
 		Assert.Equal(DEFINE.GAME_STEP.GAME_MAIN, Game.GetGameStep());
 		Clean(run);
 	}
+
+	// A story scene starts; its rows are then called as the scenario calls them.
+	private static readonly string[] Scene = { "call AdvDirectManager.SetEVLabel HEV0000", "wait 0.0167" };
+
+	[Fact]
+	public void StoryCommandsSetFlagsGiveAndTakeItemsClearQuestsChangeCostumeSavePortalsAndPlaySoundCameraCharactersAndEffects()
+	{
+		// The scene's end waits a second, fading out, before it clears what the scene made.
+		using var run = GameTests.NewGame().Do("call UIManager.ExecNPCMenu type=QUEST_ORDER,adv_label=NONE,quest_id=100 false", "wait 0.5").Do(Scene).Do(
+			"call Game_Adv_Main.SetEndTimeFade 1", "call Game_Adv_Main.SetScenarioFlag 70", "call Game_Adv_Main.AddItemToInventory 130", "call Game_Adv_Main.AddItemToInventory 140",
+			"call Game_Adv_Main.RemoveItemToInventory 140", "call Game_Adv_Main.AddFirstMagicItemToInventory", "call Game_Adv_Main.ExecQuestClear 100",
+			"call Game_Adv_Main.ExecCostumeChange 2", "call Game_Adv_Main.SavePortalMap 0 10 12", "call Game_Adv_Main.PlayBGM BGM0300 0",
+			"call Game_Adv_Main.PlaySE SE0200", "call Game_Adv_Main.CreateAdvNPC 20 22 500",
+			"call Game_Adv_Main.CreateAdvMapItem 120 21 21", "call Game_Adv_Main.PlayBattleEffect 20 20 10", "wait 0.5");
+		Assert.True(Game.GetScenarioFlagState(70));
+		// The herb went to the quest, which gave its bread.
+		Assert.Equal(new[] { 1000, 120 }, Inventory.Skip(8));
+		Assert.True(Game.IsClearedQuest(100));
+		Assert.Equal(2, Game.GetPlayerState().id);
+		Assert.Equal(new Vector2(10f, 12f), Game.SavedPortalMapPos);
+		Assert.Contains("[audio] play BGM0300\n[audio] play SE0200", run.Output.Replace("\r", ""));
+		Assert.Equal(new Vector3(20f, 22f, 0f), GameObject.Find("AdvNPC_500").transform.position);
+		Assert.Equal("AdvMapItem", Object.FindObjectOfType<MapItem>().tag);
+		Assert.NotNull(GameObject.Find("Eft_Warp"));
+		run.Do("call Game_Adv_Main.RemoveAllAdvMapItem", "wait 0.0167");
+		Assert.Null(Object.FindObjectOfType<MapItem>());
+		// At the scene's end its NPCs go; the next label plays.
+		run.Do("call Game_Adv_Main.SetNextEVLabel HEV0010", "wait 3");
+		Assert.Contains("[adv] HEV0010", run.Output);
+		Assert.Null(GameObject.Find("AdvNPC_500"));
+		Assert.Equal(DEFINE.GAME_STEP.GAME_MAIN, Game.GetGameStep());
+		Clean(run);
+	}
+
+	[Fact]
+	public void StoryCommandsMoveTheCameraAndSendThePlayerToTheContinueMapOrBackToTitle()
+	{
+		using var run = GameTests.NewGame().Do(Scene).Do("call Game_Adv_Main.MoveToCamera 21 19 0", "wait 0.0167");
+		Assert.Equal(new Vector2(21f, 19f), (Vector2)GameObject.Find("Camera_GameMap").transform.position);
+		run.Do("call Game_Adv_Main.SetContinueMap", "wait 4");
+		Assert.Equal(110, Game.CurrentMapID);
+		Assert.Equal(new Vector2(12.5f, 18.25f), PlayerPos);
+		run.Do(Scene).Do("call Game_Adv_Main.ReturnToTitle", "wait 5");
+		Assert.Contains("[scene] loaded Title", run.Output);
+		Clean(run);
+	}
+
+	[Fact]
+	public void TheDebugItemMakerPutsTheItemAsItsFieldsSayAtThePlayerAndCloses()
+	{
+		var fields = new[] { "ItemID 1000", "ItemLv 3", "HighGradeID -1", "Affix00 1", "Affix01 2", "Affix02 -1", "Affix03 -1", "Affix04 -1", "Affix05 -1" };
+		using var run = GameTests.NewGame().Do(Open(DEFINE.NPC_MENU_TYPE.DEBUG_ITEM_CREATE))
+			.Do(fields.Select(f => "set UI_DebugItemCreatePrefab." + f.Replace(" ", ".text ")).ToArray())
+			.Do("set UI_DebugItemCreatePrefab.Rarity.1.isOn true", "call UI_DebugItemCreatePrefab.OnClick_Create", "wait 0.5");
+		var item = Object.FindObjectOfType<MapItem>();
+		ItemState state = item.LocalState.item;
+		Assert.Equal(new[] { 1000, 3 }, new[] { state.item_id, state.item_lv });
+		Assert.Equal(DEFINE.ITEM_RARITY.MAGIC, state.rarity);
+		Assert.Equal(new[] { 1, 2 }, state.affixList.Select(a => a.affix_id));
+		Assert.Equal(new Vector2(15.5f, 20f), (Vector2)item.transform.position);
+		run.Do("call UI_DebugItemCreatePrefab.OnClick_Close", "wait 0.5");
+		Assert.Null(Object.FindObjectOfType<UI_DebugItemCreatePrefab>());
+		Assert.Equal(DEFINE.UI_MODE.NONE, UI.UIMode);
+		Clean(run);
+	}
 }
