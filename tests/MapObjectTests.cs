@@ -194,7 +194,11 @@ public class MapObjectTests
 		run.Do(Open(DEFINE.NPC_MENU_TYPE.REST)).Do("call UI_Rest.Click_Cancel", "wait 0.5");
 		Assert.Equal(DEFINE.UI_MODE.NONE, UI.UIMode);
 		Assert.InRange(player.LocalState.nowHP, 20, 30);
+		// A potion dropped at the player's feet lies on the map until the rest.
+		run.Do("key I", "wait 0.5").Do(Click(7, "Mouse1")).Do("key Escape", "wait 0.5");
+		Assert.NotNull(Object.FindObjectOfType<MapItem>());
 		run.Do(Open(DEFINE.NPC_MENU_TYPE.REST)).Do("call UI_Rest.Click_OK", "wait 9");
+		Assert.Null(Object.FindObjectOfType<MapItem>());
 		Assert.Equal(108, player.LocalState.nowHP);
 		Assert.Contains("[audio] play SE0120", run.Output);
 		Assert.EndsWith("[audio] stop BGM0100\n[audio] play BGM0100\n", run.Output.Replace("\r", ""));
@@ -397,6 +401,92 @@ public class MapObjectTests
 		run.Do("call UI_DebugItemCreatePrefab.OnClick_Close", "wait 0.5");
 		Assert.Null(Object.FindObjectOfType<UI_DebugItemCreatePrefab>());
 		Assert.Equal(DEFINE.UI_MODE.NONE, UI.UIMode);
+		Clean(run);
+	}
+
+	private static UnityEngine.UI.Button Button(Component c) { return PlayerRun.Field<UnityEngine.UI.Button>(c, "m_Button"); }
+
+	[Fact]
+	public void WithoutTheMoneyTheWaresAndTheRepairsCannotBeChosenAndAClickRepairsNothing()
+	{
+		using var run = GameTests.NewGame();
+		Game.Money = 40;
+		run.Do(Open(DEFINE.NPC_MENU_TYPE.SHOP));
+		var entry = All<UI_ShopEntry>().Single();
+		Assert.False(Button(entry).interactable);
+		Assert.Equal((Color)new Color32(255, 128, 128, 255), PlayerRun.Field<UnityEngine.UI.Text>(entry, "m_Price").color);
+		run.Do("key Escape", "wait 1");
+		Wear(DEFINE.ITEM_EQUIP_PARTS.WEAPON, 10);
+		Game.Money = 5;
+		run.Do(Open(DEFINE.NPC_MENU_TYPE.ITEM_REPAIR)).Do(Click(0));
+		Assert.False(Button(All<UI_Inventory_AllRepair>().Single()).interactable);
+		Assert.Equal(40, Game.GetEquipState(DEFINE.ITEM_EQUIP_PARTS.WEAPON).nowDurability);
+		Assert.Equal(5, Game.Money);
+		Assert.DoesNotContain("[audio] play SE0050", run.Output);
+		Clean(run);
+	}
+
+	[Fact]
+	public void AFullInventoryTakesNoWaresNorStoredItemsAndAFullStorageTakesNoMore()
+	{
+		using var run = GameTests.NewGame();
+		while (!Game.IsInventoryFull()) Game.AddItemToInventory(ItemManager.Instance.CreateItem(130));
+		Game.AddItemToStorage(ItemManager.Instance.CreateItem(120));
+		run.Do(Open(DEFINE.NPC_MENU_TYPE.SHOP));
+		Assert.False(Button(All<UI_ShopEntry>().Single()).interactable);
+		run.Do("key Escape", "wait 1").Do(Open(DEFINE.NPC_MENU_TYPE.STORAGE)).Do("wait 1");
+		// The storage slot comes after the 90 inventory slots.
+		Assert.Equal(DEFINE.UI_ITEMSLOT_TYPE.STORAGE, PlayerRun.Field<DEFINE.UI_ITEMSLOT_TYPE>(All<UI_ItemSlot>()[97], "m_Type"));
+		run.Do(Click(97));
+		Assert.Equal(90, Inventory.Length);
+		Assert.Single(Game.GetStorageList(DEFINE.ITEM_CATEGORY.NONE));
+		while (!Game.IsStorageFull()) Game.AddItemToStorage(ItemManager.Instance.CreateItem(120));
+		run.Do("call UI_ItemSlot#97.OnPointerExit").Do(Click(7));
+		Assert.Equal(90, Inventory.Length);
+		Assert.Equal(150, Game.GetStorageList(DEFINE.ITEM_CATEGORY.NONE).Count);
+		Clean(run);
+	}
+
+	[Fact]
+	public void SellingACategoryKeepsTheHerbsAQuestCollectsUnlessTheToggleIsOff()
+	{
+		using var run = GameTests.NewGame().Do("call UIManager.ExecNPCMenu type=QUEST_ORDER,adv_label=NONE,quest_id=100 false")
+			.Do(Enumerable.Repeat("call Game_Adv_Main.AddItemToInventory 130", 3).ToArray()).Do(Open(DEFINE.NPC_MENU_TYPE.SHOP));
+		// The shop's rows: consumables, equipment, collectables.
+		var herbs = All<UI_ShopAllSellCategory>()[2];
+		Assert.True(Game.IsNotSaleQuestItems);
+		run.Do("call UI_ShopAllSellCategory#2.OnClick", "wait 0.2");
+		Assert.Equal(2, Inventory.Count(i => i == 130));
+		Assert.Equal(105, Game.Money);
+		run.Do("set UI_ShopAllSellCategory#2.m_Toggle.isOn false", "wait 0.2", "call UI_ShopAllSellCategory#2.OnClick", "wait 0.2");
+		Assert.DoesNotContain(130, Inventory);
+		Assert.Equal(115, Game.Money);
+		Assert.Equal(0f, herbs.GetComponent<CanvasGroup>().alpha);
+		Clean(run);
+	}
+
+	[Fact]
+	public void TheAddOnCostumesStayLockedWithoutTheirFilesEvenWhenASaveHasThem()
+	{
+		using var run = GameTests.NewGame();
+		var unlocked = PlayerRun.Field<bool[]>(Game, "m_IsUnlockCostume");
+		unlocked[1] = unlocked[4] = unlocked[5] = true;
+		run.Do("key O", "wait 1", "call UI_PauseMenu.OnClick_ReturnTitle", "call UI_PauseMenu.OnClick_Dialog_OK", "wait 5",
+			"call Title_Main.OnClick_LoadGame", "wait 1", "call UI_DataMenuEntry#0.OnClick_Select", "wait 10").Do(Open(DEFINE.NPC_MENU_TYPE.COSTUME_CHANGE));
+		Assert.Equal(new[] { true, true, true, false, false, false }, Enumerable.Range(0, 6).Select(Game.IsUnlockCostume));
+		Assert.Equal(3, All<UI_CostumeChangeEntry>().Length);
+		Clean(run);
+	}
+
+	[Fact]
+	public void AFlaggedSpawnerShowsItsNpcOnlyWhileItsFlagsMatch()
+	{
+		using var run = GameTests.NewGame().Do("add NPCSpawner 18 20", "set NPCSpawner.m_SpawnNPC_id 500", "set NPCSpawner.m_ScenarioFlags idx=45,state=true", "wait 1");
+		Assert.Null(GameObject.Find("NPC_500"));
+		run.Do("call GameManager.SetScenarioFlag 45 true", "wait 1");
+		Assert.NotNull(GameObject.Find("NPC_500"));
+		run.Do("call GameManager.SetScenarioFlag 45 false", "wait 1");
+		Assert.Null(GameObject.Find("NPC_500"));
 		Clean(run);
 	}
 }
