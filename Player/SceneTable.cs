@@ -3,6 +3,7 @@
 // the engine fills the objects' other serialized references with placeholders.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Common;
 using UnityEngine;
@@ -60,7 +61,7 @@ namespace Player
 			{
 				new GameObject("Game_UI_Main", typeof(Game_UI_Main));
 				new GameObject("Camera_UI", typeof(Camera));
-				var canvas = new GameObject("Canvas_UI", typeof(Canvas));
+				var canvas = new GameObject("Canvas_UI", typeof(RectTransform), typeof(Canvas));
 				new GameObject("ItemDescription_Main", typeof(UI_ItemDescription), typeof(CanvasGroup));
 				new GameObject("ItemDescription_Sub", typeof(UI_ItemDescription), typeof(CanvasGroup));
 				var operation = new GameObject("UI_OperationDescription", typeof(RectTransform), typeof(CanvasGroup), typeof(UI_OperationDescription));
@@ -201,8 +202,91 @@ namespace Player
 			};
 			// The game over panel's buttons.
 			Engine.Content["UI_GameOver.m_UIPrefab"] = go => go.AddComponent<UI_GameOverPrefab>();
-			// An announcement line shows its text.
-			Engine.Content["UI_Announce.baseEntry"] = go => Child(go, "Text").AddComponent<Text>();
+			// A map's exits, story triggers and waypoints hold their own trigger; a waypoint's guide appears once it is unlocked.
+			Engine.Content["MapChanger"] = go => Trigger(go);
+			Engine.Content["AdvStarter_Col"] = go =>
+			{
+				Trigger(go);
+				go.AddComponent<Rigidbody2D>();
+			};
+			Engine.Content["Waypoint"] = go => SetField(go.GetComponent<Waypoint>(), "m_Collider", Trigger(go));
+			Engine.Content["Waypoint.m_NPCSpawner"] = go =>
+			{
+				var spawner = go.AddComponent<NPCSpawner>();
+				spawner.enabled = false;
+				SetField(spawner, "m_SpawnNPC_id", 501);
+				SetField(spawner, "m_MenuList", new List<NPC_Menu> { new NPC_Menu { uiText_id = 204, type = DEFINE.NPC_MENU_TYPE.WAYPOINT, adv_label = "NONE", scenarioFlags = new ScenarioFlagState[0] } });
+			};
+			// The waypoint list: a filter tab for each act.
+			Engine.Content["UI_Waypoint.m_WaypointPrefab"] = go =>
+			{
+				var list = go.AddComponent<UI_WaypointPrefab>();
+				foreach (DEFINE.MAP_ACT_CATEGORY act in new[] { DEFINE.MAP_ACT_CATEGORY.ACT1, DEFINE.MAP_ACT_CATEGORY.ACT2, DEFINE.MAP_ACT_CATEGORY.ACT3, DEFINE.MAP_ACT_CATEGORY.ACT4 })
+				{
+					var tab = Child(go, "UI_WaypointFilterTab_" + act).AddComponent<UI_WaypointFilterTab>();
+					SetField(tab, "m_WaypointPrefab", list);
+					SetField(tab, "m_Category", act);
+				}
+			};
+			// The shortcut list: the town and the forest, each reached at its exit 1.
+			Engine.Content["ShortcutMove_Top.ShortcutMoveUI"] = go =>
+			{
+				foreach (int map in new[] { 110, 200 })
+				{
+					var entry = Child(go, "ShortcutMove_Entry_" + map).AddComponent<ShortcutMove_Entry>();
+					SetField(entry, "mapID", map);
+					SetField(entry, "mapChangerID", 1);
+				}
+			};
+			// Flagged map tiles, and an obstacle's collider and the picture its script removes.
+			Engine.Content["MapTile_Object"] = go => Child(go, "Map").AddComponent<Nostalgia.Map>();
+			Engine.Content["MapObstacle"] = go =>
+			{
+				go.AddComponent<SpriteRenderer>();
+				go.AddComponent<BoxCollider2D>();
+			};
+			// The debug item maker: its fields and a rarity toggle for common (on), magic and epic.
+			Engine.Content["UI_DebugItemCreate.m_PrefabObj"] = go =>
+			{
+				var rarity = new[] { "COMMON", "MAGIC", "EPIC" }.Select(r => Child(go, "Rarity_" + r).AddComponent<Toggle>()).ToArray();
+				for (int i = 0; i < rarity.Length; i++) rarity[i].isOn = i == 0;
+				SetField(go.AddComponent<UI_DebugItemCreatePrefab>(), "Rarity", rarity);
+			};
+			// An NPC carries its name plate.
+			Engine.Content["Prefabs/NPC_Base"] = go => SetField(Child(go, "CharacterName").AddComponent<CharacterName>(), "MapCharacter", go.AddComponent<MapCharacter>());
+			// The shop: its wares, a row selling each item category and the notice before a rare sale.
+			Engine.Content["UI_Inventory.m_ShopPrefab"] = go =>
+			{
+				go.AddComponent<UI_ShopPrefab>();
+				foreach (DEFINE.ITEM_CATEGORY category in new[] { DEFINE.ITEM_CATEGORY.CONSUMABLE, DEFINE.ITEM_CATEGORY.EQUIP, DEFINE.ITEM_CATEGORY.COLLECTABLE })
+				{
+					SetField(Child(go, "UI_ShopAllSellCategory_" + category).AddComponent<UI_ShopAllSellCategory>(), "m_Category", category);
+				}
+				Child(go, "UI_Shop_SellNotice").AddComponent<UI_Shop_SellNotice>();
+			};
+			Engine.Content["UI_Inventory.m_RepairPrefab"] = go => go.AddComponent<UI_Inventory_AllRepair>();
+			// The affix editor: a tab for each edit type, the conversion of all equipment and the notice before a conversion.
+			Engine.Content["UI_Inventory.m_EditPrefab"] = go =>
+			{
+				go.AddComponent<UI_EditPrefab>();
+				foreach (DEFINE.UI_AFFIX_EDIT_TYPE type in new[] { DEFINE.UI_AFFIX_EDIT_TYPE.AFFIX, DEFINE.UI_AFFIX_EDIT_TYPE.MATERIAL })
+				{
+					SetField(Child(go, "UI_EditFilterTab_" + type).AddComponent<UI_EditFilterTab>(), "m_Type", type);
+				}
+				Child(go, "UI_Edit_AllConversion").AddComponent<UI_Edit_AllConversion>();
+				Child(go, "UI_Edit_ConversionNotice").AddComponent<UI_Edit_ConversionNotice>();
+			};
+			// A material row has an icon for each rarity, made and spent.
+			Engine.Content["UI_EditPrefab.m_MaterialEntryPrefab"] = go =>
+			{
+				var entry = go.AddComponent<UI_EditMaterialEntry>();
+				foreach (string field in new[] { "m_Icon", "m_CostIcon" })
+				{
+					var icons = new Image[(int)DEFINE.ITEM_RARITY.MAX];
+					for (int i = 0; i < icons.Length; i++) icons[i] = Child(go, field + "_" + (DEFINE.ITEM_RARITY)i).AddComponent<Image>();
+					SetField(entry, field, icons);
+				}
+			};
 			// The hot key setup panel shows the detail of the entry pointed at.
 			Engine.Content["Game_UI_Main.m_HotkeySetup"] = go =>
 			{
@@ -299,6 +383,13 @@ namespace Player
 			player.AddComponent<Pathfinding.AILerp>();
 			player.AddComponent<Seeker>();
 			return player;
+		}
+
+		private static BoxCollider2D Trigger(GameObject go)
+		{
+			var collider = go.AddComponent<BoxCollider2D>();
+			collider.isTrigger = true;
+			return collider;
 		}
 
 		private static Camera MainCamera()
