@@ -18,6 +18,9 @@ namespace Player
 		public static void Register()
 		{
 			Engine.Scenes.Clear();
+			// The project's layers: the walls that block walking, skill shots and spawns.
+			Engine.LayerNames[8] = "Obstacle";
+			Engine.LayerNames[12] = "Obstacle_Map";
 			// The managers are one persistent set, made in the first scene.
 			Engine.Scenes["Startup"] = () =>
 			{
@@ -36,7 +39,11 @@ namespace Player
 				new GameObject("MapLoader", typeof(MapLoader));
 				var main = new GameObject("Game_Map_Main", typeof(Game_Map_Main));
 				main.tag = "SceneScript_Main";
-				new GameObject("AstarPath", typeof(AstarPath));
+				// The grid graph covers the maps (40 x 30 in Data_Map), a node per unit.
+				var astar = new GameObject("AstarPath", typeof(AstarPath)).GetComponent<AstarPath>();
+				astar.width = 40;
+				astar.depth = 30;
+				astar.center = new Vector3(20, 15, 0);
 				var player = MakePlayer();
 				player.AddComponent<FoW.FogOfWarUnit>();
 				// The player's symbol, seen by the minimap camera.
@@ -238,10 +245,11 @@ namespace Player
 					SetField(entry, "mapChangerID", 1);
 				}
 			};
-			// Flagged map tiles, and an obstacle's collider and the picture its script removes.
+			// Flagged map tiles, and an obstacle's collider on the wall layer and the picture its script removes.
 			Engine.Content["MapTile_Object"] = go => Child(go, "Map").AddComponent<Nostalgia.Map>();
 			Engine.Content["MapObstacle"] = go =>
 			{
+				go.layer = 8;
 				go.AddComponent<SpriteRenderer>();
 				go.AddComponent<BoxCollider2D>();
 			};
@@ -374,13 +382,12 @@ namespace Player
 				typeof(ItemManager), typeof(AdvDirectManager), typeof(BattleEffectManager), typeof(AnimationManager), typeof(GalleryManager));
 		}
 
-		// The player under Characters: its script and its pathfinding agent.
+		// The player under Characters: its script and its one pathfinding agent (the setter requires the AILerp).
 		private static GameObject MakePlayer()
 		{
 			var player = Child(new GameObject("Characters"), "Player");
 			player.AddComponent<MapCharacter>();
 			player.AddComponent<Pathfinding.AIDestinationSetter>();
-			player.AddComponent<Pathfinding.AILerp>();
 			player.AddComponent<Seeker>();
 			return player;
 		}

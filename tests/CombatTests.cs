@@ -160,6 +160,27 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void AWallKeepsASpawnersEnemiesOutAndEndsAShot()
+	{
+		// A wall across the way, as a map's obstacles stand: x 17 to 18, y 19 to 22.
+		using var run = GameTests.NewGame().Do("add MapObstacle 17.5 19.5", "add MapObstacle 17.5 20.5", "add MapObstacle 17.5 21.5",
+			"add EnemySpawner 17 20", "set EnemySpawner.m_SpawnEnemies_id 100", "set EnemySpawner.m_Size x=1,y=1", "set EnemySpawner.m_MinEnemyCount 5", "set EnemySpawner.m_MaxEnemyCount 5", "wait 2");
+		var wall = new Rect(17f, 19f, 1f, 3f);
+		Assert.Equal(5, Characters(DEFINE.MAPCHAR_TYPE.ENEMY).Length);
+		Assert.DoesNotContain(Characters(DEFINE.MAPCHAR_TYPE.ENEMY), e => wall.Contains(e.transform.position));
+		// The caster's magic shot on the right button, at a slime beyond the wall.
+		Game.ExecCostumeChange(2);
+		run.Do("call GameManager.SetPlayerState_CmdList Type=SKILL,id=2001 1");
+		var slime = Characters(DEFINE.MAPCHAR_TYPE.ENEMY).OrderBy(e => e.transform.position.x).Last();
+		int hp = slime.LocalState.nowHP;
+		run.Do(Point(slime), "key Mouse1", "wait 0.05");
+		Assert.NotNull(Object.FindObjectOfType<SkillObject>());
+		run.Do("wait 0.3");
+		Assert.Null(Object.FindObjectOfType<SkillObject>());
+		Assert.Equal(hp, slime.LocalState.nowHP);
+	}
+
+	[Fact]
 	public void HitsWearTheWeaponAndABrokenOneIsShown()
 	{
 		using var run = CreateEnemy(GameTests.NewGame(), 17, 20, 102);

@@ -18,6 +18,13 @@ public class GameTests
 
 	private static Vector2 PlayerPos { get { var state = Game.GetPlayerState(); return new Vector2(state.pos_x, state.pos_y); } }
 
+	// A walk ends where the game stops it: within half a unit of the clicked point on both axes.
+	internal static void AssertArrivedNear(Vector2 target, Vector2 pos)
+	{
+		Assert.InRange(pos.x, target.x - 0.5f, target.x + 0.5f);
+		Assert.InRange(pos.y, target.y - 0.5f, target.y + 0.5f);
+	}
+
 	private static JObject SaveFile(PlayerRun run, string name = "SaveFile.es3")
 	{
 		string path = Path.Combine(run.DataPath, name);
@@ -45,7 +52,7 @@ public class GameTests
 		using var run = NewGame().Do("call UI_Menu_Inventory.OnPointerEnter", "key Mouse0", "wait 2");
 		Assert.Equal(new Vector2(15.5f, 20f), PlayerPos);
 		run.Do("mouse 20 22", "key Mouse0", "wait 3");
-		Assert.Equal(new Vector2(20f, 22f), PlayerPos);
+		AssertArrivedNear(new Vector2(20f, 22f), PlayerPos);
 		Assert.True(Game.PlayingState.moveDistance > 4f);
 		var fog = Object.FindObjectOfType<FoW.FogOfWar>();
 		// The fog is 40 cells a side around the map's centre (20, 15): world (20, 22) is cell (20, 27).
@@ -55,12 +62,37 @@ public class GameTests
 	}
 
 	[Fact]
-	public void SpaceAndTheDashButtonToggleDashMode()
+	public void AWalkGoesAroundAnObstacleAndAClickInsideItEndsBesideIt()
+	{
+		// A wall across the way, as a map's obstacles stand: x 17 to 18, y 19 to 22.
+		using var run = NewGame().Do("add MapObstacle 17.5 19.5", "add MapObstacle 17.5 20.5", "add MapObstacle 17.5 21.5", "mouse 20 20.5", "key Mouse0");
+		var wall = new Rect(17f, 19f, 1f, 3f);
+		for (int i = 0; i < 60; i++)
+		{
+			run.Do("wait 0.05");
+			Assert.False(wall.Contains(PlayerPos));
+		}
+		AssertArrivedNear(new Vector2(20f, 20.5f), PlayerPos);
+		run.Do("mouse 17.5 20.5", "key Mouse0", "wait 2");
+		Assert.False(wall.Contains(PlayerPos));
+		Assert.True(Vector2.Distance(new Vector2(17.5f, 20.5f), PlayerPos) <= 1.01f);
+	}
+
+	[Fact]
+	public void SpaceAndTheDashButtonToggleDashModeAndAWalkGoesAtItsSpeed()
 	{
 		using var run = NewGame();
 		bool dash = Game.IsDashMode;
+		run.Do("mouse 25 20", "key Mouse0", "wait 1");
+		float dashWalk = Game.PlayingState.moveDistance;
 		run.Do("key Space", "wait 0.2");
 		Assert.Equal(!dash, Game.IsDashMode);
+		float walked = Game.PlayingState.moveDistance;
+		run.Do("mouse 10 20", "key Mouse0", "wait 1");
+		// MapCharacter's speeds for a second, 5 units in dash mode and 3.75 walking (the first walk waits
+		// for its search); the game counts nine tenths of the way.
+		Assert.InRange(dashWalk, 3.9f, 4.6f);
+		Assert.InRange(Game.PlayingState.moveDistance - walked, 2.9f, 3.5f);
 		run.Do("call UI_Menu_DashMode.ClickButton", "wait 0.2");
 		Assert.Equal(dash, Game.IsDashMode);
 		Assert.Equal(2, run.Output.Split("[audio] play SE0020").Length - 1);
@@ -71,12 +103,14 @@ public class GameTests
 	{
 		using var run = NewGame().Do("key T", "wait 4");
 		Assert.Equal(0, Game.CurrentMapID);
-		run.Do("call GameManager.SetScenarioFlag 26 true", "mouse 20 22", "key Mouse0", "wait 3", "key T", "wait 8");
+		run.Do("call GameManager.SetScenarioFlag 26 true", "mouse 20 22", "key Mouse0", "wait 3");
+		Vector2 walked = PlayerPos;
+		run.Do("key T", "wait 8");
 		Assert.Contains("[audio] play SE0130", run.Output);
 		Assert.Equal(110, Game.CurrentMapID);
 		Assert.Equal(new Vector2(22f, 18f), PlayerPos);
 		Assert.Equal(0, Game.SavedPortalMapID);
-		Assert.Equal(new Vector2(20f, 22f), Game.SavedPortalMapPos);
+		Assert.Equal(walked, Game.SavedPortalMapPos);
 		run.Do("key T", "wait 4");
 		Assert.Contains("[audio] play cmnv_riru_038", run.Output);
 		Assert.Equal(110, Game.CurrentMapID);

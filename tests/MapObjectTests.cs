@@ -309,7 +309,7 @@ public class MapObjectTests
 			"set MapChanger#0.m_ScenarioFlags idx=50,state=true", "add MapChanger 5 25", "set MapChanger#1.m_ID 2", "set MapChanger#1.m_OnStartPlayerDir D",
 			"wait 0.5", "mouse 20 20", "wait 0.2", "key Mouse0", "wait 3");
 		Assert.Equal(0, Game.CurrentMapID);
-		Assert.Equal(new Vector2(20f, 20f), PlayerPos);
+		GameTests.AssertArrivedNear(new Vector2(20f, 20f), PlayerPos);
 		run.Do("call GameManager.SetScenarioFlag 50 true", "wait 0.5");
 		// An open exit shows its effect.
 		Assert.NotNull(Object.FindObjectOfType<MapChanger>().transform.Find("Eft_MapExit"));

@@ -156,7 +156,7 @@ public class PanelTests
 	{
 		using var run = Text(GameTests.NewGame().Do("key M", "wait 0.5"));
 		Assert.Contains("m_MapViewPrefab(Clone)/UI_MapView_MapName: Starting Point", run.Output);
-		Text(run.Do("key Escape", "wait 0.5", "mouse 20 20", "key Mouse0", "wait 2"));
+		Text(run.Do("key Escape", "wait 0.5", "mouse 20.5 20.5", "key Mouse0", "wait 2"));
 		Assert.DoesNotContain("UI_MapView_MapName", LastText(run));
 		Assert.Contains("UI_Minimap/m_PosTxt: (X: 20 , Y:20)", LastText(run));
 		Assert.True(GameObject.Find("Characters/Player/Minimap_CharacterSymbol").GetComponent<Image>().enabled);

@@ -44,6 +44,9 @@ namespace UnityEngine
 		/// GetComponent can give: the builder fills the object.
 		/// </summary>
 		public static readonly Dictionary<string, Action<GameObject>> Content = new Dictionary<string, Action<GameObject>>();
+		/// <summary>The layer names of the project's settings: Unity's built-in ones, and those the host names.</summary>
+		public static readonly string[] LayerNames = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+			"", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
 		/// <summary>Folder of the data assets (&lt;ScriptableObject type&gt;.json).</summary>
 		public static string DataFolder;
 		public static bool HasQuit { get; private set; }

@@ -55,10 +55,10 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>The layers the project defines are not known here: only Unity's built-in ones have names.</summary>
+	/// <summary>Layers are named as the project's settings (Engine.LayerNames) name them.</summary>
 	public struct LayerMask
 	{
-		private static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+		private static string[] s_Names { get { return Engine.LayerNames; } }
 
 		private int m_Mask;
 

@@ -1,6 +1,8 @@
 // Stand-in for the A* Pathfinding Project's AILerp: moves its object along the path to the
-// destination (or to the AIDestinationSetter's target) at maxSpeed. No graph is built, so a search
-// is done at once and the path is the straight line to the destination as it was at that search.
+// destination (or to the AIDestinationSetter's target) at maxSpeed. A search is done at once: the
+// shortest path on the scene's grid graph (a straight line where the scene has none), followed
+// point by point.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Pathfinding
@@ -16,7 +18,8 @@ namespace Pathfinding
 		// Nowhere yet, as in A*: no path is searched until a destination is given.
 		private Vector3 m_Destination = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
 		private bool m_HasPath;
-		private Vector3 m_PathEnd;
+		private List<Vector3> m_Path = new List<Vector3>();
+		private int m_PathIndex;
 		private bool m_ReachedEndOfPath;
 
 		public Vector3 destination
@@ -75,9 +78,10 @@ namespace Pathfinding
 			{
 				return;
 			}
-			m_PathEnd = m_Destination;
+			m_Path = (AstarPath.active != null ? AstarPath.active.FindPath(transform.position, m_Destination) : null) ?? new List<Vector3> { m_Destination };
+			m_PathIndex = 0;
 			m_HasPath = true;
-			m_ReachedEndOfPath = IsAtEnd();
+			m_ReachedEndOfPath = m_Path.Count == 0 || (m_Path.Count == 1 && IsAt(m_Path[0]));
 		}
 
 		void Update()
@@ -98,26 +102,32 @@ namespace Pathfinding
 				return;
 			}
 
-			// The object keeps its own depth; the path is followed in the plane of the map.
-			Vector3 pos = transform.position;
-			Vector2 toEnd = new Vector2(m_PathEnd.x - pos.x, m_PathEnd.y - pos.y);
+			// The object keeps its own depth; the path is followed in the plane of the map, point by point.
 			float step = m_MaxSpeed * Time.deltaTime;
-			if (toEnd.magnitude <= step)
+			while (step > 0 && m_PathIndex < m_Path.Count)
 			{
-				transform.position = new Vector3(m_PathEnd.x, m_PathEnd.y, pos.z);
-				m_ReachedEndOfPath = true;
+				Vector3 pos = transform.position;
+				Vector2 toNext = new Vector2(m_Path[m_PathIndex].x - pos.x, m_Path[m_PathIndex].y - pos.y);
+				if (toNext.magnitude <= step)
+				{
+					transform.position = new Vector3(m_Path[m_PathIndex].x, m_Path[m_PathIndex].y, pos.z);
+					step -= toNext.magnitude;
+					m_PathIndex++;
+				}
+				else
+				{
+					Vector2 move = toNext.normalized * step;
+					transform.position = new Vector3(pos.x + move.x, pos.y + move.y, pos.z);
+					step = 0;
+				}
 			}
-			else if (step > 0)
-			{
-				Vector2 move = toEnd.normalized * step;
-				transform.position = new Vector3(pos.x + move.x, pos.y + move.y, pos.z);
-			}
+			m_ReachedEndOfPath = m_PathIndex >= m_Path.Count;
 		}
 
-		private bool IsAtEnd()
+		private bool IsAt(Vector3 point)
 		{
 			Vector3 pos = transform.position;
-			return new Vector2(m_PathEnd.x - pos.x, m_PathEnd.y - pos.y).magnitude <= ARRIVE_DISTANCE;
+			return new Vector2(point.x - pos.x, point.y - pos.y).magnitude <= ARRIVE_DISTANCE;
 		}
 	}
 }
