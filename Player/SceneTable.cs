@@ -43,7 +43,7 @@ namespace Player
 				var symbol = Child(player, "Minimap_CharacterSymbol");
 				symbol.AddComponent<Image>();
 				SetField(symbol.AddComponent<Minimap_CharacterSymbol>(), "m_Character", player.GetComponent<MapCharacter>());
-				foreach (string name in new[] { "EnemySpawners", "NPCSpawners", "MapItems", "BattleEffects", "SkillObjects", "MapChangers", "MoveTargets" })
+				foreach (string name in new[] { "MapItems", "BattleEffects", "SkillObjects", "MoveTargets" })
 				{
 					new GameObject(name);
 				}
@@ -254,6 +254,14 @@ namespace Player
 			};
 			// An NPC carries its name plate.
 			Engine.Content["Prefabs/NPC_Base"] = go => SetField(Child(go, "CharacterName").AddComponent<CharacterName>(), "MapCharacter", go.AddComponent<MapCharacter>());
+			// A map holds its spawners and exits in groups, where the code counts and finds them; they go with the map.
+			foreach (var map in ((Data_Map)Engine.LoadDataAsset(typeof(Data_Map))).sheets.SelectMany(sheet => sheet.list))
+			{
+				Engine.Content["Prefabs/Map/" + map.prefabName] = go =>
+				{
+					foreach (string name in new[] { "EnemySpawners", "NPCSpawners", MapManager.MAPCHANGER_PARENT_OBJ_NAME }) Child(go, name);
+				};
+			}
 			// The shop: its wares, a row selling each item category and the notice before a rare sale.
 			Engine.Content["UI_Inventory.m_ShopPrefab"] = go =>
 			{

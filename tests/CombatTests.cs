@@ -39,15 +39,20 @@ public class CombatTests
 	private static int InventoryCount { get { return PlayerRun.Field<List<ItemState>>(Game, "m_InventoryList").Count; } }
 
 	[Fact]
-	public void TheStoryCommandAndASpawnerCreateEnemiesButASpawnerWaitsForItsFlags()
+	public void TheStoryCommandAndEachSpawnerCreateEnemiesASpawnerWaitsForItsFlagsAndSpawnersGoWithTheirMap()
 	{
 		using var run = CreateEnemy(GameTests.NewGame(), 20, 20, 100);
 		Assert.Equal(100, Characters(DEFINE.MAPCHAR_TYPE.ENEMY).Single().LocalState.id);
 		run.Do("add EnemySpawner 25 25", "set EnemySpawner.m_SpawnEnemies_id 100", "set EnemySpawner.m_MinEnemyCount 2", "set EnemySpawner.m_MaxEnemyCount 2",
-			"add EnemySpawner 10 10", "set EnemySpawner#1.m_SpawnEnemies_id 100", "set EnemySpawner#1.m_MinEnemyCount 1", "set EnemySpawner#1.m_MaxEnemyCount 1",
+			"add EnemySpawner 10 10", "set EnemySpawner#1.m_SpawnEnemies_id 102", "set EnemySpawner#1.m_MinEnemyCount 1", "set EnemySpawner#1.m_MaxEnemyCount 1",
 			"set EnemySpawner#1.m_ScenarioFlags idx=30,state=true", "wait 2");
 		Assert.Equal(3, Characters(DEFINE.MAPCHAR_TYPE.ENEMY).Length);
-		Assert.DoesNotContain(Characters(DEFINE.MAPCHAR_TYPE.ENEMY), e => Vector2.Distance(e.transform.position, new Vector2(10, 10)) < 3);
+		run.Do("call GameManager.SetScenarioFlag 30 true", "wait 2");
+		Assert.Equal(102, Characters(DEFINE.MAPCHAR_TYPE.ENEMY).Single(e => Vector2.Distance(e.transform.position, new Vector2(10, 10)) < 3).LocalState.id);
+		// Back on the map, only the story's enemy comes again: the placed spawners went with the map.
+		run.Do("call Game_Map_Main.ExecMapChange 110", "wait 5", "call Game_Map_Main.ExecMapChange 0", "wait 5");
+		Assert.Equal(100, Characters(DEFINE.MAPCHAR_TYPE.ENEMY).Single().LocalState.id);
+		Assert.Empty(Engine.FindObjectsOfType(typeof(EnemySpawner)));
 		Assert.DoesNotContain("[error]", run.Output);
 	}
 

@@ -285,27 +285,33 @@ public class MapObjectTests
 	[Fact]
 	public void TheShortcutListOpensWithFlag8AndMovesToItsMapAtTheMatchingExitAndTheMapPortalWarpsBack()
 	{
-		using var run = GameTests.NewGame().Do("add MapChanger 5 25", "set MapChanger.m_ID 1", "set MapChanger.m_OnStartPlayerDir R", "wait 0.5");
+		// The exits go with their map: the town's exit 1 is placed in the town, where its entry leads.
+		using var run = GameTests.NewGame().Do("call Game_Map_Main.ExecMapChange 110", "wait 5", "add MapChanger 5 25", "set MapChanger.m_ID 1",
+			"set MapChanger.m_OnStartPlayerDir R", "wait 0.5");
 		Assert.Equal(0f, PlayerRun.Field<ShortcutMove_Top>(Object.FindObjectOfType<Game_UI_Main>(), "shortCutMoveTop").GetComponent<CanvasGroup>().alpha);
 		run.Do("call GameManager.SetScenarioFlag 8 true", "wait 0.5", "call ShortcutMove_Top.OnClickTopButton", "wait 0.5");
 		Assert.Equal(1f, Object.FindObjectOfType<ShortcutMove_Entry>().transform.parent.GetComponent<CanvasGroup>().alpha);
+		run.Do("call ShortcutMove_Entry#0.OnClick", "wait 4");
+		Assert.Equal(110, Game.CurrentMapID);
+		Assert.Equal(new Vector2(6.5f, 25f), PlayerPos);
 		run.Do("call ShortcutMove_Entry#1.OnClick", "wait 4");
 		Assert.Equal(200, Game.CurrentMapID);
-		Assert.Equal(new Vector2(6.5f, 25f), PlayerPos);
+		Vector2 forest = PlayerPos;
 		// Return to town saves a portal here; the portal menu warps back to it.
 		run.Do("call GameManager.SetScenarioFlag 26 true", "key T", "wait 8", "call UIManager.ExecNPCMenu type=MAP_PORTAL,adv_label=NONE false", "wait 0.5");
 		Assert.Equal(110, Game.CurrentMapID);
 		Assert.NotNull(GameObject.Find("Eft_Warp"));
 		run.Do("wait 4");
 		Assert.Equal(200, Game.CurrentMapID);
-		Assert.Equal(new Vector2(6.5f, 25f), PlayerPos);
+		Assert.Equal(forest, PlayerPos);
 		Clean(run);
 	}
 
 	[Fact]
 	public void AnExitWaitsForItsFlagThenTakesThePlayerToTheMatchingExitOfItsMap()
 	{
-		using var run = GameTests.NewGame().Do("add MapChanger 20 20", "set MapChanger#0.m_NextMapID 110", "set MapChanger#0.m_NextMapChangerID 2",
+		// The exits go with their map, so this one leads to its own map, which stays loaded.
+		using var run = GameTests.NewGame().Do("add MapChanger 20 20", "set MapChanger#0.m_NextMapID 0", "set MapChanger#0.m_NextMapChangerID 2",
 			"set MapChanger#0.m_ScenarioFlags idx=50,state=true", "add MapChanger 5 25", "set MapChanger#1.m_ID 2", "set MapChanger#1.m_OnStartPlayerDir D",
 			"wait 0.5", "mouse 20 20", "wait 0.2", "key Mouse0", "wait 3");
 		Assert.Equal(0, Game.CurrentMapID);
@@ -314,7 +320,6 @@ public class MapObjectTests
 		// An open exit shows its effect.
 		Assert.NotNull(Object.FindObjectOfType<MapChanger>().transform.Find("Eft_MapExit"));
 		run.Do("wait 3");
-		Assert.Equal(110, Game.CurrentMapID);
 		Assert.Equal(new Vector2(5f, 23.5f), PlayerPos);
 		Clean(run);
 	}
