@@ -165,6 +165,20 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void AMinionShootsAnEnemyWithTheSkillAnAmuletsAffixGivesIt()
+	{
+		using var run = GameTests.NewGame().Do("call Game_Map_Main.ExecMapChange 200", "wait 5");
+		var amulet = ItemManager.Instance.CreateItem(1500);
+		amulet.affixList = ItemManager.Instance.CreateAffixList(1500, 1, DEFINE.ITEM_RARITY.MAGIC);
+		Game.AddItemToEquip(amulet, DEFINE.ITEM_EQUIP_PARTS.AMULET);
+		Game.AddItemToEquip(ItemManager.Instance.CreateItem(1600), DEFINE.ITEM_EQUIP_PARTS.MINION);
+		CreateEnemy(run.Do("wait 2"), 15, 23, 102).Do("wait 3", "text");
+		var golem = Characters(DEFINE.MAPCHAR_TYPE.ENEMY).Single();
+		Assert.True(golem.LocalState.nowHP < CharacterManager.Instance.GetCharParam_MaxHP(golem.LocalState));
+		Assert.Contains("Enemy_102/ValueCanvas/ValueTextPrefab(Clone)/m_ValueTxt: ", run.Output);
+	}
+
+	[Fact]
 	public void HitsWearTheWeaponAndABrokenOneIsShown()
 	{
 		using var run = CreateEnemy(GameTests.NewGame(), 17, 20, 102);
