@@ -177,6 +177,17 @@ public class PanelTests
 	}
 
 	[Fact]
+	public void TheQuestLogNamesWhomToReportToAndTheSkillTreeTagsAPassive()
+	{
+		// Two herbs clear the merchant's quest, which waits to be reported to him.
+		using var run = Text(GameTests.NewGame().Do("call UIManager.ExecNPCMenu type=QUEST_ORDER,adv_label=NONE,quest_id=100 false",
+			"call Game_Adv_Main.AddItemToInventory 135", "call Game_Adv_Main.AddItemToInventory 135", "wait 0.5", "key S", "wait 0.5"));
+		Assert.Contains("m_ReportTarget: Report to: Merchant", run.Output);
+		Assert.Contains("Undying\n Lv.0 / 1  Passive Skill", run.Output.Replace("\r", ""));
+		Assert.DoesNotContain("!ERROR", run.Output);
+	}
+
+	[Fact]
 	public void AnAchievementUnlocksInPlayAndTheViewListsItWithTheStatistics()
 	{
 		using var run = Text(GameTests.NewGame().Do("key A", "wait 0.5"));
