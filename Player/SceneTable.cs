@@ -62,8 +62,13 @@ namespace Player
 				new GameObject("Game_UI_Main", typeof(Game_UI_Main));
 				new GameObject("Camera_UI", typeof(Camera));
 				var canvas = new GameObject("Canvas_UI", typeof(RectTransform), typeof(Canvas));
-				new GameObject("ItemDescription_Main", typeof(UI_ItemDescription), typeof(CanvasGroup));
-				new GameObject("ItemDescription_Sub", typeof(UI_ItemDescription), typeof(CanvasGroup));
+				// An item description's equipment lines sit under the canvas group that hides them for other items.
+				foreach (string name in new[] { "ItemDescription_Main", "ItemDescription_Sub" })
+				{
+					var description = new GameObject(name, typeof(UI_ItemDescription), typeof(CanvasGroup)).GetComponent<UI_ItemDescription>();
+					var equip = FadedTexts(description, "m_ParentEquipDescriptionObj", "m_Rarity", "m_ItemLv", "m_Durability", "m_NowEquip");
+					SetField(description, "m_Affixes", Enumerable.Range(0, DEFINE.MAX_ITEM_AFFIX_COUNT).Select(i => Child(equip, "m_Affixes_" + i).AddComponent<Text>()).ToArray());
+				}
 				var operation = new GameObject("UI_OperationDescription", typeof(RectTransform), typeof(CanvasGroup), typeof(UI_OperationDescription));
 				SetField(operation.GetComponent<UI_OperationDescription>(), "canvasGroup", operation.GetComponent<CanvasGroup>());
 				foreach (Type hud in new[] { typeof(UI_Top), typeof(UI_PlayerLvText), typeof(UI_Menu_SkillPoint), typeof(UI_Minimap),
@@ -75,6 +80,8 @@ namespace Player
 					part.AddComponent(hud);
 					if (hud == typeof(UI_Top) || hud == typeof(UI_Menu_SkillPoint) || hud == typeof(UI_CharPict)) part.AddComponent<CanvasGroup>();
 				}
+				// The enemy's name and ability sit under the canvas group that hides them.
+				FadedTexts(canvas.GetComponentInChildren<UI_EnemyParam>(), "CanvasGroup", "EnemyName", "EnemyAbility");
 				// The quest log's entries are in its scroll view, which the compact mode hides.
 				var questLog = canvas.GetComponentInChildren<UI_QuestLog>();
 				var scrollView = Child(questLog.gameObject, "m_ScrollViewObj");
@@ -119,7 +126,7 @@ namespace Player
 					SetField(main, mode == DEFINE.GALLERY_MODE.CG_VIEW ? "UI_CGView" : "UI_SceneReplay", list);
 					SetField(new GameObject("GalleryModeChange_" + mode, typeof(GalleryModeChange)).GetComponent<GalleryModeChange>(), "changeMode", mode);
 				}
-				new GameObject("GalleryDescription", typeof(GalleryDescription));
+				FadedTexts(new GameObject("GalleryDescription", typeof(GalleryDescription)).GetComponent<GalleryDescription>(), "canvasGrp", "descriptionText");
 			};
 			// The ending: its script and the new difficulty's announcement, hidden until it fades in; the managers when
 			// it is started by name.
@@ -180,6 +187,8 @@ namespace Player
 				Engine.Content[key] = null;
 			}
 			Engine.Content["Title_Main.m_DataMenuParent"] = go => go.AddComponent<UI_DataMenuParent>();
+			// The load and new game menu's dialog text sits under the dialog's canvas group.
+			Engine.Content["UI_DataMenuParent.m_DataMenuPrefab"] = go => FadedTexts(go.AddComponent<UI_DataMenuPrefab>(), "m_DialogCanvasGrp", "m_DialogTxt");
 			// The difficulty menu lists one entry per difficulty.
 			Engine.Content["Title_Main.m_DiffMenuParent"] = go =>
 			{
@@ -411,6 +420,20 @@ namespace Player
 		{
 			FieldInfo field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			field.SetValue(target, field.FieldType.IsEnum ? Enum.ToObject(field.FieldType, value) : value);
+		}
+
+		// Texts the code hides by fading a canvas group sit under that group (the field holds it or its object).
+		private static GameObject FadedTexts(Component owner, string groupField, params string[] textFields)
+		{
+			var group = Child(owner.gameObject, groupField);
+			var canvasGroup = group.AddComponent<CanvasGroup>();
+			FieldInfo field = owner.GetType().GetField(groupField, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			field.SetValue(owner, field.FieldType == typeof(GameObject) ? group : canvasGroup);
+			foreach (string text in textFields)
+			{
+				SetField(owner, text, Child(group, text).AddComponent<Text>());
+			}
+			return group;
 		}
 	}
 }

@@ -57,7 +57,7 @@ public class CombatTests
 		using var run = CreateEnemy(GameTests.NewGame(), 20, 20, 100);
 		var slime = Characters(DEFINE.MAPCHAR_TYPE.ENEMY).Single();
 		run.Do(Point(slime), "wait 0.2", "text");
-		Assert.Contains("UI_EnemyParam/EnemyName: Slime", run.Output);
+		Assert.Contains("UI_EnemyParam/CanvasGroup/EnemyName: Slime", run.Output);
 		int hp = slime.LocalState.nowHP;
 		run.Do("key Mouse0", "wait 1.5", "text");
 		Assert.True(Vector2.Distance(Player.transform.position, slime.transform.position) < 2.5f);

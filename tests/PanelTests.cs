@@ -41,8 +41,8 @@ public class PanelTests
 		Text(run.Do("key Mouse0", "wait 0.2", "call UI_ItemSlot#16.OnPointerEnter", "key Mouse0", "wait 0.2", "call UI_ItemSlot#15.OnPointerEnter"));
 		Assert.Equal(2, Count(run, "[audio] play SE0030"));
 		Assert.Equal(1, Game.GetSkillPoint());
-		Assert.Contains("ItemDescription_Main/m_Rarity: Rarity Magic", LastText(run));
-		Assert.Contains("ItemDescription_Sub/m_NowEquip: Equipped", LastText(run));
+		Assert.Contains("ItemDescription_Main/m_ParentEquipDescriptionObj/m_Rarity: Rarity Magic", LastText(run));
+		Assert.Contains("ItemDescription_Sub/m_ParentEquipDescriptionObj/m_NowEquip: Equipped", LastText(run));
 		Assert.Contains("UI_ItemCount/m_Text: Items 9/90", LastText(run));
 		// Equip it (the old weapon comes back), unequip it, drop a potion at the player's feet.
 		Text(run.Do("key Mouse0", "wait 0.2", "call UI_ItemSlot#0.OnPointerEnter", "key Mouse0", "wait 0.2", "call UI_ItemSlot#7.OnPointerEnter", "key Mouse1"));
@@ -185,6 +185,19 @@ public class PanelTests
 		Assert.Contains("m_ReportTarget: Report to: Merchant", run.Output);
 		Assert.Contains("Undying\n Lv.0 / 1  Passive Skill", run.Output.Replace("\r", ""));
 		Assert.DoesNotContain("!ERROR", run.Output);
+	}
+
+	[Fact]
+	public void TextsUnderAFadedCanvasGroupAreNotListed()
+	{
+		// The slime's name once the pointer leaves it, then the equipment lines on a potion's description.
+		using var run = Text(GameTests.NewGame().Do("call AdvDirectManager.SetEVLabel CEV0100", "wait 0.0167", "call Game_Adv_Main.AddCreateEnemy 18 20 100",
+			"wait 1", "mouse 17.5 20", "wait 0.2"));
+		Assert.Contains("UI_EnemyParam/CanvasGroup/EnemyName: Slime", run.Output);
+		Text(run.Do("mouse 25 25", "wait 0.2", "key I", "wait 0.5", "call UI_ItemSlot#0.OnPointerEnter", "wait 0.2", "call UI_ItemSlot#7.OnPointerEnter"));
+		Assert.Contains("ItemDescription_Main/m_ItemName: Healing Potion", LastText(run));
+		Assert.DoesNotContain("EnemyName", LastText(run));
+		Assert.DoesNotContain("m_ParentEquipDescriptionObj", LastText(run));
 	}
 
 	[Fact]

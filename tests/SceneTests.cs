@@ -36,8 +36,8 @@ public class SceneTests
 		Assert.Equal("BGM2000", Field<string>(AudioManager.Instance, "m_BGMName"));
 		Assert.Equal(new[] { false, false, false, false, false }, Unlocked(DEFINE.GALLERY_MODE.CG_VIEW));
 		Assert.Equal(new[] { true, false, false, false, false }, Unlocked(DEFINE.GALLERY_MODE.SCENE_REPLAY));
-		run.Do("call GalleryEntry#1.OnPointerEnter", "text", "call GalleryEntry#1.OnClick", "call Game_Adv_Main.PlayBGM BGM0300 0", "wait 2");
-		Assert.Contains("GalleryDescription/descriptionText: Scene 0", run.Output);
+		run.Do("call GalleryEntry#1.OnPointerEnter", "text", "call GalleryEntry#1.OnPointerExit", "text", "call GalleryEntry#1.OnClick", "call Game_Adv_Main.PlayBGM BGM0300 0", "wait 2");
+		Assert.Single(run.Output.Split('\n'), line => line.StartsWith("GalleryDescription/canvasGrp/descriptionText: Scene 0"));
 		Assert.Contains("[adv] HEV0000\n[audio] stop BGM0300\n[audio] play BGM2000", run.Output.Replace("\r", ""));
 		var main = Object.FindObjectOfType<Gallery_Main>();
 		run.Do("call GalleryModeChange#0.OnClick_ModeChange", "wait 0.1");

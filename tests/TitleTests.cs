@@ -148,8 +148,10 @@ public class TitleTests
 		using var run = ToTitle();
 		SaveSlot(run, 5);
 		Assert.True(GameManager.Instance.IsSaveDataExists(5));
-		run.Do("call Title_Main.OnClick_NewGame", "wait 1", "call UI_DataMenuEntry#5.OnClick_DeleteData", "call UI_DataMenuPrefab.OnClick_Dialog_OK", "wait 1");
+		run.Do("call Title_Main.OnClick_NewGame", "wait 1", "call UI_DataMenuEntry#5.OnClick_DeleteData", "call UI_DataMenuPrefab.OnClick_Dialog_OK", "wait 1", "text");
 		Assert.False(GameManager.Instance.IsSaveDataExists(5));
+		// The closed dialog's question is not seen.
+		Assert.DoesNotContain("Delete this data?", run.Output);
 		Assert.Equal(12, All<UI_DataMenuEntry>().Length);
 		Assert.DoesNotContain("[error]", run.Output);
 	}
