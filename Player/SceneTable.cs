@@ -247,6 +247,12 @@ namespace Player
 					SetField(entry, "mapChangerID", 1);
 				}
 			};
+			// The camera child of a map with its lights on (Data_Map 300): a light that the camera switches off while the map view is open.
+			Engine.Content["Prefabs/MapCameraChild/CameraLight"] = go =>
+			{
+				go.tag = "MapCameraChildObj";
+				go.AddComponent<Light>();
+			};
 			// Flagged map tiles, and an obstacle's collider and the picture its script removes.
 			Engine.Content["MapTile_Object"] = go => Child(go, "Map").AddComponent<Nostalgia.Map>();
 			Engine.Content["MapObstacle"] = go =>

@@ -146,6 +146,10 @@ public class SceneTests
 		run.Do("wait 1");
 		Assert.True(x > 0.9f);
 		Assert.Equal(x, Camera.main.transform.position.x);
+		// The ruins before it have their lights on and a camera child.
+		run.Do("key UpArrow", "wait 0.5");
+		Assert.Equal(4f, Field<Light>(viewer, "camLight").intensity);
+		Assert.Equal("CameraLight", Camera.main.transform.Cast<Transform>().Single().name);
 		Assert.DoesNotContain("[error]", run.Output);
 	}
 
