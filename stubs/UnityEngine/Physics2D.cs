@@ -55,11 +55,9 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Layers are named as the project's settings (Engine.LayerNames) name them.</summary>
+	/// <summary>Layers are named as the project's settings name them (Engine.LayerNames).</summary>
 	public struct LayerMask
 	{
-		private static string[] s_Names { get { return Engine.LayerNames; } }
-
 		private int m_Mask;
 
 		public int value { get { return m_Mask; } set { m_Mask = value; } }
@@ -68,12 +66,12 @@ namespace UnityEngine
 
 		public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
 
-		public static string LayerToName(int layer) { return layer >= 0 && layer < s_Names.Length ? s_Names[layer] : ""; }
+		public static string LayerToName(int layer) { return layer >= 0 && layer < Engine.LayerNames.Length ? Engine.LayerNames[layer] : ""; }
 
 		public static int NameToLayer(string layerName)
 		{
 			if (string.IsNullOrEmpty(layerName)) return -1;
-			return Array.IndexOf(s_Names, layerName);
+			return Array.IndexOf(Engine.LayerNames, layerName);
 		}
 
 		public static int GetMask(params string[] layerNames)
