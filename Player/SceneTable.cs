@@ -336,9 +336,20 @@ namespace Player
 				SetField(inventory, "m_EquipSlots", equipSlots);
 				Child(go, "UI_ItemCount").AddComponent<UI_ItemCount>();
 				Child(go, "UI_Inventory_CharacterParam_Top").AddComponent<UI_Inventory_CharacterParam_Top>();
-				Child(go, "UI_Inventory_CharacterParam_Detail").AddComponent<UI_Inventory_CharacterParam_Detail>();
+				// Each stat line of the detail shows its hint when pointed at.
+				var detail = Child(go, "UI_Inventory_CharacterParam_Detail").AddComponent<UI_Inventory_CharacterParam_Detail>();
+				string[] stats = { "m_StrText", "m_IntText", "m_VitText", "m_MndText", "m_AtkText", "m_MAtkText", "m_DefText", "m_MDefText", "m_FRText",
+					"m_CRText", "m_LRText", "m_AttackSpdText", "m_CastSpdText", "m_CriticalChanceText", "m_CriticalDmgRateText", "m_MoveSpdText" };
+				for (int type = 0; type < stats.Length; type++)
+				{
+					var line = Child(detail.gameObject, stats[type]);
+					SetField(detail, stats[type], line.AddComponent<Text>());
+					SetField(line.AddComponent<UI_ParamSlot>(), "type", type);
+				}
 				Child(go, "UI_ItemSortTab").AddComponent<UI_ItemSortTab>();
 			};
+			// The character picture beside the equipment slots.
+			Engine.Content["UI_Inventory.m_EquipCharacterPrefab"] = go => go.AddComponent<UI_Inventory_Equip_Character>();
 			// The inventory's money line (it follows the money while a panel is open).
 			Engine.Content["UI_Inventory.m_MoneyCount"] = go => go.AddComponent<UI_Money>();
 			// The filter tabs: all items, consumables, equipment, collectables and valuables.
