@@ -285,10 +285,11 @@ namespace Player
 					foreach (string name in new[] { "EnemySpawners", "NPCSpawners", MapManager.MAPCHANGER_PARENT_OBJ_NAME }) Child(go, name);
 				};
 			}
-			// The shop: its wares, a row selling each item category and the notice before a rare sale.
+			// The shop: its wares, the shopkeeper's line, a row selling each item category and the notice before a rare sale.
 			Engine.Content["UI_Inventory.m_ShopPrefab"] = go =>
 			{
 				go.AddComponent<UI_ShopPrefab>();
+				Child(go, "UI_ShopSerif").AddComponent<UI_ShopSerif>();
 				foreach (DEFINE.ITEM_CATEGORY category in new[] { DEFINE.ITEM_CATEGORY.CONSUMABLE, DEFINE.ITEM_CATEGORY.EQUIP, DEFINE.ITEM_CATEGORY.COLLECTABLE })
 				{
 					SetField(Child(go, "UI_ShopAllSellCategory_" + category).AddComponent<UI_ShopAllSellCategory>(), "m_Category", category);
@@ -296,16 +297,24 @@ namespace Player
 				Child(go, "UI_Shop_SellNotice").AddComponent<UI_Shop_SellNotice>();
 			};
 			Engine.Content["UI_Inventory.m_RepairPrefab"] = go => go.AddComponent<UI_Inventory_AllRepair>();
-			// The affix editor: a tab for each edit type, the conversion of all equipment and the notice before a conversion.
+			// The affix editor: its line, a tab for each edit type, the conversion of all equipment and the notice before a conversion.
 			Engine.Content["UI_Inventory.m_EditPrefab"] = go =>
 			{
 				go.AddComponent<UI_EditPrefab>();
+				Child(go, "UI_EditSerif").AddComponent<UI_EditSerif>();
 				foreach (DEFINE.UI_AFFIX_EDIT_TYPE type in new[] { DEFINE.UI_AFFIX_EDIT_TYPE.AFFIX, DEFINE.UI_AFFIX_EDIT_TYPE.MATERIAL })
 				{
 					SetField(Child(go, "UI_EditFilterTab_" + type).AddComponent<UI_EditFilterTab>(), "m_Type", type);
 				}
 				Child(go, "UI_Edit_AllConversion").AddComponent<UI_Edit_AllConversion>();
 				Child(go, "UI_Edit_ConversionNotice").AddComponent<UI_Edit_ConversionNotice>();
+			};
+			// The item chosen for editing has a material icon for each rarity.
+			Engine.Content["UI_EditPrefab.m_EditItem"] = go =>
+			{
+				var icons = new Image[(int)DEFINE.ITEM_RARITY.MAX];
+				for (int i = 0; i < icons.Length; i++) icons[i] = Child(go, "m_MaterialIcon_" + (DEFINE.ITEM_RARITY)i).AddComponent<Image>();
+				SetField(go.AddComponent<UI_Edit_TargetItem>(), "m_MaterialIcon", icons);
 			};
 			// A material row has an icon for each rarity, made and spent.
 			Engine.Content["UI_EditPrefab.m_MaterialEntryPrefab"] = go =>
@@ -352,6 +361,14 @@ namespace Player
 			Engine.Content["UI_Inventory.m_EquipCharacterPrefab"] = go => go.AddComponent<UI_Inventory_Equip_Character>();
 			// The inventory's money line (it follows the money while a panel is open).
 			Engine.Content["UI_Inventory.m_MoneyCount"] = go => go.AddComponent<UI_Money>();
+			// The affix editor's material counts, one per rarity the materials have.
+			Engine.Content["UI_Inventory.m_MaterialCount"] = go =>
+			{
+				for (var rarity = DEFINE.ITEM_RARITY.COMMON; rarity < DEFINE.ITEM_RARITY.MAX; rarity++)
+				{
+					SetField(Child(go, "UI_MaterialValue_" + rarity).AddComponent<UI_MaterialValue>(), "m_Rarity", rarity);
+				}
+			};
 			// The filter tabs: all items, consumables, equipment, collectables and valuables.
 			Engine.Content["UI_Inventory.m_FilterTab"] = go =>
 			{
