@@ -85,6 +85,16 @@ public class PanelTests
 	}
 
 	[Fact]
+	public void PointingAtAStatShowsItsHintUntilThePointerLeaves()
+	{
+		// The stat lines follow the detail's order: STR, INT, VIT, MND, ATK, ...
+		using var run = Text(GameTests.NewGame().Do("key I", "wait 0.5", "call UI_ParamSlot#4.OnPointerEnter"));
+		Assert.Contains("UI_OperationDescription/description: ATK: raises the damage of physical attacks.", LastText(run));
+		Text(run.Do("call UI_ParamSlot#4.OnPointerExit"));
+		Assert.DoesNotContain("UI_OperationDescription", LastText(run));
+	}
+
+	[Fact]
 	public void TheInventoryHoldsNinetyItems()
 	{
 		using var run = GameTests.NewGame();
