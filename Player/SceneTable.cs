@@ -283,6 +283,16 @@ namespace Player
 				Engine.Content["Prefabs/Map/" + map.prefabName] = go =>
 				{
 					foreach (string name in new[] { "EnemySpawners", "NPCSpawners", MapManager.MAPCHANGER_PARENT_OBJ_NAME }) Child(go, name);
+					if (map.id != 110) return;
+					// The town's portal, among its NPC spawners a unit above where the return to town lands: its spawner (the portal
+					// NPC, one MAP_PORTAL menu) waits off until the portal, kept only while a portal is saved, enables it.
+					var portal = Child(go.transform.Find("NPCSpawners").gameObject, "MapPortal");
+					portal.transform.position = new Vector3(22, 19, 0);
+					var spawner = portal.AddComponent<NPCSpawner>();
+					spawner.enabled = false;
+					SetField(spawner, "m_SpawnNPC_id", 502);
+					SetField(spawner, "m_MenuList", new List<NPC_Menu> { new NPC_Menu { uiText_id = 205, type = DEFINE.NPC_MENU_TYPE.MAP_PORTAL, adv_label = "NONE", scenarioFlags = new ScenarioFlagState[0] } });
+					SetField(portal.AddComponent<MapPortal>(), "npcSpawner", spawner);
 				};
 			}
 			// The shop: its wares, a row selling each item category and the notice before a rare sale.
