@@ -415,13 +415,15 @@ namespace Player
 				typeof(ItemManager), typeof(AdvDirectManager), typeof(BattleEffectManager), typeof(AnimationManager), typeof(GalleryManager));
 		}
 
-		// The player under Characters: its script and its one pathfinding agent (the setter requires the AILerp).
+		// The player under Characters: its script, its one pathfinding agent (the setter requires the AILerp) and the bar
+		// shown while it casts the return to town.
 		private static GameObject MakePlayer()
 		{
 			var player = Child(new GameObject("Characters"), "Player");
-			player.AddComponent<MapCharacter>();
+			var character = player.AddComponent<MapCharacter>();
 			player.AddComponent<Pathfinding.AIDestinationSetter>();
 			player.AddComponent<Seeker>();
+			SetField(Child(player, "CharacterCastReturnTown").AddComponent<CharacterCastReturnTown>(), "m_MapCharacter", character);
 			return player;
 		}
 
