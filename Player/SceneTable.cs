@@ -275,6 +275,16 @@ namespace Player
 				for (int i = 0; i < rarity.Length; i++) rarity[i].isOn = i == 0;
 				SetField(go.AddComponent<UI_DebugItemCreatePrefab>(), "Rarity", rarity);
 			};
+			// An enemy's sprite fades out as it dies.
+			Engine.Content["Prefabs/Enemy_Base"] = go =>
+			{
+				var enemy = go.AddComponent<MapCharacter>();
+				var sprite = Child(go, "m_CharSprite").AddComponent<SpriteRenderer>();
+				SetField(enemy, "m_CharSprite", sprite);
+				var fade = sprite.gameObject.AddComponent<CharacterSprite>();
+				SetField(fade, "SpriteRenderer", sprite);
+				SetField(fade, "MapCharacter", enemy);
+			};
 			// An NPC carries its name plate.
 			Engine.Content["Prefabs/NPC_Base"] = go => SetField(Child(go, "CharacterName").AddComponent<CharacterName>(), "MapCharacter", go.AddComponent<MapCharacter>());
 			// A map holds its spawners and exits in groups, where the code counts and finds them; they go with the map.
