@@ -73,10 +73,12 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void AKillGivesExpAndALevelAndDropsAnItem()
+	public void AKillFadesTheEnemyAndGivesExpAndALevelAndDropsAnItem()
 	{
 		using var run = KillSlime().Do("wait 1", "text");
-		Assert.Equal(0, Characters(DEFINE.MAPCHAR_TYPE.ENEMY).Single().LocalState.nowHP);
+		var slime = Characters(DEFINE.MAPCHAR_TYPE.ENEMY).Single();
+		Assert.Equal(0, slime.LocalState.nowHP);
+		Assert.True(slime.CharSprite.color.a < 1f);
 		Assert.Equal(2, Game.GetPlayerLv(Game.GetPlayerRole()));
 		Assert.Equal(1, Game.PlayingState.killEnemyCount);
 		Assert.Contains("UI_PlayerLvText/m_Text: 2", run.Output);

@@ -119,10 +119,29 @@ public class GameTests
 	}
 
 	[Fact]
+	public void TheCastBarShowsWhileTheReturnIsCastAndTheTownsPortalNamedAfterTheMapLeadsBackToWhereItBegan()
+	{
+		using var run = NewGame().Do("call GameManager.SetScenarioFlag 26 true", "mouse 20 22", "key Mouse0", "wait 3", "key T", "wait 1");
+		Vector2 cast = PlayerPos;
+		var bar = PlayerRun.Field<UnityEngine.UI.Image>(Object.FindObjectOfType<CharacterCastReturnTown>(), "m_Fill");
+		Assert.True(bar.enabled);
+		run.Do("wait 7", "mouse 22 19", "wait 0.2", "text");
+		Assert.False(bar.enabled);
+		Assert.Equal(110, Game.CurrentMapID);
+		Assert.Contains("Characters/NPC_502/CharacterName/CharNameTxt: Starting Point", run.Output);
+		run.Do("key Mouse0", "wait 6");
+		Assert.Equal(0, Game.CurrentMapID);
+		Assert.Equal(cast, PlayerPos);
+		Assert.DoesNotContain("[error]", run.Output);
+	}
+
+	[Fact]
 	public void AMapChangeKeepsTheFogAndLoadsTheNewMapWithItsBgm()
 	{
 		using var run = NewGame().Do("call Game_Map_Main.ExecMapChange 110", "wait 5");
 		Assert.Equal(110, Game.CurrentMapID);
+		// No portal is saved in a new game, so the town has none.
+		Assert.Null(Object.FindObjectOfType<MapPortal>());
 		Assert.Contains("[audio] play BGM0110", run.Output);
 		Assert.Contains(Game.MapFogStateList, fog => fog.map_id == 0);
 		Assert.Equal(DEFINE.GAME_STEP.GAME_MAIN, Game.GetGameStep());
