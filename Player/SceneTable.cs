@@ -275,6 +275,16 @@ namespace Player
 				for (int i = 0; i < rarity.Length; i++) rarity[i].isOn = i == 0;
 				SetField(go.AddComponent<UI_DebugItemCreatePrefab>(), "Rarity", rarity);
 			};
+			// An enemy's sprite fades out as it dies.
+			Engine.Content["Prefabs/Enemy_Base"] = go =>
+			{
+				var enemy = go.AddComponent<MapCharacter>();
+				var sprite = Child(go, "m_CharSprite").AddComponent<SpriteRenderer>();
+				SetField(enemy, "m_CharSprite", sprite);
+				var fade = sprite.gameObject.AddComponent<CharacterSprite>();
+				SetField(fade, "SpriteRenderer", sprite);
+				SetField(fade, "MapCharacter", enemy);
+			};
 			// An NPC carries its name plate.
 			Engine.Content["Prefabs/NPC_Base"] = go => SetField(Child(go, "CharacterName").AddComponent<CharacterName>(), "MapCharacter", go.AddComponent<MapCharacter>());
 			// A map holds its spawners and exits in groups, where the code counts and finds them; they go with the map.
@@ -283,6 +293,16 @@ namespace Player
 				Engine.Content["Prefabs/Map/" + map.prefabName] = go =>
 				{
 					foreach (string name in new[] { "EnemySpawners", "NPCSpawners", MapManager.MAPCHANGER_PARENT_OBJ_NAME }) Child(go, name);
+					if (map.id != 110) return;
+					// The town's portal, among its NPC spawners a unit above where the return to town lands: its spawner (the portal
+					// NPC, one MAP_PORTAL menu) waits off until the portal, kept only while a portal is saved, enables it.
+					var portal = Child(go.transform.Find("NPCSpawners").gameObject, "MapPortal");
+					portal.transform.position = new Vector3(22, 19, 0);
+					var spawner = portal.AddComponent<NPCSpawner>();
+					spawner.enabled = false;
+					SetField(spawner, "m_SpawnNPC_id", 502);
+					SetField(spawner, "m_MenuList", new List<NPC_Menu> { new NPC_Menu { uiText_id = 205, type = DEFINE.NPC_MENU_TYPE.MAP_PORTAL, adv_label = "NONE", scenarioFlags = new ScenarioFlagState[0] } });
+					SetField(portal.AddComponent<MapPortal>(), "npcSpawner", spawner);
 				};
 			}
 			// The shop: its wares, the shopkeeper's line, a row selling each item category and the notice before a rare sale.
@@ -433,13 +453,15 @@ namespace Player
 				typeof(ItemManager), typeof(AdvDirectManager), typeof(BattleEffectManager), typeof(AnimationManager), typeof(GalleryManager));
 		}
 
-		// The player under Characters: its script and its one pathfinding agent (the setter requires the AILerp).
+		// The player under Characters: its script, its one pathfinding agent (the setter requires the AILerp) and the bar
+		// shown while it casts the return to town.
 		private static GameObject MakePlayer()
 		{
 			var player = Child(new GameObject("Characters"), "Player");
-			player.AddComponent<MapCharacter>();
+			var character = player.AddComponent<MapCharacter>();
 			player.AddComponent<Pathfinding.AIDestinationSetter>();
 			player.AddComponent<Seeker>();
+			SetField(Child(player, "CharacterCastReturnTown").AddComponent<CharacterCastReturnTown>(), "m_MapCharacter", character);
 			return player;
 		}
 
