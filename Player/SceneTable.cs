@@ -58,6 +58,8 @@ namespace Player
 				var mapCamera = new GameObject("Camera_GameMap", typeof(Camera), typeof(MapCamera));
 				mapCamera.tag = "MainCamera";
 				var minimapCamera = new GameObject("Camera_MiniMap", typeof(Camera), typeof(FoW.FogOfWar));
+				// The name of the item under the pointer, placed over the map.
+				new GameObject("ItemName", typeof(ItemName));
 				var gameMapMain = main.GetComponent<Game_Map_Main>();
 				SetField(gameMapMain, "PlayerObj", player);
 				SetField(gameMapMain, "MapCamera", mapCamera.GetComponent<Camera>());

@@ -92,7 +92,7 @@ public class CombatTests
 		string click = Point((MapItem)Engine.FindObjectsOfType(typeof(MapItem)).Single());
 		int count = InventoryCount;
 		for (int i = count; i < 90; i++) Game.AddItemToInventory(ItemManager.Instance.CreateItem(100));
-		run.Do(click, "wait 0.2", "key Mouse0", "wait 3");
+		run.Do(click, "wait 0.2", "text", "key Mouse0", "wait 3");
 		Assert.Single(Engine.FindObjectsOfType(typeof(MapItem)));
 		while (InventoryCount > count) Game.RemoveItemToInventory(PlayerRun.Field<List<ItemState>>(Game, "m_InventoryList").Last());
 		run.Do(click, "wait 0.2", "key Mouse0", "wait 3", "text");
@@ -100,6 +100,8 @@ public class CombatTests
 		Assert.Equal(count + 1, InventoryCount);
 		Assert.Contains("[audio] play SE0140", run.Output);
 		Assert.Contains("Text: Picked up \"Healing Potion\"", run.Output);
+		// The drop's name shows under the pointer, and not once it is picked up.
+		Assert.Equal(2, run.Output.Split("ItemName/m_ItemName: Healing Potion").Length);
 	}
 
 	[Fact]

@@ -52,8 +52,9 @@ public class MapObjectTests
 	public void ClickingAnNpcWalksToItAndOpensItsMenuWhoseStoryLabelPlaysBeforeTheShop()
 	{
 		using var run = GameTests.NewGame().Do(Merchant(Menu(201, DEFINE.NPC_MENU_TYPE.SHOP, "CEV0500"), Menu(203, DEFINE.NPC_MENU_TYPE.REST)))
-			.Do("mouse 18 20", "wait 0.2", "key Mouse0", "wait 2", "text");
-		Assert.Contains("Characters/NPC_500/CharacterName/CharNameTxt: Merchant", run.Output);
+			.Do("mouse 18 20", "wait 0.2", "text", "key Mouse0", "wait 2", "text");
+		// The name plate shows under the pointer, not once the talk begins.
+		Assert.Equal(2, run.Output.Split("Characters/NPC_500/CharacterName/CharNameTxt: Merchant").Length);
 		Assert.Contains("Menu_0/m_DispName: Shop", run.Output);
 		Assert.Contains("Menu_1/m_DispName: Rest", run.Output);
 		var player = GameObject.Find("Player").transform.position;

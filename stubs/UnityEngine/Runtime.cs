@@ -211,13 +211,13 @@ namespace UnityEngine
 		public Object asset { get; internal set; }
 	}
 
-	/// <summary>No art is shipped: a path gives a blank asset of the asked type, LoadAll an empty array.</summary>
+	/// <summary>No art is shipped: a path gives a blank asset of the asked type, LoadAll that one asset, named as the path (an unsliced sheet).</summary>
 	public static class Resources
 	{
 		public static Object Load(string path) { return Engine.LoadResource(path, typeof(Object)); }
 		public static Object Load(string path, Type systemTypeInstance) { return Engine.LoadResource(path, systemTypeInstance); }
 		public static T Load<T>(string path) where T : Object { return (T)Engine.LoadResource(path, typeof(T)); }
-		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
+		public static T[] LoadAll<T>(string path) where T : Object { return new[] { Load<T>(path) }; }
 
 		public static ResourceRequest LoadAsync(string path)
 		{
