@@ -89,6 +89,8 @@ namespace Player
 					part.AddComponent(hud);
 					if (hud == typeof(UI_Top) || hud == typeof(UI_Menu_SkillPoint) || hud == typeof(UI_CharPict)) part.AddComponent<CanvasGroup>();
 				}
+				// The panels' background: a click on it closes the open panel.
+				Child(canvas, "UI_BG").AddComponent<UI_BG>();
 				// The enemy's name and ability sit under the canvas group that hides them.
 				FadedTexts(canvas.GetComponentInChildren<UI_EnemyParam>(), "CanvasGroup", "EnemyName", "EnemyAbility");
 				// The quest log's entries are in its scroll view, which the compact mode hides.

@@ -53,7 +53,8 @@ public class PanelTests
 		Text(run.Do("call Game_Adv_Main.AddItemToInventory 100", "call UI_ItemSortTab.OnClick", "call UI_ItemFilterTab#2.OnClick"));
 		Assert.Equal(new[] { 100, 100, 100, 100, 110, 110, 110, 110, 1000, 1000 }, Game.GetInventoryList(DEFINE.ITEM_CATEGORY.NONE).Select(i => i.item_id));
 		Assert.Contains("UI_ItemCount/m_Text: Equipment 2/90", LastText(run));
-		Text(run.Do("key Escape"));
+		// A click on the background closes the panel.
+		Text(run.Do("call UI_BG.OnPointerEnter", "key Mouse0"));
 		Assert.DoesNotContain("UI_ItemCount", LastText(run));
 		Assert.Equal(DEFINE.GAME_STEP.GAME_MAIN, Game.GetGameStep());
 		Assert.DoesNotContain("[error]", run.Output);
