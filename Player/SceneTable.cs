@@ -200,10 +200,10 @@ namespace Player
 			Engine.Content["Title_Main.m_DataMenuParent"] = go => go.AddComponent<UI_DataMenuParent>();
 			// The load and new game menu's dialog text sits under the dialog's canvas group.
 			Engine.Content["UI_DataMenuParent.m_DataMenuPrefab"] = go => FadedTexts(go.AddComponent<UI_DataMenuPrefab>(), "m_DialogCanvasGrp", "m_DialogTxt");
-			// The difficulty menu lists one entry per difficulty.
+			// The difficulty menu lists one entry per difficulty; its dialog text sits under the dialog's canvas group.
 			Engine.Content["Title_Main.m_DiffMenuParent"] = go =>
 			{
-				go.AddComponent<DiffMenuParent>();
+				FadedTexts(go.AddComponent<DiffMenuParent>(), "dialogCanvasGrp", "dialogTxt");
 				foreach (DEFINE.GAME_DIFF diff in new[] { DEFINE.GAME_DIFF.EASY, DEFINE.GAME_DIFF.NORMAL, DEFINE.GAME_DIFF.NIGHTMARE, DEFINE.GAME_DIFF.HELL })
 				{
 					SetField(Child(go, "DiffMenuEntry_" + diff).AddComponent<DiffMenuEntry>(), "diff", diff);

@@ -95,9 +95,10 @@ public class TitleTests
 		using var run = ToTitle().Do("call Title_Main.OnClick_NewGame", "wait 1");
 		Assert.Equal(12, All<UI_DataMenuEntry>().Length);
 		run.Do("call UI_DataMenuEntry#3.OnClick_Select", "call UI_DataMenuPrefab.OnClick_Dialog_OK", "wait 1",
-			"call DiffMenuParent.OnClick_Entry 1", "text");
-		Assert.Contains("dialogTxt: Start the game on Normal?", run.Output);
-		run.Do("call DiffMenuParent.OnClick_Dialog_OK", "wait 3");
+			"call DiffMenuParent.OnClick_Entry 1", "text", "call DiffMenuParent.OnClick_Dialog_Cancel", "text");
+		// The closed dialog's question is not seen.
+		Assert.Equal(2, run.Output.Split("dialogTxt: Start the game on Normal?").Length);
+		run.Do("call DiffMenuParent.OnClick_Entry 1", "call DiffMenuParent.OnClick_Dialog_OK", "wait 3");
 		Assert.Contains("[scene] loaded Game_Map", run.Output);
 		Assert.Equal(DEFINE.GAME_DIFF.NORMAL, GameManager.Instance.GameDiff);
 		Assert.Equal(3, GameManager.Instance.SaveDataIndex);
