@@ -58,6 +58,8 @@ namespace Player
 				var mapCamera = new GameObject("Camera_GameMap", typeof(Camera), typeof(MapCamera));
 				mapCamera.tag = "MainCamera";
 				var minimapCamera = new GameObject("Camera_MiniMap", typeof(Camera), typeof(FoW.FogOfWar));
+				// The map's directional light, set from the map's row.
+				new GameObject("MapDirectionalLight", typeof(Light), typeof(MapDirectionalLight)).GetComponent<Light>().type = LightType.Directional;
 				// The name of the item under the pointer, placed over the map.
 				new GameObject("ItemName", typeof(ItemName));
 				var gameMapMain = main.GetComponent<Game_Map_Main>();
@@ -279,8 +281,14 @@ namespace Player
 				for (int i = 0; i < rarity.Length; i++) rarity[i].isOn = i == 0;
 				SetField(go.AddComponent<UI_DebugItemCreatePrefab>(), "Rarity", rarity);
 			};
-			// An NPC carries its name plate.
-			Engine.Content["Prefabs/NPC_Base"] = go => SetField(Child(go, "CharacterName").AddComponent<CharacterName>(), "MapCharacter", go.AddComponent<MapCharacter>());
+			// An NPC carries its name plate and its light.
+			Engine.Content["Prefabs/NPC_Base"] = go =>
+			{
+				SetField(Child(go, "CharacterName").AddComponent<CharacterName>(), "MapCharacter", go.AddComponent<MapCharacter>());
+				CharacterLight(go);
+			};
+			// An enemy carries its light.
+			Engine.Content["Prefabs/Enemy_Base"] = go => CharacterLight(go);
 			// A map holds its spawners and exits in groups, where the code counts and finds them; they go with the map.
 			foreach (var map in ((Data_Map)Engine.LoadDataAsset(typeof(Data_Map))).sheets.SelectMany(sheet => sheet.list))
 			{
@@ -416,7 +424,14 @@ namespace Player
 			player.AddComponent<MapCharacter>();
 			player.AddComponent<Pathfinding.AIDestinationSetter>();
 			player.AddComponent<Seeker>();
+			CharacterLight(player);
 			return player;
+		}
+
+		// A character's point light, set from the map's row.
+		private static void CharacterLight(GameObject character)
+		{
+			Child(character, "CharacterPointLight").AddComponent<Light>().gameObject.AddComponent<CharacterPointLight>();
 		}
 
 		private static BoxCollider2D Trigger(GameObject go)

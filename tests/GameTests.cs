@@ -130,6 +130,25 @@ public class GameTests
 	}
 
 	[Fact]
+	public void TheRuinsSetTheCharacterLightsAndTheDirectionalLightFromTheirRowAndTheMapViewGreysIt()
+	{
+		using var run = NewGame().Do("call Game_Map_Main.ExecMapChange 300", "wait 5", "call AdvDirectManager.SetEVLabel CEV0100", "wait 0.0167",
+			"call Game_Adv_Main.AddCreateEnemy 18 15 100", "wait 2");
+		var lights = Engine.FindObjectsOfType(typeof(CharacterPointLight)).Cast<CharacterPointLight>().ToDictionary(l => l.GetComponentInParent<MapCharacter>().CharType, l => l.GetComponent<Light>());
+		var sun = Object.FindObjectOfType<MapDirectionalLight>().GetComponent<Light>();
+		// Data_Map 300: the player's light 8 and 4 at depth -1, an enemy's a quarter; the directional light 0.3, (160, 160, 200).
+		Assert.Equal((8f, 4f, -1f), (lights[DEFINE.MAPCHAR_TYPE.PLAYER].range, lights[DEFINE.MAPCHAR_TYPE.PLAYER].intensity, lights[DEFINE.MAPCHAR_TYPE.PLAYER].transform.position.z));
+		Assert.Equal((2f, 1f), (lights[DEFINE.MAPCHAR_TYPE.ENEMY].range, lights[DEFINE.MAPCHAR_TYPE.ENEMY].intensity));
+		Assert.Equal((0.3f, (Color)new Color32(160, 160, 200, 255)), (sun.intensity, sun.color));
+		run.Do("key M", "wait 0.5");
+		Assert.Equal((1f, (Color)new Color32(160, 160, 160, 255)), (sun.intensity, sun.color));
+		// The directional light takes a map's row when a story starts there.
+		run.Do("key M", "wait 0.5", "call Game_Map_Main.ExecMapChange 0", "wait 5", "call AdvDirectManager.SetEVLabel CEV0100", "wait 1");
+		Assert.Equal((1f, Color.white, 0f), (sun.intensity, sun.color, lights[DEFINE.MAPCHAR_TYPE.PLAYER].range));
+		Assert.DoesNotContain("[error]", run.Output);
+	}
+
+	[Fact]
 	public void TheAutosaveAndThePauseMenuSaveTheSlot()
 	{
 		using var run = NewGame(2).Do("wait 61");
