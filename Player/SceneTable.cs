@@ -58,6 +58,10 @@ namespace Player
 				var mapCamera = new GameObject("Camera_GameMap", typeof(Camera), typeof(MapCamera));
 				mapCamera.tag = "MainCamera";
 				var minimapCamera = new GameObject("Camera_MiniMap", typeof(Camera), typeof(FoW.FogOfWar));
+				// The map's directional light, set from the map's row.
+				new GameObject("MapDirectionalLight", typeof(Light), typeof(MapDirectionalLight)).GetComponent<Light>().type = LightType.Directional;
+				// The name of the item under the pointer, placed over the map.
+				new GameObject("ItemName", typeof(ItemName));
 				var gameMapMain = main.GetComponent<Game_Map_Main>();
 				SetField(gameMapMain, "PlayerObj", player);
 				SetField(gameMapMain, "MapCamera", mapCamera.GetComponent<Camera>());
@@ -87,6 +91,8 @@ namespace Player
 					part.AddComponent(hud);
 					if (hud == typeof(UI_Top) || hud == typeof(UI_Menu_SkillPoint) || hud == typeof(UI_CharPict)) part.AddComponent<CanvasGroup>();
 				}
+				// The panels' background: a click on it closes the open panel.
+				Child(canvas, "UI_BG").AddComponent<UI_BG>();
 				// The enemy's name and ability sit under the canvas group that hides them.
 				FadedTexts(canvas.GetComponentInChildren<UI_EnemyParam>(), "CanvasGroup", "EnemyName", "EnemyAbility");
 				// The quest log's entries are in its scroll view, which the compact mode hides.
@@ -196,10 +202,10 @@ namespace Player
 			Engine.Content["Title_Main.m_DataMenuParent"] = go => go.AddComponent<UI_DataMenuParent>();
 			// The load and new game menu's dialog text sits under the dialog's canvas group.
 			Engine.Content["UI_DataMenuParent.m_DataMenuPrefab"] = go => FadedTexts(go.AddComponent<UI_DataMenuPrefab>(), "m_DialogCanvasGrp", "m_DialogTxt");
-			// The difficulty menu lists one entry per difficulty.
+			// The difficulty menu lists one entry per difficulty; its dialog text sits under the dialog's canvas group.
 			Engine.Content["Title_Main.m_DiffMenuParent"] = go =>
 			{
-				go.AddComponent<DiffMenuParent>();
+				FadedTexts(go.AddComponent<DiffMenuParent>(), "dialogCanvasGrp", "dialogTxt");
 				foreach (DEFINE.GAME_DIFF diff in new[] { DEFINE.GAME_DIFF.EASY, DEFINE.GAME_DIFF.NORMAL, DEFINE.GAME_DIFF.NIGHTMARE, DEFINE.GAME_DIFF.HELL })
 				{
 					SetField(Child(go, "DiffMenuEntry_" + diff).AddComponent<DiffMenuEntry>(), "diff", diff);
@@ -275,7 +281,7 @@ namespace Player
 				for (int i = 0; i < rarity.Length; i++) rarity[i].isOn = i == 0;
 				SetField(go.AddComponent<UI_DebugItemCreatePrefab>(), "Rarity", rarity);
 			};
-			// An enemy's sprite fades out as it dies.
+			// An enemy's sprite fades out as it dies; the enemy carries its light.
 			Engine.Content["Prefabs/Enemy_Base"] = go =>
 			{
 				var enemy = go.AddComponent<MapCharacter>();
@@ -284,9 +290,14 @@ namespace Player
 				var fade = sprite.gameObject.AddComponent<CharacterSprite>();
 				SetField(fade, "SpriteRenderer", sprite);
 				SetField(fade, "MapCharacter", enemy);
+				CharacterLight(go);
 			};
-			// An NPC carries its name plate.
-			Engine.Content["Prefabs/NPC_Base"] = go => SetField(Child(go, "CharacterName").AddComponent<CharacterName>(), "MapCharacter", go.AddComponent<MapCharacter>());
+			// An NPC carries its name plate and its light.
+			Engine.Content["Prefabs/NPC_Base"] = go =>
+			{
+				SetField(Child(go, "CharacterName").AddComponent<CharacterName>(), "MapCharacter", go.AddComponent<MapCharacter>());
+				CharacterLight(go);
+			};
 			// A map holds its spawners and exits in groups, where the code counts and finds them; they go with the map.
 			foreach (var map in ((Data_Map)Engine.LoadDataAsset(typeof(Data_Map))).sheets.SelectMany(sheet => sheet.list))
 			{
@@ -453,8 +464,8 @@ namespace Player
 				typeof(ItemManager), typeof(AdvDirectManager), typeof(BattleEffectManager), typeof(AnimationManager), typeof(GalleryManager));
 		}
 
-		// The player under Characters: its script, its one pathfinding agent (the setter requires the AILerp) and the bar
-		// shown while it casts the return to town.
+		// The player under Characters: its script, its one pathfinding agent (the setter requires the AILerp), the bar
+		// shown while it casts the return to town, and its light.
 		private static GameObject MakePlayer()
 		{
 			var player = Child(new GameObject("Characters"), "Player");
@@ -462,7 +473,14 @@ namespace Player
 			player.AddComponent<Pathfinding.AIDestinationSetter>();
 			player.AddComponent<Seeker>();
 			SetField(Child(player, "CharacterCastReturnTown").AddComponent<CharacterCastReturnTown>(), "m_MapCharacter", character);
+			CharacterLight(player);
 			return player;
+		}
+
+		// A character's point light, set from the map's row.
+		private static void CharacterLight(GameObject character)
+		{
+			Child(character, "CharacterPointLight").AddComponent<Light>().gameObject.AddComponent<CharacterPointLight>();
 		}
 
 		private static BoxCollider2D Trigger(GameObject go)
