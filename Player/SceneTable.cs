@@ -281,16 +281,23 @@ namespace Player
 				for (int i = 0; i < rarity.Length; i++) rarity[i].isOn = i == 0;
 				SetField(go.AddComponent<UI_DebugItemCreatePrefab>(), "Rarity", rarity);
 			};
-			// An enemy's sprite fades out as it dies; the enemy carries its light.
+			// An enemy's sprite fades out as it dies; the enemy carries its light and its HP bar.
 			Engine.Content["Prefabs/Enemy_Base"] = go =>
 			{
 				var enemy = go.AddComponent<MapCharacter>();
-				var sprite = Child(go, "m_CharSprite").AddComponent<SpriteRenderer>();
-				SetField(enemy, "m_CharSprite", sprite);
+				var sprite = CharSprite(go, enemy);
 				var fade = sprite.gameObject.AddComponent<CharacterSprite>();
 				SetField(fade, "SpriteRenderer", sprite);
 				SetField(fade, "MapCharacter", enemy);
 				CharacterLight(go);
+				HPGauge(go, enemy);
+			};
+			// The player's summon: its sprite and its HP bar.
+			Engine.Content["Prefabs/PlayerSummon_Base"] = go =>
+			{
+				var summon = go.AddComponent<MapCharacter>();
+				CharSprite(go, summon);
+				HPGauge(go, summon);
 			};
 			// An NPC carries its name plate and its light.
 			Engine.Content["Prefabs/NPC_Base"] = go =>
@@ -481,6 +488,27 @@ namespace Player
 		private static void CharacterLight(GameObject character)
 		{
 			Child(character, "CharacterPointLight").AddComponent<Light>().gameObject.AddComponent<CharacterPointLight>();
+		}
+
+		// A character's sprite, with a blank picture as its prefab holds one (no art is shipped).
+		private static SpriteRenderer CharSprite(GameObject go, MapCharacter character)
+		{
+			var sprite = Child(go, "m_CharSprite").AddComponent<SpriteRenderer>();
+			sprite.sprite = new Sprite();
+			SetField(character, "m_CharSprite", sprite);
+			return sprite;
+		}
+
+		// A character's HP bar: its gauge, sized from the character's sprite, with its background and fill.
+		private static void HPGauge(GameObject go, MapCharacter character)
+		{
+			var canvas = Child(go, "HPGaugeCanvas");
+			var gauge = canvas.AddComponent<CharacterHPGauge>();
+			SetField(gauge, "MapCharacter", character);
+			SetField(gauge, "CanvasScaler", canvas.AddComponent<CanvasScaler>());
+			SetField(gauge, "BG", Child(canvas, "BG").AddComponent<Image>());
+			SetField(gauge, "Fill", Child(canvas, "Fill").AddComponent<Image>());
+			SetField(character, "HPGaugeCanvas", canvas);
 		}
 
 		private static BoxCollider2D Trigger(GameObject go)

@@ -27,13 +27,33 @@ public class CombatTests
 		return string.Format(System.Globalization.CultureInfo.InvariantCulture, "mouse {0} {1}", target.transform.position.x, target.transform.position.y);
 	}
 
-	// A new game with a slime, attacked until it dies.
-	private static PlayerRun KillSlime()
+	// A new game with a slime, attacked until it dies; each hit is handed to the caller.
+	private static PlayerRun KillSlime(System.Action<MapCharacter> hit = null)
 	{
 		var run = CreateEnemy(GameTests.NewGame(), 20, 20, 100);
 		var slime = Characters(DEFINE.MAPCHAR_TYPE.ENEMY).Single();
-		for (int i = 0; i < 5 && slime.LocalState.nowHP > 0; i++) run.Do(Point(slime), "key Mouse0", "wait 1.5");
+		for (int i = 0; i < 5 && slime.LocalState.nowHP > 0; i++)
+		{
+			run.Do(Point(slime), "key Mouse0", "wait 1.5");
+			hit?.Invoke(slime);
+		}
 		return run;
+	}
+
+	// A character's HP bar as the character holds it: its background and its fill.
+	private static UnityEngine.UI.Image[] HPBar(MapCharacter character)
+	{
+		var gauge = PlayerRun.Field<GameObject>(character, "HPGaugeCanvas").GetComponent<CharacterHPGauge>();
+		return new[] { PlayerRun.Field<UnityEngine.UI.Image>(gauge, "BG"), PlayerRun.Field<UnityEngine.UI.Image>(gauge, "Fill") };
+	}
+
+	// The bar is shown full and sized from the sprite (its height is set with its width).
+	private static void AssertFullBar(MapCharacter character)
+	{
+		var bar = HPBar(character);
+		Assert.Equal(1f, bar[1].fillAmount);
+		Assert.All(bar, image => Assert.Equal(1f, image.color.a));
+		Assert.Equal(3f, bar[0].rectTransform.sizeDelta.y);
 	}
 
 	private static int InventoryCount { get { return PlayerRun.Field<List<ItemState>>(Game, "m_InventoryList").Count; } }
@@ -47,6 +67,7 @@ public class CombatTests
 			"add EnemySpawner 10 10", "set EnemySpawner#1.m_SpawnEnemies_id 102", "set EnemySpawner#1.m_MinEnemyCount 1", "set EnemySpawner#1.m_MaxEnemyCount 1",
 			"set EnemySpawner#1.m_ScenarioFlags idx=30,state=true", "wait 2");
 		Assert.Equal(3, Characters(DEFINE.MAPCHAR_TYPE.ENEMY).Length);
+		Assert.All(Characters(DEFINE.MAPCHAR_TYPE.ENEMY), AssertFullBar);
 		run.Do("call GameManager.SetScenarioFlag 30 true", "wait 2");
 		Assert.Equal(102, Characters(DEFINE.MAPCHAR_TYPE.ENEMY).Single(e => Vector2.Distance(e.transform.position, new Vector2(10, 10)) < 3).LocalState.id);
 		// Back on the map, only the story's enemy comes again: the placed spawners went with the map.
@@ -75,10 +96,12 @@ public class CombatTests
 	[Fact]
 	public void AKillFadesTheEnemyAndGivesExpAndALevelAndDropsAnItem()
 	{
-		using var run = KillSlime().Do("wait 1", "text");
+		// The bar's fill follows each hit, and the death hides the bar.
+		using var run = KillSlime(slime => Assert.Equal((float)slime.LocalState.nowHP / CharacterManager.Instance.GetCharParam_MaxHP(slime.LocalState), HPBar(slime)[1].fillAmount)).Do("wait 1", "text");
 		var slime = Characters(DEFINE.MAPCHAR_TYPE.ENEMY).Single();
 		Assert.Equal(0, slime.LocalState.nowHP);
 		Assert.True(slime.CharSprite.color.a < 1f);
+		Assert.All(HPBar(slime), image => Assert.Equal(0f, image.color.a));
 		Assert.Equal(2, Game.GetPlayerLv(Game.GetPlayerRole()));
 		Assert.Equal(1, Game.PlayingState.killEnemyCount);
 		Assert.Contains("UI_PlayerLvText/m_Text: 2", run.Output);
@@ -160,6 +183,7 @@ public class CombatTests
 			"call GameManager.SetPlayerState_CmdList Type=SKILL,id=1051 2", "mouse 18 20", "key Q", "wait 1");
 		var summon = Characters(DEFINE.MAPCHAR_TYPE.PLAYER).Single(c => c.CharSubType == DEFINE.MAPCHAR_SUBTYPE.SUMMON_NORMAL);
 		Assert.True(summon.LocalState.nowHP > 0);
+		AssertFullBar(summon);
 		run.Do("wait 6");
 		Assert.True(summon == null || summon.LocalState.nowHP <= 0);
 		Game.AddItemToEquip(ItemManager.Instance.CreateItem(1600), DEFINE.ITEM_EQUIP_PARTS.MINION);
