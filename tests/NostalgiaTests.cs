@@ -326,5 +326,10 @@ public class NostalgiaTests : System.IDisposable
 		Engine.Step();
 		Engine.Step();
 		Assert.Equal(1, calls);
+		// A listener added while the calls run waits for the next frame.
+		DelayCall.AddListener(() => DelayCall.AddListener(() => calls++));
+		Engine.Step();
+		Engine.Step();
+		Assert.Equal(2, calls);
 	}
 }

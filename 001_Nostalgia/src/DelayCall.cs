@@ -42,9 +42,10 @@ namespace Nostalgia {
 
         void Update() {
             if (_DelayCall != null) {
-                // Listeners added during this invocation are lost when the event is then cleared.
-                _DelayCall();
+                // Listeners added during this invocation run on the next Update.
+                DelayCallFunction call = _DelayCall;
                 _DelayCall = null;
+                call();
             }
         }
     }
