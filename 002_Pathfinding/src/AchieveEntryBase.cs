@@ -107,6 +107,11 @@ public class AchieveEntryBase : MonoBehaviour
             case DEFINE.LANG_SETTING.ZH_CN: description = param.description_zhcn; break;
         }
 
+        if (description == null)
+        {
+            return ret;
+        }
+
         int value = param.value;
         switch (param.type)
         {
