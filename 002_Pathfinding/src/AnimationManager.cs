@@ -104,7 +104,12 @@ public class AnimationManager : SingletonMonoBehaviour<AnimationManager>
                         yield return new WaitForEndOfFrame();
                     }
 
-                    CharAnimBundleList.Add(www.assetBundle);                    
+                    AssetBundle bundle = www.assetBundle;
+                    if (bundle == null)
+                    {
+                        continue;
+                    }
+                    CharAnimBundleList.Add(bundle);
                 }
 
                 //ダウンロードが完了したらインデックスを作る
