@@ -70,8 +70,11 @@ public class CombatTests
 		Assert.All(Characters(DEFINE.MAPCHAR_TYPE.ENEMY), AssertFullBar);
 		run.Do("call GameManager.SetScenarioFlag 30 true", "wait 2");
 		Assert.Equal(102, Characters(DEFINE.MAPCHAR_TYPE.ENEMY).Single(e => Vector2.Distance(e.transform.position, new Vector2(10, 10)) < 3).LocalState.id);
+		// The spawned enemies' states are kept on leaving the map, and a respawn forgets them all.
+		run.Do("call Game_Map_Main.ExecMapChange 110", "wait 5", "call CharacterManager.EnemyRespawn");
+		Assert.DoesNotContain(Game.CharacterStateList, s => s.charType == DEFINE.MAPCHAR_TYPE.ENEMY && s.spawner_id != DEFINE.DEFAULT_ID);
 		// Back on the map, only the story's enemy comes again: the placed spawners went with the map.
-		run.Do("call Game_Map_Main.ExecMapChange 110", "wait 5", "call Game_Map_Main.ExecMapChange 0", "wait 5");
+		run.Do("call Game_Map_Main.ExecMapChange 0", "wait 5");
 		Assert.Equal(100, Characters(DEFINE.MAPCHAR_TYPE.ENEMY).Single().LocalState.id);
 		Assert.Empty(Engine.FindObjectsOfType(typeof(EnemySpawner)));
 		Assert.DoesNotContain("[error]", run.Output);

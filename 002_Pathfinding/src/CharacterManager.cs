@@ -1128,7 +1128,7 @@ public class CharacterManager : SingletonMonoBehaviour<CharacterManager>
         GameManager.ClearEnemySpawnerStateList();
 
         // マップキャラクターステートリスト内の、敵データを削除する
-		for (int i = 0; i < GameManager.CharacterStateList.Count; i++) {
+		for (int i = GameManager.CharacterStateList.Count - 1; i >= 0; i--) {
 			Common.CharacterState state = GameManager.CharacterStateList[i];
 
 			// エネミーのみ削除
