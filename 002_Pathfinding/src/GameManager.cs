@@ -1009,12 +1009,15 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
 	}
 
 	/// <summary>
-	/// Matches on charType alone and falls back to index 0 when no player entry exists.
+	/// Matches on charType and the normal subtype, and falls back to index 0 when no player entry exists.
 	/// </summary>
 	private Int32 GetPlayerStateIdx() {
 		Int32 idx = 0;
 		for(int i = 0; i < m_CharacterStateList.Count; i++) {
 			if((int)(m_CharacterStateList[i].charType) != (int)(MAPCHAR_TYPE.PLAYER)) {
+				continue;
+			}
+			if((int)(m_CharacterStateList[i].charSubType) != (int)(MAPCHAR_SUBTYPE.NORMAL)) {
 				continue;
 			}
 			idx = i;
