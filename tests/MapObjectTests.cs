@@ -375,6 +375,9 @@ public class MapObjectTests
 		Assert.Contains("[adv] HEV0010", run.Output);
 		Assert.Null(GameObject.Find("AdvNPC_500"));
 		Assert.Equal(DEFINE.GAME_STEP.GAME_MAIN, Game.GetGameStep());
+		// The caster (costume 2) has made one minion, so the scene for one minion plays.
+		run.Do(Scene).Do("call Game_Adv_Main.AddMakeMinionCount 1", "call Game_Adv_Main.SetMakeMinionHEV", "wait 3");
+		Assert.Contains("[adv] HEV0030", run.Output);
 		Clean(run);
 	}
 

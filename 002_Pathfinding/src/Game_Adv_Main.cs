@@ -1422,9 +1422,9 @@ public class Game_Adv_Main : MonoBehaviour
 			}
 		}
 
-		// This role switch runs after the count-based branches and overwrites their result, so
-		// MELEE always gets HEV0000 and CASTER always HEV0010; the labels picked above only
-		// survive for a role matching neither case.
+		// This role switch only runs when the count-based branches chose no label, so it never
+		// overwrites the scene picked above.
+		if (evLabel == "!ERROR")
 		switch (role)
 		{
 			case DEFINE.PLAYER_ROLE.MELEE:
