@@ -86,7 +86,7 @@ public class Game_MapTest_Main : MonoBehaviour
 				return;
 				// UIの上をクリックしている時は処理をしない
 			} else {
-				if (m_CurrentMoveInputDelay <= 0f) {
+				if (movable && m_CurrentMoveInputDelay <= 0f) {
 					// Holding the button re-targets at most once every 0.35 s.
 					m_CurrentMoveInputDelay = MOVE_INPUT_DELAY;
 					m_Player.GetComponent<MapCharacter>().SetMoveTarget(TouchPos);
