@@ -149,7 +149,7 @@ public class CombatTests
 	[Theory]
 	[InlineData("OnClick_ReturnTitle", "[scene] loaded Title")]
 	[InlineData("OnClick_QuitGame", "[quit]")]
-	[InlineData("OnClick_ViewHEV", "[adv] CEV0010")]
+	[InlineData("OnClick_ViewHEV", "[adv] CEV0011")]
 	public void TheGameOverPanelsOtherButtons(string button, string seen)
 	{
 		using var run = CreateEnemy(GameTests.NewGame(), 17, 20, 101).Do("wait 3", "call UI_GameOverPrefab." + button, "wait 8");

@@ -217,8 +217,9 @@ public class Game_Map_Main : MonoBehaviour
 							break;
 					}	break;
 			}
-			// This role switch runs after the act switch and overwrites evPanel, so the final
-			// label depends only on role.
+			// This role switch runs after the act switch and sets evPanel only when no
+			// act-specific label was chosen.
+			if( evPanel == "!ERROR" )
 			switch( role )
 			{
 				case Common.DEFINE.PLAYER_ROLE.MELEE				:	evPanel		= "CEV0010";											break;
@@ -591,6 +592,7 @@ public class Game_Map_Main : MonoBehaviour
 		input				= GetPushButton();
 		index				= 0;
 		cmd					= new Common.Command();
+		if( cInput.GetButtonDown( "LeftClick" ) )		{	m_LeftClickTime	= 0f;	}
 
 		// 何か押されている？
 		if( input != "NONE" )
