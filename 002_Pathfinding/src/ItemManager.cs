@@ -986,7 +986,7 @@ public class ItemManager : SingletonMonoBehaviour<ItemManager>
 
 		/////////////
 		// ハイグレードアイテムが指定されている場合
-		if(rarity == DEFINE.ITEM_RARITY.LEGEND && highGrade_id != -1)
+		if((rarity == DEFINE.ITEM_RARITY.LEGEND || rarity == DEFINE.ITEM_RARITY.SET) && highGrade_id != -1)
 		{
 			Data_HighGradeItem.Param highGradeParam = ParamManager.GetHighGradeItemParam(highGrade_id);
 			if(highGradeParam != null)
