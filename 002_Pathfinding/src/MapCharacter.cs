@@ -201,6 +201,7 @@ public class MapCharacter : MonoBehaviour {
         Data_Character.Param param = ParamMng.GetCharacterParam(m_LocalState.id);
         if(param == null) {
             Destroy(gameObject);
+            yield break;
         }
 
         // 見た目を調整する
