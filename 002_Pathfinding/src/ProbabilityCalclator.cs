@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public static class ProbabilityCalclator
@@ -20,11 +21,11 @@ public static class ProbabilityCalclator
 	public static bool DetectFromPercent( float percent)
     {
         int s = 0;
-        if (percent.ToString().IndexOf(".") > 0)
+        if (percent.ToString(CultureInfo.InvariantCulture).IndexOf(".") > 0)
         {
             // The digit count after the point sets the scale, e.g. 12.5 gives s = 1, n = 10 and m
             // = 1000, and the roll succeeds when it lands in 0..124.
-            s = percent.ToString().Split(".".ToCharArray())[1].Length;
+            s = percent.ToString(CultureInfo.InvariantCulture).Split(".".ToCharArray())[1].Length;
         }
 
         int n = (int)Mathf.Pow(10, s);
