@@ -3308,7 +3308,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
                 buffParam = ParamManager.GetBuffParam( (int)value_option2 );
                 buffName  = CharacterManager.GetBuffName( buffParam );
                 buffTime  = CharacterManager.GetBuffTime( buffParam );
-                switch( ConfigManager.Language ) {
+                switch( lang ) {
                     case LANG_SETTING.JP:
                         description_str += description[0];
                         description_str += value_option1;
@@ -3341,7 +3341,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
                 buffParam = ParamManager.GetBuffParam( (int)value_option2 );
                 buffName  = CharacterManager.GetBuffName( buffParam );
                 buffTime  = value_option1;
-                switch( ConfigManager.Language ) {
+                switch( lang ) {
                     case LANG_SETTING.JP:
                         description_str += description[0];
                         description_str += buffTime.ToString("0.##");
@@ -3366,7 +3366,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
 
             // 持続時間付きスキル
             case 1008:
-                switch( ConfigManager.Language ) {
+                switch( lang ) {
                     case LANG_SETTING.JP:
                         description_str += param.lifeTime.ToString("0.##");
                         description_str += description[0];
@@ -3393,7 +3393,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
             case 1009:
                 buffParam = ParamManager.GetBuffParam( (int)value_option2 );
                 buffTime  = CharacterManager.GetBuffTime( buffParam );
-                switch( ConfigManager.Language ) {
+                switch( lang ) {
                     case LANG_SETTING.JP:
                         description_str += description[0];
                         description_str += buffTime.ToString("0.##") + description[1];
@@ -3487,7 +3487,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
                 buffParam = ParamManager.GetBuffParam( (int)value_option2 );
                 buffTime  = CharacterManager.GetBuffTime( buffParam );
 
-                switch( ConfigManager.Language ) {
+                switch( lang ) {
                     case LANG_SETTING.JP:
                         description_str += buffTime.ToString("0.##");
                         description_str += description[0];
@@ -3514,7 +3514,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
 
                 buffParam = ParamManager.GetBuffParam( 4 );
                 buffTime  = CharacterManager.GetBuffTime( buffParam );
-                switch( ConfigManager.Language ) {
+                switch( lang ) {
                     case LANG_SETTING.JP:
                         description_str += buffTime.ToString("0.##");
                         description_str += description[0];
@@ -3551,7 +3551,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
                 }
 
                 buffTime = CharacterManager.GetBuffTime( buffParam );
-                switch( ConfigManager.Language ) {
+                switch( lang ) {
                     case LANG_SETTING.JP:
                         description_str += description[0];
                         description_str += buffTime.ToString("0.##");
@@ -3580,7 +3580,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
             case 1025:
                 buffParam = ParamManager.GetBuffParam( (int)value_option2 );
                 buffTime  = CharacterManager.GetBuffTime( buffParam );
-                switch( ConfigManager.Language ) {
+                switch( lang ) {
                     case LANG_SETTING.JP:
                         description_str += buffTime.ToString("0.##");
                         description_str += description[0];
@@ -3613,7 +3613,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
                 }
                 buffTime = value_option1;
 
-                switch( ConfigManager.Language ) {
+                switch( lang ) {
                     case LANG_SETTING.JP:
                         description_str += buffTime.ToString("0.##");
                         description_str += description[0];
@@ -3651,7 +3651,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
             case 2003:
                 buffParam = ParamManager.GetBuffParam( 4 );
                 buffTime  = CharacterManager.GetBuffTime( buffParam );
-                switch( ConfigManager.Language ) {
+                switch( lang ) {
                     case LANG_SETTING.JP:
                         description_str += buffTime.ToString("0.##");
                         description_str += description[0];
@@ -3691,7 +3691,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
                     case 2004:
                         buffParam = ParamManager.GetBuffParam( (int)value_option2 );
                         buffTime  = CharacterManager.GetBuffTime( buffParam );
-                        switch( ConfigManager.Language ) {
+                        switch( lang ) {
                             case LANG_SETTING.JP:
                                 description_str += buffTime.ToString("0.##");
                                 description_str += description[0];
@@ -3716,7 +3716,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
                     case 2006:
                         buffParam = ParamManager.GetBuffParam( (int)value_option2 );
                         buffTime  = CharacterManager.GetBuffTime( buffParam );
-                        switch( ConfigManager.Language ) {
+                        switch( lang ) {
                             case LANG_SETTING.JP:
                                 description_str += buffTime.ToString("0.##");
                                 description_str += description[0];
@@ -3753,7 +3753,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
                     primaryValueMax = 1;
                 }
 
-                switch( ConfigManager.Language ) {
+                switch( lang ) {
                     case LANG_SETTING.JP:
                         description_str += rigorTime.ToString("0.##");
                         description_str += description[0];
@@ -3780,7 +3780,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
             case 2007:
             case 2015:
             case 2022:
-                switch( ConfigManager.Language ) {
+                switch( lang ) {
                     case LANG_SETTING.JP:
                         description_str += value_option2.ToString("0.##");
                         description_str += description[0];
@@ -3834,7 +3834,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
                 buffTime  = CharacterManager.GetBuffTime( buffParam );
                 switch( skill_id ) {
                     case 2013:
-                        switch( ConfigManager.Language ) {
+                        switch( lang ) {
                             case LANG_SETTING.JP:
                                 description_str += rigorTime.ToString("0.##");
                                 description_str += description[0];
@@ -3857,7 +3857,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
                         }
                         break;
                     case 2014:
-                        switch( ConfigManager.Language ) {
+                        switch( lang ) {
                             case LANG_SETTING.JP:
                                 description_str += rigorTime.ToString("0.##");
                                 description_str += description[0];
@@ -3900,7 +3900,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
                     primaryValueMax = 1;
                 }
                                 
-                switch( ConfigManager.Language ) {
+                switch( lang ) {
                     case LANG_SETTING.JP:
                         description_str += rigorTime.ToString("0.##");
                         description_str += description[0];
@@ -3954,7 +3954,7 @@ public class SkillManager : SingletonMonoBehaviour<SkillManager>
             case 2021:
                 buffParam = ParamManager.GetBuffParam( (int)value_option2 );
                 buffTime  = CharacterManager.GetBuffTime( buffParam );
-                switch( ConfigManager.Language ) {
+                switch( lang ) {
                     case LANG_SETTING.JP:
                         description_str += buffTime.ToString("0.##");
                         description_str += description[0];
