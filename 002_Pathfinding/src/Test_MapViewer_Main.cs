@@ -11,6 +11,8 @@ public class Test_MapViewer_Main : MonoBehaviour
 
   private int mapIdx = 0;
 
+  private int loadMapCount = 0;
+
 
   [SerializeField] private Camera mainCamera = null;
 
@@ -158,6 +160,7 @@ public class Test_MapViewer_Main : MonoBehaviour
   {
     // マップの取得
     Data_Map.Param loadMapParam = mapData.sheets[0].list[idx];
+    int loadMapId = ++loadMapCount;
 
 
     //  現在のマップを削除
@@ -176,6 +179,10 @@ public class Test_MapViewer_Main : MonoBehaviour
     while(!resReq.isDone)
     {
       yield return new WaitForEndOfFrame();
+    }
+    if(loadMapId != loadMapCount)
+    {
+      yield break;
     }
 
     // If no asset exists at the path, the result is null and the following lines fail.
@@ -225,6 +232,10 @@ public class Test_MapViewer_Main : MonoBehaviour
         while(!camChildReq.isDone)
         {
           yield return new WaitForEndOfFrame();
+        }
+        if(loadMapId != loadMapCount)
+        {
+          yield break;
         }
 
         GameObject childObj = Instantiate(camChildReq.asset) as GameObject;
