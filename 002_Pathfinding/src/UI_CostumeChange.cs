@@ -68,6 +68,8 @@ public class UI_CostumeChange : MonoBehaviour
 
     public void Close()
     {
+        StopAllCoroutines();
+
         {
             CanvasGroup grp = GetComponent<CanvasGroup>();
             grp.alpha = 0f;
