@@ -83,9 +83,10 @@ public class UI_DataMenuParent : MonoBehaviour
     {
         if (m_DataMenuObj != null)
         {
-            // Destroy is deferred to the end of the frame, and m_DataMenuObj then compares equal
-            // to null through Unity's overloaded ==, so the next Open builds a new menu.
+            // Destroy is deferred to the end of the frame, so the field is cleared at once and
+            // the next Open, even in the same frame, builds a new menu.
             Destroy(m_DataMenuObj.gameObject);
+            m_DataMenuObj = null;
         }
     }
 }
