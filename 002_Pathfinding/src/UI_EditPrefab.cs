@@ -55,8 +55,10 @@ public class UI_EditPrefab : MonoBehaviour
 
     private void Update_Draw()
     {
-        // Old entries are destroyed before new ones are built; a rebuild skipped because one is
-        // already running leaves the list empty.
+        // Any build still running is stopped, then old entries are destroyed before new ones are
+        // built.
+        StopAllCoroutines();
+        m_IsRunningCreateEntry = false;
         DestroyEntry();
 
         switch (m_EditType)
