@@ -432,6 +432,10 @@ public class MapObjectTests
 		Assert.Equal(40, Game.GetEquipState(DEFINE.ITEM_EQUIP_PARTS.WEAPON).nowDurability);
 		Assert.Equal(5, Game.Money);
 		Assert.DoesNotContain("[audio] play SE0050", run.Output);
+		// Money that comes while the panel is open makes the repair of all possible.
+		Game.Money = 100;
+		run.Do("wait 0.1");
+		Assert.True(Button(All<UI_Inventory_AllRepair>().Single()).interactable);
 		Clean(run);
 	}
 

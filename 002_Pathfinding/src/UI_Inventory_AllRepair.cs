@@ -36,11 +36,10 @@ public class UI_Inventory_AllRepair : MonoBehaviour {
   }
 
   /// <summary>
-  /// Redraws only when the price changes; a change in money alone does not refresh the button
-  /// state.
+  /// Redraws when the price changes or when the held money no longer matches the button state.
   /// </summary>
   void Update() {
-    if (m_Price != ItemManager.GetAllRepairPrice()) {
+    if (m_Price != ItemManager.GetAllRepairPrice() || m_Button.interactable != (GameManager.Money >= m_Price)) {
       m_Price = ItemManager.GetAllRepairPrice();
       Update_Draw();
     }
