@@ -55,6 +55,7 @@ public class UI_Waypoint : MonoBehaviour
             m_ActFilter = wp.Category;
 
             // エントリーの再配置
+            StopAllCoroutines(); // 前回のエントリー生成を中断
             DestroyEntry(); // 古いエントリーは破棄
             StartCoroutine(CreateEntry());  // 新しいエントリーを出生
         }
