@@ -2860,7 +2860,6 @@ public class ItemManager : SingletonMonoBehaviour<ItemManager>
 		int buff_id;
 		string buffName = string.Empty;
 
-		ConfigManager config = SingletonMonoBehaviour<ConfigManager>.Instance;
 		//鑑定済み
 		if(isUnidentfied == false)
 		{
@@ -2875,9 +2874,7 @@ public class ItemManager : SingletonMonoBehaviour<ItemManager>
 				//状態異常名を記入する形式
 				buff_id = (int)affix.secondaryValue;
 				buffName = CharacterManager.GetBuffName(buff_id, lang);
-				// Word order follows config.Language, not the lang argument, so a lang that
-				// differs from the current setting can pick the wrong order.
-				switch(config.Language)
+				switch(lang)
 				{
 				case DEFINE.LANG_SETTING.JP:
 					str += desc[0];
@@ -3028,7 +3025,7 @@ public class ItemManager : SingletonMonoBehaviour<ItemManager>
 			case DEFINE.BATTLE_PROPERTY_TYPE.SKILL_COLLIDER_UP:
 				skill_id = (int)affix.secondaryValue;
 				skill_name = SkillManager.GetSkillDispName(skill_id, DEFINE.LANG_SETTING.NONE);
-				switch(config.Language)
+				switch(lang)
 				{
 				case DEFINE.LANG_SETTING.JP:
 					str = str + "<" + skill_name + ">";
@@ -3059,7 +3056,7 @@ public class ItemManager : SingletonMonoBehaviour<ItemManager>
 			case DEFINE.BATTLE_PROPERTY_TYPE.SKILL_HIT_DEF_DOWN:
 				skill_id = (int)affix.secondaryValue;
 				skill_name = SkillManager.GetSkillDispName(skill_id, DEFINE.LANG_SETTING.NONE);
-				switch(config.Language)
+				switch(lang)
 				{
 				case DEFINE.LANG_SETTING.JP:
 					str = str + "<" + skill_name + ">";
@@ -3095,7 +3092,7 @@ public class ItemManager : SingletonMonoBehaviour<ItemManager>
 				skill_name = SkillManager.GetSkillDispName(skill_id, DEFINE.LANG_SETTING.NONE);
 				if(propertyType == DEFINE.BATTLE_PROPERTY_TYPE.GATE_TARGET_ELITE || propertyType == DEFINE.BATTLE_PROPERTY_TYPE.BUFF_SELF_DISABLE_DEF_DOWN)
 				{
-					switch(config.Language)
+					switch(lang)
 					{
 					case DEFINE.LANG_SETTING.JP:
 						str = str + "<" + skill_name + ">";
@@ -3126,7 +3123,7 @@ public class ItemManager : SingletonMonoBehaviour<ItemManager>
 				//状態異常名を記入する形式
 				buff_id = (int)affix.secondaryValue;
 				buffName = CharacterManager.GetBuffName(buff_id, lang);
-				switch(config.Language)
+				switch(lang)
 				{
 				case DEFINE.LANG_SETTING.JP:
 					str += buffName;
