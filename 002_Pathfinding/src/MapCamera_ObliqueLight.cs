@@ -23,10 +23,10 @@ public class MapCamera_ObliqueLight : MonoBehaviour {
             }
         }
 
-        float hoge = SpotLight.intensity;
+        float startIntensity = SpotLight.intensity;
         // Range is a rate of the starting intensity, e.g. 2 with rates 0.5 and 1.2 gives 1 to 2.4.
-        m_MinIntensity = hoge * m_MinRate;
-        m_MaxIntensity = hoge * m_MaxRate;
+        m_MinIntensity = startIntensity * m_MinRate;
+        m_MaxIntensity = startIntensity * m_MaxRate;
 
         SpotLight.intensity = Random.Range(m_MinIntensity, m_MaxIntensity);
 
