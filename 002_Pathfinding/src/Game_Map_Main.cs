@@ -1003,7 +1003,7 @@ public class Game_Map_Main : MonoBehaviour
 	// ==================================================
 	//	マップ移動制御
 	// ==================================================
-	public IEnumerator ExecMapChange( int map_id, float waitTime = 0f, float fadeTime = 0.2f, bool isLoadingScreen = true )
+	public IEnumerator ExecMapChange( int map_id, float waitTime = 0f, float fadeTime = FADE_TIME, bool isLoadingScreen = true )
 	{
 		// Re-entry guard: a second call while a change is in progress returns at once, so only the
 		// first requested map_id is used.

@@ -3105,7 +3105,7 @@ public class MapCharacter : MonoBehaviour {
         }
 
         AudioMng.PlayGameVoice(voiceName);
-        m_PlayGameVoiceDelay = 0.5f;
+        m_PlayGameVoiceDelay = PLAY_GAMEVOICE_DELAY;
     }
 
     /// <summary>
