@@ -100,7 +100,19 @@ public class SceneTests
 	[Fact]
 	public void TestAdvMovesThroughItsLabelsAndPlaysOneWhereMapOnlyCommandsDoNothing()
 	{
-		using var run = new PlayerRun().Boot("Test_Adv").Do("wait 2", "key UpArrow", "wait 0.1", "key LeftArrow", "wait 0.1", "text", "key Return", "wait 2",
+		// The player, loaded at its state's place, has moved by the time setup ends; entering GAME_MAIN loads it no second time.
+		using var run = new PlayerRun().Boot("Test_Adv");
+		var state = GameManager.Instance.GetPlayerState();
+		state.pos_x = state.pos_y = 5f;
+		GameManager.Instance.SetPlayerState(state);
+		var main = All<Test_Adv_Main>().Single();
+		while (!Field<bool>(main, "m_IsEndSetup")) Engine.Step();
+		var player = Field<MapCharacter>(main, "m_Player").transform;
+		player.position = new Vector3(3f, 3f, 0f);
+		Engine.Step();
+		Assert.Equal(DEFINE.GAME_STEP.GAME_MAIN, GameManager.Instance.GetGameStep());
+		Assert.True(Vector3.Distance(new Vector3(3f, 3f, 0f), player.position) < 0.1f);
+		run.Do("wait 2", "key UpArrow", "wait 0.1", "key LeftArrow", "wait 0.1", "text", "key Return", "wait 2",
 			"call Game_Adv_Main.ChangeToEnding", "wait 3");
 		Assert.Contains("[scene] loaded Game_Adv", run.Output);
 		Assert.Contains("m_DebugText: CurrentIndex: 2", run.Output);

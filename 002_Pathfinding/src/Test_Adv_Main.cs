@@ -104,9 +104,9 @@ public class Test_Adv_Main : MonoBehaviour
       {
         // This runs on every GAME_INIT frame until setup ends. Setup's own m_IsRunningSetup guard
         // makes the extra coroutines exit at once, so only one pass does the work.
-        StartCoroutine(Setup());
         if(!m_IsEndSetup)
         {
+          StartCoroutine(Setup());
           break;
         }
 
@@ -193,8 +193,7 @@ public class Test_Adv_Main : MonoBehaviour
     // プレイヤーを読み込み
     yield return StartCoroutine(m_Player.LoadCharacter(pState));
 
-    // m_IsEndSetup is set before the running flag is cleared. Any Setup started on a later frame
-    // still returns early, because Update has already left GAME_INIT.
+    // m_IsEndSetup is set before the running flag is cleared, so Update starts no Setup after this.
     m_IsEndSetup = true;
     GameManager.SetNowMapLoading(false);
     m_IsRunningSetup = false;
